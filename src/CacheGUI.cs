@@ -1,0 +1,142 @@
+using System;
+
+/// <summary>
+/// Keeps the level-entry and tutorial views alive across scene loads. Each open re-parents the view
+/// under the first UIRoot.
+/// </summary>
+public class CacheGUI:UnityEngine.MonoBehaviour
+{
+	private void Awake()
+	{
+		CacheGUI.inst = this;
+	}
+
+	private void Start()
+	{
+		UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+	}
+
+	private void Update()
+	{
+	}
+
+	/// <summary>
+	/// Hides a view by parking it under this object rather than destroying it, so the next open
+	/// reuses the same instance.
+	/// </summary>
+	public void Recycle(UnityEngine.GameObject obj)
+	{
+		obj.transform.parent = base.transform;
+		bool flag = obj == this.mGuidView;
+		if (flag)
+		{
+			UnityEngine.Transform transform = CacheGUI.inst.guidView.transform.Find("StagePanel");
+			UnityEngine.Transform transform2 = this.mGuidView.transform.Find("BackPanel");
+			int childCount = transform.childCount;
+			// Empties the tutorial stage panel so a reused view starts without the previous
+			// stage's content.
+			for (int i = 0; i < childCount; i++)
+			{
+				UnityEngine.Object.Destroy(transform.GetChild(0).gameObject);
+			}
+			UIPanel component = transform2.GetComponent<UIPanel>();
+			// Drops the back panel's clipping so the next tutorial opens unclipped.
+			component.clipping = UIDrawCall.Clipping.None;
+		}
+		obj.SetActive(false);
+	}
+
+	public void CloseLevel(UnityEngine.Transform obj)
+	{
+		this.Recycle(obj.gameObject);
+	}
+
+	public void OpenLevel(object param = null)
+	{
+		// With no UIRoot there is no parent to attach to, so nothing opens.
+		bool flag = UIRoot.list.Count == 0;
+		if (!flag)
+		{
+			bool flag2 = this.mEnterLevel == null;
+			if (flag2)
+			{
+				this.mEnterLevel = ResourceManager.inst.InstantiatePrefab("gui/main_begin", UIRoot.list[0].transform, null);
+				UnityEngine.Object.DontDestroyOnLoad(this.mEnterLevel);
+			}
+			else
+			{
+				this.mEnterLevel.transform.parent = UIRoot.list[0].transform;
+			}
+			// A null param clears any value left on AppParams by an earlier open.
+			bool flag3 = param != null;
+			if (flag3)
+			{
+				AppParams appParams = this.mEnterLevel.GetComponent<AppParams>();
+				bool flag4 = appParams == null;
+				if (flag4)
+				{
+					appParams = this.mEnterLevel.AddComponent<AppParams>();
+				}
+				appParams.param = param;
+			}
+			else
+			{
+				AppParams appParams2 = this.mEnterLevel.GetComponent<AppParams>();
+				bool flag5 = appParams2 != null;
+				if (flag5)
+				{
+					appParams2.param = null;
+				}
+			}
+			this.mEnterLevel.SetActive(true);
+		}
+	}
+
+	public UnityEngine.GameObject guidView
+	{
+		// Reading this opens and activates the tutorial view when none exists yet.
+		get
+		{
+			bool flag = this.mGuidView == null;
+			if (flag)
+			{
+				this.OpenGuid();
+			}
+			return this.mGuidView;
+		}
+	}
+
+	public void OpenGuid()
+	{
+		bool flag = UIRoot.list.Count == 0;
+		if (!flag)
+		{
+			bool flag2 = this.mGuidView == null;
+			if (flag2)
+			{
+				this.mGuidView = ResourceManager.inst.InstantiatePrefab("gui/Newguide", UIRoot.list[0].transform, null);
+				UnityEngine.Object.DontDestroyOnLoad(this.mGuidView);
+			}
+			else
+			{
+				this.mGuidView.transform.parent = UIRoot.list[0].transform;
+			}
+			this.mGuidView.SetActive(true);
+		}
+	}
+
+	public void CloseGuid()
+	{
+		bool flag = this.mGuidView == null;
+		if (!flag)
+		{
+			this.Recycle(this.mGuidView);
+		}
+	}
+
+	public static CacheGUI inst;
+
+	private UnityEngine.GameObject mEnterLevel;
+
+	private UnityEngine.GameObject mGuidView;
+}

@@ -1,0 +1,596 @@
+using System;
+using LuaInterface;
+using System.Threading;
+using System.IO;
+using System.Collections;
+using System.Collections.Generic;
+using System.Net.Sockets;
+using UnityEngine;
+using ProtoBuf;
+using Assets.Scripts.cmd;
+
+/// <summary>
+/// A background thread reads frames and only queues events; Update handles them on the main thread.
+/// Queued sends go out one per frame, and only after the connection is verified.
+/// </summary>
+public class ClientSocket:UnityEngine.MonoBehaviour
+{
+	public static bool NetAvailable
+	{
+		get
+		{
+			return UnityEngine.Application.internetReachability != UnityEngine.NetworkReachability.NotReachable;
+		}
+	}
+
+	public static bool IsWifi
+	{
+		get
+		{
+			return UnityEngine.Application.internetReachability == UnityEngine.NetworkReachability.ReachableViaLocalAreaNetwork;
+		}
+	}
+
+	private void Awake()
+	{
+		ClientSocket.inst = this;
+	}
+
+	private void Start()
+	{
+		UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+	}
+
+	public void Register()
+	{
+		ClientSocket.inst.AddCallback(CommandID.VERIFICATION, new ClientSocket.MessageEventHander(this.OnVerify));
+	}
+
+	public bool Connected
+	{
+		get
+		{
+			return this.mStatus == ClientSocket.Status.CONNECTED;
+		}
+	}
+
+	public bool Connecting
+	{
+		get
+		{
+			return this.mStatus == ClientSocket.Status.CONNECTING;
+		}
+	}
+
+	public bool Disconnectd
+	{
+		get
+		{
+			return this.mStatus == ClientSocket.Status.DISCONNECT;
+		}
+	}
+
+	/// <summary>
+	/// A server minVersion above 1 shows the version tip once and sets VERSION_FAIL, which stops
+	/// any later replies from being handled. Otherwise the connection counts as verified.
+	/// </summary>
+	private void OnVerify(object sender, MessageEventArgs e)
+	{
+		bool versionFail = ResourceManager.VERSION_FAIL;
+		if (!versionFail)
+		{
+			// The using block disposes the message stream once it is deserialised.
+			using (MemoryStream data = e.data)
+			{
+				global::CMD_RES_100.CMD_RES_100 response = Serializer.Deserialize<global::CMD_RES_100.CMD_RES_100>(data);
+				bool flag = response.minVersion > 1;
+				if (flag)
+				{
+					bool flag2 = UIRoot.list.Count != 0 && !ResourceManager.VERSION_FAIL;
+					if (flag2)
+					{
+						ResourceManager.inst.InstantiatePrefab("gui/versiontip", UIRoot.list[0].transform, null);
+						ResourceManager.VERSION_FAIL = true;
+					}
+				}
+				else
+				{
+					this.mVerified = true;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Removing before adding means a handler can be registered only once per command.
+	/// </summary>
+	public void AddCallback(int cmd, ClientSocket.MessageEventHander callback)
+	{
+		bool flag = !this.mCallbacks.ContainsKey(cmd);
+		if (flag)
+		{
+			this.mCallbacks.Add(cmd, callback);
+		}
+		else
+		{
+			ClientSocket.MessageEventHander messageEventHander = this.mCallbacks[cmd];
+			messageEventHander -= callback;
+			messageEventHander += callback;
+			this.mCallbacks[cmd] = messageEventHander;
+		}
+	}
+
+	public void DelCallback(int cmd, ClientSocket.MessageEventHander callback)
+	{
+		bool flag = this.mCallbacks.ContainsKey(cmd);
+		if (flag)
+		{
+			ClientSocket.MessageEventHander messageEventHander = this.mCallbacks[cmd];
+			messageEventHander -= callback;
+			this.mCallbacks[cmd] = messageEventHander;
+		}
+	}
+
+	/// <summary>
+	/// The frame is a 12-byte header of big-endian marker, body length and command, then the
+	/// protobuf body. The length is patched after serialising: a 20-byte body makes a 32-byte
+	/// stream and writes 20.
+	/// </summary>
+	private MemoryStream BuildPacket(int cmd, object data)
+	{
+		MemoryStream memoryStream = new MemoryStream();
+		int i = PACKET_MASK;
+		int value = this.ReverseBytes(i);
+		// BitConverter writes in machine order. ReverseBytes swaps it so the header is big-endian
+		// on little-endian devices.
+		memoryStream.Write(BitConverter.GetBytes(value), 0, 4);
+		memoryStream.Write(BitConverter.GetBytes(0), 0, 4);
+		memoryStream.Write(BitConverter.GetBytes(this.ReverseBytes(cmd)), 0, 4);
+		Serializer.Serialize<object>(memoryStream, data);
+		byte[] array = memoryStream.ToArray();
+		int value2 = this.ReverseBytes(array.Length - 12);
+		memoryStream.Seek(4L, SeekOrigin.Begin);
+		memoryStream.Write(BitConverter.GetBytes(value2), 0, 4);
+		memoryStream.Seek(0L, SeekOrigin.End);
+		return memoryStream;
+	}
+
+	/// <summary>
+	/// Only queues the packet. Update sends it once connected and verified, and reconnects when
+	/// needed.
+	/// </summary>
+	public void Send(int cmd, object data)
+	{
+		MemoryStream memoryStream = this.BuildPacket(cmd, data);
+		List<ClientSocket.PacketData> list = this.mPackets;
+		lock (list)
+		{
+			this.mPackets.Add(new ClientSocket.PacketData
+			{
+				cmd = cmd,
+				data = memoryStream
+			});
+		}
+	}
+
+	/// <summary>
+	/// Writes straight to the socket on the caller's thread. It skips the queue and the
+	/// verification gate.
+	/// </summary>
+	public void SendImmediate(int cmd, object data)
+	{
+		MemoryStream memoryStream = this.BuildPacket(cmd, data);
+		byte[] buffer = memoryStream.ToArray();
+		this.mClient.Send(buffer);
+	}
+
+	private void Update()
+	{
+		bool flag = this.mConnectCooldown > 0f;
+		if (flag)
+		{
+			// RealTime is unscaled, so the reconnect cooldown still runs while the game is paused.
+			this.mConnectCooldown -= RealTime.deltaTime;
+			bool flag2 = this.mConnectCooldown < 0f;
+			if (flag2)
+			{
+				this.mConnectCooldown = 0f;
+			}
+		}
+		Queue<KeyValuePair<ClientSocket.Protocal, MemoryStream>> mEvents = this.mEvents;
+		lock (mEvents)
+		{
+			while (this.mEvents.Count > 0)
+			{
+				KeyValuePair<ClientSocket.Protocal, MemoryStream> keyValuePair = this.mEvents.Dequeue();
+				switch (keyValuePair.Key)
+				{
+				case ClientSocket.Protocal.CONNECTED:
+					this.mStatus = ClientSocket.Status.CONNECTED;
+					Console.print("Connected");
+					// Verification goes out directly because queued packets wait for mVerified.
+					bool flag3 = Login.logincmd != null;
+					if (flag3)
+					{
+						MemoryStream memoryStream = this.BuildPacket(CommandID.VERIFICATION, Login.logincmd);
+						byte[] buffer = memoryStream.ToArray();
+						this.mClient.Send(buffer);
+					}
+					break;
+				case ClientSocket.Protocal.CONNECTERROR:
+				case ClientSocket.Protocal.DISCONNECTED:
+				{
+					Console.print("Disconnected");
+					this.mStatus = ClientSocket.Status.DISCONNECT;
+					this.Close(false);
+					// Only a failed connect drops the queue, raising NETDISCONNECTED once per
+					// dropped command. After a plain disconnect the packets stay, so the next
+					// Update reconnects and sends them.
+					bool flag4 = keyValuePair.Key == ClientSocket.Protocal.CONNECTERROR;
+					if (flag4)
+					{
+						List<ClientSocket.PacketData> list = this.mPackets;
+						lock (list)
+						{
+							foreach (ClientSocket.PacketData packetData in this.mPackets)
+							{
+								EventDispatcher.Instance().DispatchEvent(ModuleEvent.NETDISCONNECTED, packetData.cmd);
+							}
+							this.mPackets.Clear();
+						}
+					}
+					break;
+				}
+				case ClientSocket.Protocal.DATA:
+				{
+					// OnReceive put the command in machine order, so it is read back without
+					// swapping. Handlers get the stream positioned at the body.
+					byte[] array = new byte[4];
+					keyValuePair.Value.Read(array, 0, 4);
+					MessageEventArgs messageEventArgs = new MessageEventArgs();
+					messageEventArgs.cmd = BitConverter.ToInt32(array, 0);
+					messageEventArgs.data = keyValuePair.Value;
+					bool flag5 = this.mCallbacks.ContainsKey(messageEventArgs.cmd);
+					if (flag5)
+					{
+						// Commands with no registered handler are dropped.
+						this.mCallbacks[messageEventArgs.cmd](this, messageEventArgs);
+					}
+					break;
+				}
+				}
+			}
+		}
+		int num = 0;
+		List<ClientSocket.PacketData> list2 = this.mPackets;
+		lock (list2)
+		{
+			num = this.mPackets.Count;
+		}
+		bool flag6 = num == 0;
+		if (!flag6)
+		{
+			bool flag7 = this.mStatus != ClientSocket.Status.CONNECTED;
+			if (flag7)
+			{
+				// Connect enforces the 5 s cooldown and allows one attempt at a time, so calling
+				// it every frame is bounded.
+				this.Connect();
+			}
+			else
+			{
+				ClientSocket.PacketData packetData2 = this.mPackets[0];
+				bool flag8 = this.mVerified;
+				if (flag8)
+				{
+					try
+					{
+						MemoryStream data = packetData2.data;
+						byte[] buffer2 = data.ToArray();
+						this.mClient.Send(buffer2);
+						// The packet leaves the queue only after a successful send, so a failure
+						// retries it after reconnecting.
+						this.mPackets.RemoveAt(0);
+					}
+					catch (Exception)
+					{
+						this.PostEvent(ClientSocket.Protocal.DISCONNECTED, null);
+					}
+				}
+			}
+		}
+	}
+
+	public void SetConnectInfo(string ip, int port)
+	{
+		this.mHost = ip;
+		this.mPort = port;
+		this.Connect();
+	}
+
+	private void PostEvent(ClientSocket.Protocal type, MemoryStream data = null)
+	{
+		Queue<KeyValuePair<ClientSocket.Protocal, MemoryStream>> mEvents = this.mEvents;
+		lock (mEvents)
+		{
+			this.mEvents.Enqueue(new KeyValuePair<ClientSocket.Protocal, MemoryStream>(type, data));
+		}
+	}
+
+	public void Connect()
+	{
+		bool flag = this.mStatus == ClientSocket.Status.CONNECTING;
+		if (!flag)
+		{
+			bool flag2 = string.IsNullOrEmpty(this.mHost);
+			if (!flag2)
+			{
+				bool flag3 = this.mConnectCooldown > 0f;
+				if (!flag3)
+				{
+					this.mStatus = ClientSocket.Status.CONNECTING;
+					// Every new connection has to pass OnVerify again before queued packets flow.
+					this.mVerified = false;
+					this.mConnectCooldown = 5f;
+					// Close waits up to 1 s for the old reader thread before a new one starts.
+					this.Close(false);
+					this.thread = new Thread(new ThreadStart(this.SocketThread));
+					this.thread.IsBackground = true;
+					this.thread.Start();
+				}
+			}
+		}
+	}
+
+	private void SocketThread()
+	{
+		this.mClient = null;
+		this.mClient = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+		// A zero timeout makes Receive block until data arrives, the socket closes or an error
+		// occurs.
+		this.mClient.ReceiveTimeout = 0;
+		this.mClient.NoDelay = true;
+		this.mClient.ReceiveBufferSize = 65535;
+		try
+		{
+			Console.print(this.mHost + ":" + this.mPort);
+			this.mClient.Connect(this.mHost, this.mPort);
+		}
+		catch (Exception)
+		{
+		}
+		bool flag = !this.mClient.Connected;
+		if (flag)
+		{
+			this.PostEvent(ClientSocket.Protocal.CONNECTERROR, null);
+		}
+		else
+		{
+			this.PostEvent(ClientSocket.Protocal.CONNECTED, null);
+			this.mReceiveFlag = true;
+			while (this.mReceiveFlag)
+			{
+				try
+				{
+					int num = this.mClient.Receive(this.mReadBuffer, this.mReadBuffer.Length, SocketFlags.None);
+					// A zero-byte read means the peer closed the connection.
+					bool flag2 = num <= 0;
+					if (flag2)
+					{
+						this.PostEvent(ClientSocket.Protocal.DISCONNECTED, null);
+						break;
+					}
+					this.OnReceive(num);
+				}
+				catch (Exception ex2)
+				{
+					Console.print(ex2.Message);
+					this.PostEvent(ClientSocket.Protocal.DISCONNECTED, null);
+					break;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Appends the chunk, then pulls out every complete frame. Leftover bytes stay for the next
+	/// chunk.
+	/// </summary>
+	private void OnReceive(int length)
+	{
+		this.mReadStream.Seek(0L, SeekOrigin.End);
+		this.mReadStream.Write(this.mReadBuffer, 0, length);
+		this.mReadStream.Seek(0L, SeekOrigin.Begin);
+		bool flag = false;
+		while (this.RemainingBytes() >= 12L)
+		{
+			this.mReadStream.Read(this.markBytes, 0, 4);
+			uint num = (uint)Assets.Scripts.com.tortaren.utils.TypeConvert.getInt(this.markBytes, false);
+			// A wrong marker discards those 4 bytes and the scan moves on, so the stream
+			// resynchronises on a later marker.
+			bool flag3 = num != 796831028U;
+			if (flag3)
+			{
+				flag = true;
+			}
+			else
+			{
+				this.mReadStream.Read(this.lenBytes, 0, 4);
+				this.mReadStream.Read(this.cmdBytes, 0, 4);
+				int packetLength = Assets.Scripts.com.tortaren.utils.TypeConvert.getInt(this.lenBytes, false);
+				int packetCmd = Assets.Scripts.com.tortaren.utils.TypeConvert.getInt(this.cmdBytes, false);
+				// A length outside 0..10240 clears the buffer and throws. SocketThread catches
+				// this and posts DISCONNECTED.
+				bool badLength = packetLength < 0 || packetLength > MAX_PACKET_SIZE;
+				if (badLength)
+				{
+					this.mReadStream.SetLength(0L);
+					throw new IOException("Invalid packet length: " + packetLength);
+				}
+				bool flag4 = this.RemainingBytes() >= (long)packetLength;
+				if (!flag4)
+				{
+					// For a partial body, rewind to the header so it is parsed again when the rest
+					// arrives.
+					this.mReadStream.Position = this.mReadStream.Position - 12L;
+					break;
+				}
+				MemoryStream memoryStream = new MemoryStream();
+				memoryStream.Write(BitConverter.GetBytes(packetCmd), 0, 4);
+				byte[] array = new byte[packetLength];
+				this.mReadStream.Read(array, 0, packetLength);
+				memoryStream.Write(array, 0, array.Length);
+				memoryStream.Seek(0L, SeekOrigin.Begin);
+				this.PostEvent(ClientSocket.Protocal.DATA, memoryStream);
+				flag = true;
+			}
+		}
+		// Moves unread bytes to the front. Example: 40 bytes buffered, one 12+20 frame read, so 8
+		// bytes are copied to the start.
+		bool flag5 = flag;
+		if (flag5)
+		{
+			int num2 = (int)this.RemainingBytes();
+			bool flag6 = num2 > 0;
+			if (flag6)
+			{
+				byte[] array2 = new byte[num2];
+				this.mReadStream.Read(array2, 0, num2);
+				this.mReadStream.SetLength(0L);
+				this.mReadStream.Write(array2, 0, array2.Length);
+			}
+			else
+			{
+				this.mReadStream.SetLength(0L);
+			}
+		}
+	}
+
+	private long RemainingBytes()
+	{
+		return this.mReadStream.Length - this.mReadStream.Position;
+	}
+
+	/// <summary>
+	/// Errors while shutting down are ignored. Clearing mReceiveFlag ends the reader loop, and the
+	/// join waits at most 1 s.
+	/// </summary>
+	public void Close(bool connecterror = false)
+	{
+		bool flag = this.mClient != null;
+		if (flag)
+		{
+			try
+			{
+				this.mClient.Shutdown(SocketShutdown.Both);
+				this.mClient.Close();
+				this.mClient = null;
+			}
+			catch (Exception)
+			{
+			}
+		}
+		this.mReceiveFlag = false;
+		bool flag2 = this.thread != null;
+		if (flag2)
+		{
+			this.thread.Join(1000);
+			this.thread = null;
+		}
+	}
+
+	private int ReverseBytes(int val)
+	{
+		// Swaps byte order, for example 0x11223344 becomes 0x44332211.
+		return (val & 255) << 24 | (val & 65280) << 8 | (val & 16711680) >> 8 | (int)(val & 4278190080L) >> 24;
+	}
+
+	/// <summary>
+	/// Closes the database before the socket on quit.
+	/// </summary>
+	private void OnApplicationQuit()
+	{
+		SqliteManager.Instance.OnClose();
+		this.Close(false);
+	}
+
+	private void OnDestroy()
+	{
+		ClientSocket.inst.DelCallback(CommandID.VERIFICATION, new ClientSocket.MessageEventHander(this.OnVerify));
+		this.Close(false);
+	}
+
+	public static ClientSocket inst;
+
+	/// <summary>
+	/// Every frame, sent and received, starts with this marker.
+	/// </summary>
+	private const int PACKET_MASK = 796831028;
+
+	private const int MAX_PACKET_SIZE = 10240;
+
+	private const int MAX_READ = 8192;
+
+	private Socket mClient;
+
+	private ClientSocket.Status mStatus;
+
+	private string mHost;
+
+	private int mPort;
+
+	private bool mReceiveFlag;
+
+	/// <summary>
+	/// Set only by OnVerify, and reset by each Connect. It gates queued sends.
+	/// </summary>
+	public bool mVerified;
+
+	private float mConnectCooldown;
+
+	private MemoryStream mReadStream = new MemoryStream();
+
+	private byte[] markBytes = new byte[4];
+
+	private byte[] lenBytes = new byte[4];
+
+	private byte[] cmdBytes = new byte[4];
+
+	/// <summary>
+	/// Each Receive reads at most MAX_READ bytes.
+	/// </summary>
+	private byte[] mReadBuffer = new byte[8192];
+
+	private List<ClientSocket.PacketData> mPackets = new List<ClientSocket.PacketData>();
+
+	private Queue<KeyValuePair<ClientSocket.Protocal, MemoryStream>> mEvents = new Queue<KeyValuePair<ClientSocket.Protocal, MemoryStream>>();
+
+	private Dictionary<int, ClientSocket.MessageEventHander> mCallbacks = new Dictionary<int, ClientSocket.MessageEventHander>();
+
+	private Thread thread;
+
+	public delegate void MessageEventHander(object sender, MessageEventArgs e);
+
+	private enum Status
+	{
+		NONE,
+		CONNECTING,
+		CONNECTED,
+		DISCONNECT
+	}
+
+	private enum Protocal
+	{
+		CONNECTED,
+		CONNECTERROR,
+		DISCONNECTED,
+		DATA
+	}
+
+	private class PacketData
+	{
+		public int cmd;
+
+		public MemoryStream data;
+	}
+}

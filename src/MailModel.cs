@@ -1,0 +1,146 @@
+using Assets.Scripts.cmd;
+using common.Common_Base;
+using ProtoBuf;
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+public class MailModel
+{
+	/// <summary>
+	/// Guards against registering the listeners and socket callbacks twice.
+	/// </summary>
+	private static bool isInit = false;
+
+	public static List<RoleMailInfo> list;
+
+	public static void init()
+	{
+		if (!MailModel.isInit)
+		{
+			MailModel.isInit = true;
+			EventDispatcher.Instance().addEventListener(ModuleEvent.NETDISCONNECTED, new EventDispatcher.EventCallback(MailModel.OnConnectError));
+			EventDispatcher.Instance().addEventListener(ModuleEvent.MAIL_LIST_DB, new EventDispatcher.EventCallback(MailModel.OnDBMailListReciever));
+			ClientSocket.inst.AddCallback(CommandID.MAIL_GET, new ClientSocket.MessageEventHander(MailModel.MailReciever));
+			ClientSocket.inst.AddCallback(CommandID.MAIL_OPERATE, new ClientSocket.MessageEventHander(MailModel.OperateReciever));
+		}
+	}
+
+	public static void getMailList(bool fromServer = true)
+	{
+		// With nothing loaded yet, always asks the server, even when fromServer is false.
+		if (MailModel.list == null)
+		{
+			CMD_REQ_104.CMD_REQ_104 cMD_REQ_ = new CMD_REQ_104.CMD_REQ_104();
+			cMD_REQ_.type = 0;
+			ClientSocket.inst.Send(CommandID.MAIL_GET, cMD_REQ_);
+			return;
+		}
+		if (fromServer)
+		{
+			CMD_REQ_104.CMD_REQ_104 cMD_REQ_2 = new CMD_REQ_104.CMD_REQ_104();
+			cMD_REQ_2.type = 0;
+			ClientSocket.inst.Send(CommandID.MAIL_GET, cMD_REQ_2);
+		}
+		else
+		{
+			EventDispatcher.Instance().DispatchEvent(ModuleEvent.MAIL_LIST, MailModel.list);
+			EventDispatcher.Instance().DispatchEvent(ModuleEvent.MAIL_COUNT_CHANGED, MailModel.list.Count);
+		}
+	}
+
+	private static void OnConnectError(EventBase e)
+	{
+		// The disconnect event carries the id of the failed command; only a failed mail fetch
+		// falls back to the local cache.
+		int num = (int)e.eventValue;
+		if (num == CommandID.MAIL_GET)
+		{
+			MailManager.GetMailList();
+		}
+	}
+
+	private static void OnDBMailListReciever(EventBase e)
+	{
+		MailModel.list = (List<RoleMailInfo>)e.eventValue;
+		Console.print("get mail from db:" + MailModel.list.Count);
+		EventDispatcher.Instance().DispatchEvent(ModuleEvent.MAIL_LIST, MailModel.list);
+		EventDispatcher.Instance().DispatchEvent(ModuleEvent.MAIL_COUNT_CHANGED, MailModel.list.Count);
+	}
+
+	private static void MailReciever(object sender, MessageEventArgs e)
+	{
+		Console.print("mail data back!");
+		using (MemoryStream data = e.data)
+		{
+			CMD_RES_104.CMD_RES_104 cMD_RES_ = Serializer.Deserialize<CMD_RES_104.CMD_RES_104>(data);
+			MailModel.list = cMD_RES_.mailList;
+			Console.print("mail cnt:" + MailModel.list.Count);
+			// Stores each received mail locally so the cache can be used after a disconnect.
+			for (int i = 0; i < MailModel.list.Count; i++)
+			{
+				SqliteManager.Instance.UpdateMailData(MailModel.list[i]);
+			}
+			EventDispatcher.Instance().DispatchEvent(ModuleEvent.MAIL_LIST, MailModel.list);
+			EventDispatcher.Instance().DispatchEvent(ModuleEvent.MAIL_COUNT_CHANGED, MailModel.list.Count);
+		}
+	}
+
+	public static void OperateMail(int _operate, RoleMailInfo info)
+	{
+		CMD_REQ_106.CMD_REQ_106 cMD_REQ_ = new CMD_REQ_106.CMD_REQ_106();
+		cMD_REQ_.isAll = false;
+		cMD_REQ_.mailId = info.id;
+		cMD_REQ_.operate = _operate;
+		// The request type is the tens part of the mail type, e.g. a mail type of 23 sends 2.
+		cMD_REQ_.type = info.type / 10;
+		ClientSocket.inst.Send(CommandID.MAIL_OPERATE, cMD_REQ_);
+	}
+
+	public static void OperateAllMail(int _operate, int type)
+	{
+		CMD_REQ_106.CMD_REQ_106 cMD_REQ_ = new CMD_REQ_106.CMD_REQ_106();
+		cMD_REQ_.isAll = true;
+		cMD_REQ_.operate = _operate;
+		cMD_REQ_.type = type;
+		ClientSocket.inst.Send(CommandID.MAIL_OPERATE, cMD_REQ_);
+	}
+
+	private static void OperateReciever(object sender, MessageEventArgs e)
+	{
+		Console.print("operate mail back!");
+		using (MemoryStream data = e.data)
+		{
+			CMD_RES_106.CMD_RES_106 cMD_RES_ = Serializer.Deserialize<CMD_RES_106.CMD_RES_106>(data);
+			if (cMD_RES_.type == 1)
+			{
+				FriendManager.requestFriendList();
+			}
+			// Mails named in the result are dropped both locally and from the database.
+			for (int i = 0; i < cMD_RES_.mailReulst.Count; i++)
+			{
+				MailModel.RemoveMailByID(cMD_RES_.mailReulst[i].id);
+			}
+			EventDispatcher.Instance().DispatchEvent(ModuleEvent.MAIL_OPERATE, cMD_RES_);
+			// Uses list, which is null if no mail list has arrived from the server or the cache
+			// yet.
+			EventDispatcher.Instance().DispatchEvent(ModuleEvent.MAIL_COUNT_CHANGED, MailModel.list.Count);
+		}
+	}
+
+	private static void RemoveMailByID(long id)
+	{
+		SqliteManager.Instance.DeleteMailByID(id);
+		// Removing shifts later items down, so i steps back to check the new occupant of the same
+		// slot.
+		for (int i = 0; i < MailModel.list.Count; i++)
+		{
+			RoleMailInfo roleMailInfo = MailModel.list[i];
+			if (roleMailInfo.id == id)
+			{
+				MailModel.list.Remove(roleMailInfo);
+				i--;
+			}
+		}
+	}
+}
