@@ -1,4 +1,3 @@
-using protocol.game;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>

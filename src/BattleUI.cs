@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Assets.Scripts.com.tortaren.app.common;
 using Assets.Scripts.com.tortaren.app.guide;
 
 /// <summary>

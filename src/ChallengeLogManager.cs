@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Mono.Data.Sqlite;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public class ChallengeLog

@@ -63,7 +63,7 @@ public class EventDispatcher
 		}
 	}
 
-	public void DispatchEvent(string eventName,object eventValue)
+	public void DispatchEvent(string eventName,object eventValue = null)
 	{
 		lock (this) {
 			if (!callbacks.ContainsKey(eventName))

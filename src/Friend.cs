@@ -1,5 +1,4 @@
 using UnityEngine;
-using Mono.Data.Sqlite;
 
 /// <summary>
 /// Friend record. roleID is long here, while FriendMedalRank.roleID is int.

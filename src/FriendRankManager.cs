@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Assets.Scripts.cmd;
-using gs.proto;
-using gameLogic;
 using common.Common_Base;
 using ProtoBuf;
 using System.Linq;

@@ -7,7 +7,7 @@ using PathologicalGames;
 
 using Assets.Scripts.com.tortaren.app.guide;
 
-public class GameController : MonoBehaviour
+public partial class GameController : MonoBehaviour
 {
 	class CMapInfo
 	{

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using xk_System;
-using xk_System.Xml;
 using LuaInterface;
 
 public class GameStart : MonoBehaviour
@@ -179,7 +177,7 @@ public class GameStart : MonoBehaviour
 			GameStart.loadScene = GameStart.lual.GetFunction("loadScene");
 			gamestart = true;
 			
-			var go = ResourceManager.inst.InstantiatePrefab("gui/pool");
+			var go = ResourceManager.inst.InstantiatePrefab("gui/pool", null);
 
 			GameObject.DontDestroyOnLoad(go);
 		}

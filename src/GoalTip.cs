@@ -1,5 +1,4 @@
 using UnityEngine;
-using proto.common;
 
 /// <summary>
 /// Goal tip popup that freezes the game while shown, closes itself 2.5 seconds after enabling or on

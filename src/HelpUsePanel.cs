@@ -1,5 +1,4 @@
 using UnityEngine;
-using PurpleLocal;
 using LitJson;
 /// <summary>
 /// Start-of-level item offer, half price while today's sale flag for BUY_START_ITEM is unset.

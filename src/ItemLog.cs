@@ -1,9 +1,7 @@
 using UnityEngine;
-using proto.common;
 using System.Collections.Generic;
-using PurpleLocal;
 
-public class ItemLog
+public partial class ItemLog
 {
     public ulong autoID;          // 自增ID
     public ulong id;              // 数据表中的ID，物品logid

@@ -435,16 +435,12 @@ public static void AddLayerCount(int x,int y,int addcount) {
     GameController.instObj.AddLayerCount(x, y, addcount);
 }
 
-/// <summary>
-/// This returns nothing to Lua even though it is named as a getter. Any count the controller
-/// computes is discarded here.
-/// </summary>
 [LuaGlobal]
-public static void GetLayerCount(int id)
+public static int GetLayerCount(int id)
 {
-    if (GameController.instObj == null) { return; }
+    if (GameController.instObj == null) { return 0; }
 
-    GameController.instObj.GetLayerCount(id);
+    return GameController.instObj.GetLayerCount(id);
 }
 
 [LuaGlobal]

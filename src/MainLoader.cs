@@ -1,7 +1,4 @@
 using UnityEngine;
-using Pathfinding.Serialization.JsonFx;
-using CMD_RES_000;
-using EventDispatcherLib;
 
 public class MainLoader : MonoBehaviour {
 	

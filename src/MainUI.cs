@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Assets.Scripts.com.tortaren.app.guide;
-using CMD_RES_000;
 
 public class MainUI : MonoBehaviour {
     public static MainUI instObj;

@@ -1,12 +1,6 @@
 using UnityEngine;
 
-using Sfs2X;
-using Sfs2X.Core;
-using Sfs2X.Entities.Data;
-using Sfs2X.Requests;
 
-using Assets.Scripts.db;
-using Assets.Scripts.pbdata;
 using Assets.Scripts.cmd;
 
 

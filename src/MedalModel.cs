@@ -1,11 +1,9 @@
 using UnityEngine;
 
-using Sfs2X.Entities.Data;
 
 using System.Collections.Generic;
 
 using Assets.Scripts.cmd;
-using Assets.Scripts.db;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>

@@ -62,7 +62,7 @@ public class MusicManager : MonoBehaviour
     /// 播放音效
     /// </summary>
     /// <param name="name">音效名</param>
-    public  void PlaySound(string name,bool canPlay) {
+    public  void PlaySound(string name,bool canPlay = true) {
         
         if (mLoadingList.Contains(name) ) {
 			return;

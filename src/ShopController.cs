@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using LitJson;
-using SpriteProduction;
 using UnityEngine;
 
 public class ShopController : MonoBehaviour

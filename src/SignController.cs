@@ -218,7 +218,7 @@ public class Sign : MonoBehaviour
             }
             else 
             {
-                ItemManager.addItem((ItemType)rewardData.type, rewardData.num, (int)ItemChangeType.WinNewLevel, data.index);
+                ItemManager.addItem(rewardData.type, rewardData.num, (int)ItemChangeType.WinNewLevel, data.index);
             }
         }
 

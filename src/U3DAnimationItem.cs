@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using xk_System;
-using xk_System.Xml;
 using LuaInterface;
 
 public class U3DAnimationItem

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 
-public class UserInfoLog
+public partial class UserInfoLog
 {
 	public ulong id;
 	public int type;

@@ -2,7 +2,7 @@ using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 using LitJson;
 
-public class UserModel : MonoBehaviour {
+public partial class UserModel : MonoBehaviour {
 
 	public static ObscuredInt MAX_STAGE_NUM;
 	
