@@ -206,7 +206,7 @@ public class BattleGoalController : MonoBehaviour
         int star = battle == null ? 0 : (int)battle.star;
 
         //检查有无开启过
-        Assets.Scripts.com.tortaren.app.guide.MapGuideData tmp = Assets.Scripts.com.tortaren.app.guide.MapGuideConfig.getData(GameController.SceneID);
+        MapGuideData tmp = Assets.Scripts.com.tortaren.app.guide.MapGuideConfig.getData(GameController.SceneID);
         // With no star on this level yet and a guide configured, the game starts at once and the
         // help-prop offer is skipped. Scene 9999 takes this path only on its first battle.
         if (tmp != null && star == 0)

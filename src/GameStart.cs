@@ -173,6 +173,7 @@ public class GameStart : MonoBehaviour
 			// defined it.
 			SqliteManager.Instance.OpenDB();
 			XmlManager.Init();
+			LuaState.Loader = ResourceManager.inst.LoadLuaFile;
 			GameStart.lual.DoFile("config/main.lua");
 			GameStart.loadScene = GameStart.lual.GetFunction("loadScene");
 			gamestart = true;

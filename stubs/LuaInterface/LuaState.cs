@@ -20,12 +20,24 @@ namespace LuaInterface
 
 		readonly NLua.Lua lua = new NLua.Lua();
 		readonly List<KeraLua.LuaFunction> keep = new List<KeraLua.LuaFunction>();
+		readonly int errorRef;
 
 		public LuaState()
 		{
 			lua.State.Encoding = Encoding.UTF8;
+			// A C# function never raises a Lua error itself (a longjmp across .NET frames breaks the
+			// runtime): it returns the error marker and the message, and its Lua wrapper raises it.
+			lua.DoString(@"local err = {}
+				local function check(first, ...)
+					if first == err then error((...), 2) end
+					return first, ...
+				end
+				__cs_error = err
+				function __cs_wrap(f) return function(...) return check(f(...)) end end", "init");
+			lua.State.GetGlobal("__cs_error");
+			errorRef = lua.State.Ref(LuaRegistry.Index);
 			// require "a.b" finds script "a/b.lua" through the loader, before Lua's own searchers.
-			Bind("__loadscript", new[] { typeof(string) }, a => Read((string)a[0]), true, null);
+			Bind("__loadscript", new[] { typeof(string) }, null, true, (ref object[] a) => Read((string)a[0]));
 			lua.DoString(@"table.insert(package.searchers, 2, function(name)
 				local path = (name:gsub('%.', '/')) .. '.lua'
 				local src = __loadscript(path)
@@ -67,23 +79,17 @@ namespace LuaInterface
 		/// of param come back to Lua.</summary>
 		public void BindCall(MethodInfo method, LuaBindFunction fn)
 		{
-			Bind(method.Name, method, a => fn(ref a));
+			Bind(method.Name, method, fn);
 		}
 
-		internal void Bind(string name, MethodInfo m, Func<object[], object> call)
+		internal void Bind(string name, MethodInfo m, LuaBindFunction call)
 		{
 			ParameterInfo[] ps = m.GetParameters();
-			var types = new Type[ps.Length];
-			var outs = new List<int>();
-			for (int i = 0; i < ps.Length; i++)
-			{
-				types[i] = ps[i].ParameterType.IsByRef ? ps[i].ParameterType.GetElementType() : ps[i].ParameterType;
-				if (ps[i].IsOut) outs.Add(i);
-			}
-			Bind(name, types, call, m.ReturnType != typeof(void), outs, ps);
+			Type[] types = Array.ConvertAll(ps, p => p.ParameterType.IsByRef ? p.ParameterType.GetElementType() : p.ParameterType);
+			Bind(name, types, ps, m.ReturnType != typeof(void), call);
 		}
 
-		void Bind(string name, Type[] types, Func<object[], object> call, bool hasResult, List<int> outs, ParameterInfo[] ps = null)
+		void Bind(string name, Type[] types, ParameterInfo[] ps, bool hasResult, LuaBindFunction call)
 		{
 			KeraLua.LuaFunction f = L =>
 			{
@@ -95,15 +101,14 @@ namespace LuaInterface
 					var args = new object[types.Length];
 					for (int i = 0; i < types.Length; i++)
 					{
-						if (outs != null && outs.Contains(i)) continue;
-						if (i >= top && ps != null && ps[i].HasDefaultValue) args[i] = ps[i].DefaultValue;
-						else args[i] = Arg(s, i + 1, types[i]);
+						if (ps != null && ps[i].IsOut) continue;
+						args[i] = i >= top && ps != null && ps[i].HasDefaultValue ? ps[i].DefaultValue : Arg(s, i + 1, types[i]);
 					}
-					object r = call(args);
+					object r = call(ref args);
 					int n = 0;
 					if (hasResult) { Push(s, r); n++; }
-					if (outs != null)
-						foreach (int i in outs) { Push(s, args[i]); n++; }
+					for (int i = 0; ps != null && i < ps.Length; i++)
+						if (ps[i].IsOut) { Push(s, args[i]); n++; }
 					return n;
 				}
 				catch (Exception e)
@@ -111,25 +116,27 @@ namespace LuaInterface
 					while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
 					error = name + ": " + e.Message;
 				}
+				s.RawGetInteger(LuaRegistry.Index, errorRef);
 				s.PushString(error);
-				return s.Error();
+				return 2;
 			};
 			keep.Add(f);
+			lua.State.GetGlobal("__cs_wrap");
 			lua.State.PushCFunction(f);
+			lua.State.Call(1, 1);
 			lua.State.SetGlobal(name);
 		}
 
 		object Arg(KeraLua.Lua s, int i, Type t)
 		{
 			if (t == typeof(bool)) return s.ToBoolean(i);
-			if (s.IsNil(i)) return t.IsValueType ? Activator.CreateInstance(t) : null;
+			if (s.IsNoneOrNil(i)) return t.IsValueType ? Activator.CreateInstance(t) : null;
 			if (t == typeof(string)) return s.ToString(i, false);
-			if (t == typeof(LuaFunction) || t == typeof(NLua.LuaFunction))
+			if (t == typeof(LuaFunction))
 			{
 				if (!s.IsFunction(i)) throw new ArgumentException("argument " + i + " is not a function");
 				s.PushCopy(i);
-				var nf = new NLua.LuaFunction(s.Ref(LuaRegistry.Index), lua);
-				return t == typeof(LuaFunction) ? new LuaFunction(nf) : nf;
+				return new LuaFunction(new NLua.LuaFunction(s.Ref(LuaRegistry.Index), lua));
 			}
 			if (t.IsPrimitive)
 			{
@@ -167,9 +174,6 @@ namespace LuaInterface
 		/// <summary>Calls the Lua function; its results come back with numbers as double, as uLua gave them.</summary>
 		public object[] Call(params object[] args)
 		{
-			if (args != null)
-				for (int i = 0; i < args.Length; i++)
-					if (args[i] is LuaFunction f) args[i] = f.fn;
 			return Numbers(fn.Call(args ?? new object[0]));
 		}
 
@@ -202,7 +206,7 @@ namespace LuaInterface
 			{
 				var a = (LuaGlobalAttribute)Attribute.GetCustomAttribute(m, typeof(LuaGlobalAttribute));
 				if (a != null)
-					lua.Bind(a.Name ?? m.Name, m, args => m.Invoke(null, args));
+					lua.Bind(a.Name ?? m.Name, m, (ref object[] args) => m.Invoke(null, args));
 			}
 		}
 	}

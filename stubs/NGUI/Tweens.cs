@@ -274,8 +274,8 @@ public class UISpriteAnimation : MonoBehaviour
 	}
 }
 
-// Plays the Animator's clip clipName (on this object or the one given) in playDirection; Play(false)
-// plays it the other way.
+// Plays the Animator's state clipName (the one given, or the first under this object) in playDirection
+// (Reverse: from its end, backwards); Play(false) plays it the other way.
 public class UIPlayAnimation : MonoBehaviour
 {
 	public Animator animator;
@@ -288,6 +288,7 @@ public class UIPlayAnimation : MonoBehaviour
 		if (a == null) return;
 		int dir = forward ? (int)playDirection : -(int)playDirection;
 		a.enabled = true;
+		a.speed = dir < 0 ? -Mathf.Abs(a.speed) : Mathf.Abs(a.speed);
 		a.Play(clipName, 0, dir < 0 ? 1f : 0f);
 	}
 }

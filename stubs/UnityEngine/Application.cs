@@ -20,7 +20,6 @@ namespace UnityEngine
         /// <summary>Every address OpenURL was given, in order.</summary>
         public static readonly List<string> openedURLs = new List<string>();
         public static string loadedLevelName { get; private set; } = "";
-        public static int loadedLevel { get; private set; }
 
         /// <summary>The project's Assets folder: UNITY_ASSETS, else the nearest folder holding Assets/ above the working or program directory.</summary>
         public static string dataPath
@@ -68,12 +67,13 @@ namespace UnityEngine
             scenes.Sort(StringComparer.Ordinal);
             int index = scenes.IndexOf(name);
             if (index < 0) { Debug.LogError("Level '" + name + "' couldn't be loaded: no " + Path.Combine(dir, name + Views.Extension)); return; }
+            List<GameObject> roots = Views.Load(Path.Combine(dir, name + Views.Extension));
             if (!additive)
             {
                 foreach (GameObject g in Host.Roots) if (!Host.IsKept(g)) Object.DestroyImmediate(g);
-                loadedLevelName = name; loadedLevel = index;
+                loadedLevelName = name;
             }
-            foreach (GameObject g in Views.Load(Path.Combine(dir, name + Views.Extension))) Views.IntoScene(g);
+            foreach (GameObject g in roots) Views.IntoScene(g);
             Host.SendToAll("OnLevelWasLoaded", index);
         }
     }

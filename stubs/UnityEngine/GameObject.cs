@@ -44,8 +44,9 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive)
         {
-            if (includeInactive || live) { T t = GetComponent<T>(); if (t != null) return t; }
-            foreach (Transform ch in transform.children) { T t = ch.gameObject.GetComponentInChildren<T>(includeInactive); if (t != null) return t; }
+            if (!includeInactive && !activeSelf0) return default(T);
+            T t = GetComponent<T>(); if (t != null) return t;
+            foreach (Transform ch in transform.children) { t = ch.gameObject.GetComponentInChildren<T>(includeInactive); if (t != null) return t; }
             return default(T);
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }

@@ -20,8 +20,7 @@ namespace UnityEngine
         /// <summary>Set by Application.Quit; the host program ends its run when it sees it.</summary>
         public static bool quitRequested;
         internal static int frameCount;
-        internal static float time, unscaledTime;
-        internal static bool inFrame;
+        internal static double time, unscaledTime; // double, so long runs keep their precision
 
         internal class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
 
@@ -38,7 +37,7 @@ namespace UnityEngine
         {
             foreach (GameObject g in Roots) { try { DestroyNow(g); } catch (Exception e) { Report(e); } }
             roots.Clear(); behaviours.Clear(); ticking.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); endOfFrame.Clear();
-            Exceptions.Clear(); quitRequested = false; frameCount = 0; time = unscaledTime = 0f; Time.timeScale = 1f;
+            Exceptions.Clear(); quitRequested = false; frameCount = 0; time = unscaledTime = 0; Time.timeScale = 1f;
             Input.Reset(); Random.InitState(0);
         }
 
@@ -49,7 +48,6 @@ namespace UnityEngine
 
         static void Frame()
         {
-            inFrame = true;
             frameCount++;
             unscaledTime += FrameTime;
             time += FrameTime * Time.timeScale;
@@ -66,12 +64,11 @@ namespace UnityEngine
             RunCoroutines(c => c.wait is WaitForFixedUpdate);
             Phase("Update", n);
             RunInvokes();
-            RunCoroutines(c => c.frame < frameCount && (c.wait is WaitForSeconds ? time >= c.resumeAt : c.wait is Coroutine w ? w.done
+            RunCoroutines(c => c.frame < frameCount && (c.wait is WaitForSeconds ? (float)time >= c.resumeAt : c.wait is Coroutine w ? w.done
                 : c.wait is CustomYieldInstruction y ? !y.keepWaiting : !(c.wait is WaitForEndOfFrame || c.wait is WaitForFixedUpdate)));
             foreach (Component c in ticking.ToArray()) if (!c.destroyed && c.go.live) c.Tick(Time.deltaTime);
             Phase("LateUpdate", n);
             RunCoroutines(c => c.wait is WaitForEndOfFrame);
-            inFrame = false;
             EndOfFrame();
         }
 
@@ -83,8 +80,8 @@ namespace UnityEngine
 
         static void EndOfFrame()
         {
-            var due = pendingDestroy.FindAll(p => p.Value <= time);
-            pendingDestroy.RemoveAll(p => p.Value <= time);
+            var due = pendingDestroy.FindAll(p => p.Value <= (float)time);
+            pendingDestroy.RemoveAll(p => p.Value <= (float)time);
             foreach (var p in due) DestroyNow(p.Key);
             behaviours.RemoveAll(b => b.destroyed); ticking.RemoveAll(c => c.destroyed);
             coroutines.RemoveAll(c => c.done); roots.RemoveAll(g => g.destroyed);
@@ -181,7 +178,7 @@ namespace UnityEngine
         internal static void Destroy(Object o, float t)
         {
             if (ReferenceEquals(o, null) || o.destroyed) return;
-            pendingDestroy.Add(new KeyValuePair<Object, float>(o, time + t));
+            pendingDestroy.Add(new KeyValuePair<Object, float>(o, (float)time + t));
         }
         internal static void DestroyNow(Object o)
         {
@@ -242,7 +239,7 @@ namespace UnityEngine
                 object y = e.Current;
                 if (y is IEnumerator inner && !(y is CustomYieldInstruction)) { c.stack.Push(inner); continue; }
                 c.wait = y; c.frame = frameCount;
-                if (y is WaitForSeconds w) c.resumeAt = time + w.seconds;
+                if (y is WaitForSeconds w) c.resumeAt = (float)time + w.seconds;
                 return;
             }
             c.done = true;
@@ -257,7 +254,7 @@ namespace UnityEngine
         {
             foreach (Invocation i in invokes.ToArray())
             {
-                if (i.at > time || i.owner.destroyed || !i.owner.go.live || !invokes.Contains(i)) continue;
+                if (i.at > (float)time || i.owner.destroyed || !i.owner.go.live || !invokes.Contains(i)) continue;
                 if (i.repeat > 0f) i.at += i.repeat; else invokes.Remove(i);
                 if (!Call(i.owner, i.method, null, false)) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
             }
@@ -325,12 +322,12 @@ namespace UnityEngine
             GameObject g = Need(path);
             Send(g, "OnPress", true); Step(frames); Send(g, "OnPress", false);
         }
-        /// <summary>A drag through the mouse from one object's screen position to another's, over several frames;
+        /// <summary>A drag through the mouse (as the camera under the first object's root maps it, else Camera.main) from one object's screen position to another's, over several frames;
         /// the first object's scripts also get OnPress and OnDrag(Vector2 delta).</summary>
         public static void Drag(string from, string to, int frames = 4)
         {
             GameObject a = Need(from), b = Need(to);
-            Camera cam = Camera.main ?? new Camera();
+            Camera cam = a.transform.root.gameObject.GetComponentInChildren<Camera>() ?? Camera.main ?? new Camera(); // the camera under the same root (NGUI: UI Root/Camera)
             Vector2 p0 = cam.WorldToScreenPoint(a.transform.position), p1 = cam.WorldToScreenPoint(b.transform.position), last = p0;
             Input.mouse = p0; Input.buttons[0] = true; Send(a, "OnPress", true); Step(1);
             for (int i = 1; i <= frames; i++)

@@ -4,11 +4,11 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float time { get { return Host.time; } }
+        public static float time { get { return (float)Host.time; } }
         public static float deltaTime { get { return Host.FrameTime * timeScale; } }
         public static float unscaledDeltaTime { get { return Host.FrameTime; } }
-        public static float unscaledTime { get { return Host.unscaledTime; } }
-        public static float realtimeSinceStartup { get { return Host.unscaledTime; } }
+        public static float unscaledTime { get { return (float)Host.unscaledTime; } }
+        public static float realtimeSinceStartup { get { return (float)Host.unscaledTime; } }
         public static float fixedDeltaTime { get { return deltaTime; } set { } }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get { return Host.frameCount; } }

@@ -16,6 +16,7 @@ namespace UnityEngine
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
+            if (ReferenceEquals(p, mParent)) return;
             if (p == this || (p != null && p.IsChildOf(this))) { Debug.LogError("Cannot make a transform its own child"); return; }
             Vector3 wp = position, ws = lossyScale; Quaternion wr = rotation;
             GameObject g = gameObject;
