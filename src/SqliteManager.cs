@@ -374,7 +374,7 @@ public class SqliteManager : MonoBehaviour
             {
                 string[] columnNames = query.columnNames;
                 StarLog award = new StarLog();
-                award.id = (ulong)query.GetInteger(columnNames[0]);
+                award.id = (ulong)query.GetInteger64(columnNames[0]);
                 award.sceneID = query.GetInteger(columnNames[1]);
                 award.level = query.GetInteger(columnNames[2]);
                 award.time = query.GetInteger(columnNames[3]);
@@ -589,7 +589,7 @@ public class SqliteManager : MonoBehaviour
                 string[] columnNames = query.columnNames;
                 ChallengeLog challengeLog = new ChallengeLog();
                 challengeLog.id = (ulong)query.GetInteger64(columnNames[0]);
-                challengeLog.battle_id = (ulong)query.GetInteger(columnNames[1]);
+                challengeLog.battle_id = (ulong)query.GetInteger64(columnNames[1]);
                 challengeLog.boss_id = query.GetInteger(columnNames[2]);
                 challengeLog.score = query.GetInteger(columnNames[3]);
                 challengeLog.time = query.GetInteger(columnNames[4]);
