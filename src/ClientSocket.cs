@@ -250,10 +250,10 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 					MessageEventArgs messageEventArgs = new MessageEventArgs();
 					messageEventArgs.cmd = BitConverter.ToInt32(array, 0);
 					messageEventArgs.data = keyValuePair.Value;
-					bool flag5 = this.mCallbacks.ContainsKey(messageEventArgs.cmd);
+					bool flag5 = this.mCallbacks.ContainsKey(messageEventArgs.cmd) && this.mCallbacks[messageEventArgs.cmd] != null;
 					if (flag5)
 					{
-						// Commands with no registered handler are dropped.
+						// Commands with no registered handler (or whose handlers were all removed) are dropped.
 						this.mCallbacks[messageEventArgs.cmd](this, messageEventArgs);
 					}
 					break;
@@ -334,6 +334,8 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 					this.mConnectCooldown = 5f;
 					// Close waits up to 1 s for the old reader thread before a new one starts.
 					this.Close(false);
+					// Bytes left from a connection dropped mid-frame must not run into the new connection's frames.
+					this.mReadStream.SetLength(0L);
 					this.thread = new Thread(new ThreadStart(this.SocketThread));
 					this.thread.IsBackground = true;
 					this.thread.Start();

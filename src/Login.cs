@@ -199,8 +199,8 @@ public class Login : MonoBehaviour
                 }
                 else
                 {
-                    // Only opens the connection here; the verification request is not sent in this
-                    // branch.
+                    // Opens the connection; ClientSocket sends logincmd (set above) as soon as it
+                    // connects.
                     ClientSocket.inst.Connect();
                 }
             }

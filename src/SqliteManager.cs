@@ -95,21 +95,21 @@ public class SqliteManager : MonoBehaviour
         try
         {
             // Queries run in the order they were queued, inside one transaction. A query that
-            // throws is skipped and the others still commit. Every stepped query is released.
+            // throws is skipped and the others still commit. Queries are released after the commit.
             foreach (SQLiteQuery item in mCacheQuerys)
             {
                 try
                 {
                     item.Step();
-                    item.Release();
                 }
                 catch (Exception)
                 {
                 }
             }
             // The queue is cleared only after a commit that succeeds. If the commit throws, the
-            // transaction is rolled back and the list keeps its entries.
+            // transaction is rolled back and the list keeps its entries for the next flush.
             sqliteDB.CommitTransaction();
+            mCacheQuerys.ForEach(item => item.Release());
             mCacheQuerys.Clear();
         }
         catch (Exception)

@@ -44,6 +44,9 @@ namespace LuaInterface
 				if src then return assert(load(src, '@' .. path)), name end
 				return ""\n\tno game script '"" .. path .. ""'""
 			end)", "init");
+			// os.getenv reads the settings as .NET holds them, so one set in-process (a test's server port) reaches the scripts.
+			Bind("os_getenv", new[] { typeof(string) }, null, true, (ref object[] a) => Environment.GetEnvironmentVariable((string)a[0]));
+			lua.DoString("os.getenv, os_getenv = os_getenv, nil", "init");
 		}
 
 		static byte[] Read(string name)

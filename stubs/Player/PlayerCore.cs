@@ -62,13 +62,14 @@ namespace Player
 		}
 
 		/// <summary>Runs frames until the active objects and the scene stay unchanged for 15 frames and a quarter of a
-		/// second of real time (the server's replies come in meanwhile), at most max frames.</summary>
+		/// second of real time, a whole second while connected to the server (its replies come in meanwhile; the
+		/// first of a kind can take that long, while each side builds its serializer), at most max frames.</summary>
 		public int Settle(int max = 600)
 		{
 			string last = null;
 			int n = 0, same = 0;
 			var quiet = System.Diagnostics.Stopwatch.StartNew();
-			while (n < max && (same < 15 || quiet.ElapsedMilliseconds < 250) && !Host.quitRequested)
+			while (n < max && (same < 15 || quiet.ElapsedMilliseconds < (ClientSocket.inst != null && ClientSocket.inst.Connected ? 1000 : 250)) && !Host.quitRequested)
 			{
 				Frames(1);
 				n++;

@@ -1,11 +1,8 @@
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Xml.Linq;
-using Microsoft.Data.Sqlite;
-using Player;
-using UnityEngine;
 using Xunit;
+using Player;
 
 // Tests that drive the engine (all static) run alone, apart from every other test.
 [CollectionDefinition("Player", DisableParallelization = true)]
@@ -15,38 +12,18 @@ public class PlayerCollection { }
 [Collection("Player")]
 public class StartTests
 {
-	static string Assets([CallerFilePath] string file = "") { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../../Assets")); }
-
 	[Fact]
 	public void StartShowsLoginAndNamesTheNewPlayer()
 	{
-		string home = Directory.GetCurrentDirectory(), run = Directory.CreateTempSubdirectory("start-").FullName;
-		var player = new PlayerCore();
-		Application.dataPath = Assets();
-		Directory.SetCurrentDirectory(run);
-		try
+		using (var run = new PlayerRun())
 		{
-			player.Start();
-			Assert.Contains("startButton", player.Run("screen"));
+			run.Start();
+			Assert.Contains("startButton", run.Player.Run("screen"));
 			Assert.NotNull(PlayerCore.Find("UI Root/Camera/login(Clone)/startButton"));
-			player.Run("wait 3s"); // the save writes its queued updates every 60 frames
-			string nick;
-			using (var db = new SqliteConnection("Data Source=" + Path.Combine(run, "RunAssets", "game1.db")))
-			{
-				db.Open();
-				SqliteCommand q = db.CreateCommand();
-				q.CommandText = "select nick from user_info";
-				nick = (string)q.ExecuteScalar();
-			}
-			XElement names = XElement.Load(Path.Combine(Assets(), "Resources", "data", "rolename.xml"));
+			run.Player.Run("wait 3s"); // the save writes its queued updates every 60 frames
+			string nick = (string)run.Db("select nick from user_info");
+			XElement names = XElement.Load(Path.Combine(PlayerRun.Assets(), "Resources", "data", "rolename.xml"));
 			Assert.Contains(nick, from p in names.Elements("prefix") from n in names.Elements("name") select p.Value + n.Value);
-		}
-		finally
-		{
-			player.Stop();
-			Directory.SetCurrentDirectory(home);
-			SqliteConnection.ClearAllPools();
-			Directory.Delete(run, true);
 		}
 	}
 }
