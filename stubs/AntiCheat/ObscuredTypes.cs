@@ -39,8 +39,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
 		public static implicit operator ObscuredLong(long value) { return new ObscuredLong(value); }
 		public static implicit operator long(ObscuredLong value) { return value.Value; }
-		public static ObscuredLong operator ++(ObscuredLong a) { return a.Value + 1; }
-		public static ObscuredLong operator --(ObscuredLong a) { return a.Value - 1; }
 
 		public override bool Equals(object obj) { return obj is ObscuredLong o ? o.Value == Value : obj is long l && l == Value; }
 		public override int GetHashCode() { return Value.GetHashCode(); }

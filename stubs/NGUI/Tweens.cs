@@ -11,7 +11,7 @@ public static class RealTime
 
 namespace AnimationOrTween
 {
-	public enum Direction { Reverse = -1, Toggle = 0, Forward = 1 }
+	public enum Direction { Reverse = -1, Forward = 1 }
 }
 
 // Runs from `from` to `to` over `duration` (after `delay`) while enabled, forward or in reverse;
@@ -30,7 +30,6 @@ public abstract class UITweener : MonoBehaviour
 	[NonSerialized] bool mStarted;
 	[NonSerialized] float mStartTime, mFactor, mDirection = 1f;
 
-	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
 
 	void Update()
 	{

@@ -41,8 +41,6 @@ namespace UnityEngine
             Console.WriteLine("Android: " + call);
         }
 
-        /// <summary>For tests only: the store reports the payment for this item as made (OnPaySuccess). Nothing in the game or host calls it.</summary>
-        public static void ReportPaymentForTest(string itemId) { ToPayManager("OnPaySuccess", itemId); }
 
         static void ToPayManager(string message, string itemId)
         {

@@ -18,7 +18,7 @@ namespace UnityEngine
         public Texture(string name) { this.name = name; }
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGBA32 = 4 }
+    public enum TextureFormat { Alpha8 = 1 }
 
     public class Texture2D : Texture
     {

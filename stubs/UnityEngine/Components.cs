@@ -9,7 +9,6 @@ namespace UnityEngine
         internal int hash;
         public float normalizedTime { get; internal set; }
         public int fullPathHash { get { return hash; } }
-        public int shortNameHash { get { return hash; } }
         public float length { get; internal set; }
         public bool IsName(string name) { return hash != 0 && (hash == Animator.StringToHash(name) || hash == Animator.StringToHash("Base Layer." + name)); }
     }
@@ -21,7 +20,6 @@ namespace UnityEngine
         public float stateLength = 1f;
         int state;
         float normalized;
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public static int StringToHash(string name)
         {
             uint h = 2166136261;
@@ -29,10 +27,7 @@ namespace UnityEngine
             return (int)h;
         }
         public void Play(string stateName) { Play(StringToHash(stateName), -1, float.NegativeInfinity); }
-        public void Play(string stateName, int layer) { Play(StringToHash(stateName), layer, float.NegativeInfinity); }
         public void Play(string stateName, int layer, float normalizedTime) { Play(StringToHash(stateName), layer, normalizedTime); }
-        public void Play(int stateNameHash) { Play(stateNameHash, -1, float.NegativeInfinity); }
-        public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, float.NegativeInfinity); }
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
             if (float.IsNegativeInfinity(normalizedTime)) { if (state == stateNameHash) return; normalizedTime = 0f; }
@@ -40,11 +35,6 @@ namespace UnityEngine
         }
         public void Update(float deltaTime) { normalized += deltaTime * speed / stateLength; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { hash = state, normalizedTime = normalized, length = stateLength }; }
-        public void SetTrigger(string name) { parameters[name] = true; }
-        public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
         internal override bool Ticks { get { return true; } }
         internal override void Tick(float dt) { if (enabled) Update(dt); }
     }
@@ -56,14 +46,7 @@ namespace UnityEngine
         public bool playOnAwake = true;
         bool playing, begun;
         public float time { get; set; }
-        public bool isPlaying { get { return playing || (!begun && playOnAwake && go != null && go.live); } }
-        public bool isStopped { get { return !isPlaying; } }
         public void Play() { begun = playing = true; time = 0f; }
-        public void Play(bool withChildren) { Play(); if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) if (p != this) p.Play(); }
-        public void Stop() { begun = true; playing = false; }
-        public void Stop(bool withChildren) { Stop(); if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) if (p != this) p.Stop(); }
-        public void Pause() { begun = true; playing = false; }
-        public void Clear() { time = 0f; }
         internal override bool Ticks { get { return true; } }
         internal override void Tick(float dt)
         {
@@ -74,24 +57,21 @@ namespace UnityEngine
         }
     }
 
-    // Plays nothing: keeps clip, volume and whether (and how far) it is playing; PlayOneShot clips are recorded in OneShots.
+    // Plays nothing: keeps clip and whether (and how far) it is playing; PlayOneShot clips are recorded in OneShots.
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f;
-        public bool mute, loop, playOnAwake = true;
+        public bool loop, playOnAwake = true;
         [NonSerialized] public readonly List<AudioClip> OneShots = new List<AudioClip>();
         bool playing, paused, begun;
         // Clips carry no sound, so every clip lasts this long.
         public const float ClipLength = 1f;
         public float time { get; set; }
-        public bool isPlaying { get { return playing && !paused; } }
         public void Play() { begun = playing = true; paused = false; time = 0f; }
         public void Stop() { begun = true; playing = paused = false; time = 0f; }
         public void Pause() { paused = true; }
         public void UnPause() { paused = false; }
         public void PlayOneShot(AudioClip c) { OneShots.Add(c); }
-        public void PlayOneShot(AudioClip c, float volumeScale) { OneShots.Add(c); }
         internal override bool Ticks { get { return true; } }
         internal override void Tick(float dt)
         {
@@ -104,18 +84,15 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         Material mat;
         public Material sharedMaterial { get { return mat ?? (mat = new Material(name)); } set { mat = value; } }
         public Material material { get { return sharedMaterial; } set { mat = value; } }
     }
-    public class MeshRenderer : Renderer { }
 
     public class Collider : Component { public bool enabled = true; }
     public class BoxCollider : Collider
     {
         public Vector3 size = Vector3.one;
-        public Vector3 center;
     }
 
 }

@@ -4,7 +4,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 1f;
         // Mapping (exact inverse both ways): world = camera position + ((sx - W/2), (sy - H/2)) * (2 * orthographicSize / H), z = camera z + sz.
         public Vector3 ScreenToWorldPoint(Vector3 p)

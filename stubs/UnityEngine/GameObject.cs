@@ -11,7 +11,6 @@ namespace UnityEngine
         [NonSerialized] internal bool activeSelf0 = true, live, asset, kept;
         [NonSerialized] readonly Transform mTransform;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
         internal GameObject(string name, bool asset)
         {
@@ -25,7 +24,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeSelf0; } }
         public bool activeInHierarchy { get { return live; } }
-        public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public void SetActive(bool value)
         {
@@ -40,7 +38,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) { foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c; return null; }
         public Component GetComponent(string type) { foreach (Component c in components) if (!c.destroyed && c.GetType().Name == type) return c; return null; }
         public T[] GetComponents<T>() { var r = new List<T>(); foreach (Component c in components) if (!c.destroyed && c is T t) r.Add(t); return r.ToArray(); }
-        public Component[] GetComponents(Type type) { var r = new List<Component>(); foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) r.Add(c); return r.ToArray(); }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive)
         {
@@ -76,7 +73,6 @@ namespace UnityEngine
 
         // Calls the method on every component (public or not), with or without the argument; not on inactive objects.
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -84,12 +80,6 @@ namespace UnityEngine
             bool any = false;
             foreach (Component c in components.ToArray()) if (!c.destroyed && c is MonoBehaviour) any |= Host.Call(c, methodName, value, true);
             if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            if (!live) return;
-            SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform ch in transform.children.ToArray()) ch.gameObject.BroadcastMessage(methodName, value, options);
         }
     }
 }

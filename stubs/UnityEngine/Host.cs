@@ -22,7 +22,7 @@ namespace UnityEngine
         internal static int frameCount;
         internal static double time, unscaledTime; // double, so long runs keep their precision
 
-        internal class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
+        internal class Invocation { public MonoBehaviour owner; public string method; public float at; }
 
         /// <summary>The scene's root objects, in order (assets and prefabs are not in the scene).</summary>
         public static GameObject[] Roots { get { roots.RemoveAll(g => g.destroyed); return roots.ToArray(); } }
@@ -255,7 +255,7 @@ namespace UnityEngine
             foreach (Invocation i in invokes.ToArray())
             {
                 if (i.at > (float)time || i.owner.destroyed || !i.owner.go.live || !invokes.Contains(i)) continue;
-                if (i.repeat > 0f) i.at += i.repeat; else invokes.Remove(i);
+                invokes.Remove(i);
                 if (!Call(i.owner, i.method, null, false)) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
             }
         }
@@ -287,62 +287,13 @@ namespace UnityEngine
             }
             return null;
         }
-        /// <summary>An active object by its path from a root: "Root/Child/Grand"; null when absent or inactive.</summary>
-        public static GameObject Find(string path)
-        {
-            string[] parts = path.Split(new[] { '/' }, 2);
-            foreach (GameObject r in Roots)
-            {
-                if (!r.live || r.name != parts[0]) continue;
-                Transform t = parts.Length == 1 ? r.transform : r.transform.Find(parts[1]);
-                if (t != null && t.gameObject.live) return t.gameObject;
-            }
-            return null;
-        }
 
         // ---- input and app events, as a player gives them ----
-        static GameObject Need(string path)
-        {
-            GameObject g = Find(path);
-            if (g == null) throw new ArgumentException("No active object at " + path);
-            return g;
-        }
-        static void Send(GameObject g, string message, object value) { g.SendMessage(message, value, SendMessageOptions.DontRequireReceiver); }
-        /// <summary>A tap as NGUI gives it: OnPress(true), OnPress(false), OnClick. Objects whose collider is disabled take no taps.</summary>
-        public static void Tap(string path)
-        {
-            GameObject g = Need(path);
-            Collider col = g.GetComponent<Collider>();
-            if (col != null && !col.enabled) throw new InvalidOperationException(path + " does not take taps (its collider is disabled)");
-            Send(g, "OnPress", true); Send(g, "OnPress", false); Send(g, "OnClick", null);
-        }
-        /// <summary>Press and release: OnPress(true), then OnPress(false) after the given frames.</summary>
-        public static void Press(string path, int frames = 1)
-        {
-            GameObject g = Need(path);
-            Send(g, "OnPress", true); Step(frames); Send(g, "OnPress", false);
-        }
-        /// <summary>A drag through the mouse (as the camera under the first object's root maps it, else Camera.main) from one object's screen position to another's, over several frames;
-        /// the first object's scripts also get OnPress and OnDrag(Vector2 delta).</summary>
-        public static void Drag(string from, string to, int frames = 4)
-        {
-            GameObject a = Need(from), b = Need(to);
-            Camera cam = a.transform.root.gameObject.GetComponentInChildren<Camera>() ?? Camera.main ?? new Camera(); // the camera under the same root (NGUI: UI Root/Camera)
-            Vector2 p0 = cam.WorldToScreenPoint(a.transform.position), p1 = cam.WorldToScreenPoint(b.transform.position), last = p0;
-            Input.mouse = p0; Input.buttons[0] = true; Send(a, "OnPress", true); Step(1);
-            for (int i = 1; i <= frames; i++)
-            {
-                Vector2 p = Vector2.Lerp(p0, p1, (float)i / frames);
-                Input.mouse = p; Send(a, "OnDrag", p - last); last = p; Step(1);
-            }
-            Input.buttons[0] = false; Send(a, "OnPress", false); Step(1);
-        }
         /// <summary>Holds or releases the mouse button at a screen position (takes effect at the next frame).</summary>
         public static void Mouse(Vector2 position, bool down, int button = 0) { Input.mouse = position; Input.buttons[button] = down; }
         public static void Key(KeyCode key, bool down) { if (down) Input.keys.Add(key); else Input.keys.Remove(key); }
         /// <summary>Down for one frame, then up for one frame (Escape is the phone's back key).</summary>
         public static void PressKey(KeyCode key) { Key(key, true); Step(1); Key(key, false); Step(1); }
-        public static void Touches(params Touch[] touches) { Input.touches = touches; }
         public static void Pause(bool paused) { SendToAll("OnApplicationPause", paused); }
         public static void Quit() { SendToAll("OnApplicationQuit"); quitRequested = true; }
     }

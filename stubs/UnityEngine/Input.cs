@@ -7,11 +7,9 @@ namespace UnityEngine
         public static float time { get { return (float)Host.time; } }
         public static float deltaTime { get { return Host.FrameTime * timeScale; } }
         public static float unscaledDeltaTime { get { return Host.FrameTime; } }
-        public static float unscaledTime { get { return (float)Host.unscaledTime; } }
         public static float realtimeSinceStartup { get { return (float)Host.unscaledTime; } }
         public static float fixedDeltaTime { get { return deltaTime; } set { } }
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get { return Host.frameCount; } }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -19,9 +17,7 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input
@@ -43,14 +39,10 @@ namespace UnityEngine
             for (int i = 0; i < 3; i++) { btnBefore[i] = btnNow[i]; btnNow[i] = buttons[i]; }
             mouseNow = mouse; touchesNow = touches;
         }
-        public static bool GetKey(KeyCode key) { return now.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return now.Contains(key) && !before.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return !now.Contains(key) && before.Contains(key); }
         public static bool GetMouseButton(int button) { return btnNow[button]; }
-        public static bool GetMouseButtonDown(int button) { return btnNow[button] && !btnBefore[button]; }
         public static bool GetMouseButtonUp(int button) { return !btnNow[button] && btnBefore[button]; }
         public static Vector3 mousePosition { get { return mouseNow; } }
-        public static bool anyKeyDown { get { foreach (KeyCode k in now) if (!before.Contains(k)) return true; return false; } }
         public static bool touchSupported { get { return false; } }
         public static int touchCount { get { return touchesNow.Length; } }
         public static Touch GetTouch(int index) { return touchesNow[index]; }

@@ -18,23 +18,17 @@ namespace UnityEngine
         public override bool Equals(object o) { return o is Object ob ? this == ob : o == null && destroyed; }
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
-        public int GetInstanceID() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 
         public static void Destroy(Object o) { Destroy(o, 0f); }
         public static void Destroy(Object o, float t) { Host.Destroy(o, t); }
         public static void DestroyObject(Object o) { Destroy(o, 0f); }
-        public static void DestroyObject(Object o, float t) { Destroy(o, t); }
         public static void DestroyImmediate(Object o) { Host.DestroyNow(o); }
-        public static void DestroyImmediate(Object o, bool allowDestroyingAssets) { Host.DestroyNow(o); }
         public static void DontDestroyOnLoad(Object o)
         {
             GameObject g = o as GameObject ?? (o as Component)?.gameObject;
             if (g != null) g.transform.root.gameObject.kept = true;
         }
 
-        public static Object Instantiate(Object original) { return Clone(original, null, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, Tuple.Create(position, rotation)); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, null); }
 
