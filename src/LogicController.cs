@@ -65,10 +65,10 @@ public class LogicController : MonoBehaviour {
 		UIEventListener.Get(friendButton).onClick = onFriendClick;
 		UIEventListener.Get(mailButton).onClick = onMailClick;
 		UIEventListener.Get(shopButton).onClick = onShopClick;
-		UIEventListener.Get(configButton).onClick = onSetClick;
+		UIEventListener.Get(configButton).onClick = onConfigClick;
 		UIEventListener.Get(leftButton).onClick = onLeftClick;
 		UIEventListener.Get(rightButton).onClick = onRightClick;
-		UIEventListener.Get(setButton).onClick = onAboutClick;
+		UIEventListener.Get(setButton).onClick = onSetClick;
 		UIEventListener.Get(aboutButton).onClick = onAboutClick;
 		UIEventListener.Get(unlockButton).onClick = onUnlockClick;
 		UIEventListener.Get(expectedButton).onClick = onExpectedClick;
