@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Collections;
@@ -102,18 +103,29 @@ public class Telnet : MonoBehaviour
 
 	void Start ()
     {
+        int.TryParse(Environment.GetEnvironmentVariable("TELNET_PORT"), out int port);
+        server = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        server.Blocking = false;
+        server.Bind(new IPEndPoint(IPAddress.Loopback, port));
+        server.Listen(1);
+        StartCoroutine(ClientService());
     }
 
     void OnDestroy()
     {
         inst = null;
+        closed = true;
+        server.Close();
     }
 
     public static void Log( string msg )
     {
+        if (inst != null && inst.client != null)
+            inst.client.Send(Encoding.UTF8.GetBytes(msg + "\r\n"), SocketFlags.None, out SocketError error);
     }
 
     public static void LogError( string msg)
     {
+        Log(msg);
     }
 }

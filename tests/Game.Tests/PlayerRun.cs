@@ -40,7 +40,7 @@ public sealed class PlayerRun : IDisposable
 		Player.Start();
 	}
 
-	static int FreePort()
+	public static int FreePort()
 	{
 		var l = new TcpListener(IPAddress.Loopback, 0);
 		l.Start();
