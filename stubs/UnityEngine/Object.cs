@@ -26,7 +26,7 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object o)
         {
             GameObject g = o as GameObject ?? (o as Component)?.gameObject;
-            if (g != null) g.transform.root.gameObject.kept = true;
+            if (g != null) g.kept = true; // a child is kept too: the scene switch takes it out of its root
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null); }
