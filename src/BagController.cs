@@ -113,9 +113,9 @@ public class BagController : MonoBehaviour {
 	
 	void updatePage() {		
 		items = ItemManager.GetItems();
-		// Always at least one page. For example, 0 items gives 1 page, 7 items gives 1 and 17
-		// items gives 3.
-		int pageCount = (items.Count + 1) / ITEM_NUM + 1;
+		// Always at least one page. For example, 0 items gives 1 page, 9 items gives 1 and 17
+		// items gives 2.
+		int pageCount = items.Count > 0 ? (items.Count + ITEM_NUM - 1) / ITEM_NUM : 1;
 		itemGrids.Clear ();
 		pageIcons.Clear ();
 		int childCount = pageGrid.transform.childCount;

@@ -1,0 +1,231 @@
+using System;
+using Player;
+using UnityEngine;
+using Xunit;
+
+// Jobs 17-23 from the main map, offline: the shop, the bag, energy, the daily reset, the gifts and the star chests.
+[Collection("Player")]
+public class EconomyTests : IDisposable
+{
+	const string Ui = ""; // a path may start at any object
+	readonly PlayerRun run = new PlayerRun();
+
+	public void Dispose() { run.Dispose(); }
+
+	static long Now { get { return DateTimeOffset.Now.ToUnixTimeSeconds(); } }
+
+	// A save with level 1 won (the start button then goes to the main map) and the given SQL run on it first.
+	void ToMainMap(params string[] sql)
+	{
+		run.Db("insert into battle(game_id, star, score, step) values(1, 3, 5000, 20)");
+		foreach (string s in sql) run.Db(s);
+		run.Start();
+		Tap("login(Clone)/startButton");
+		Assert.Equal("main", Application.loadedLevelName);
+	}
+
+	void Tap(string path) { Assert.Equal("", run.Player.Run("tap \"" + Ui + path + "\"")); }
+	static string Text(string path) { return PlayerCore.Find(Ui + path).GetComponent<UILabel>().text; }
+	static bool Shown(string path) { return PlayerCore.Find(Ui + path) != null; }
+
+	// Writes the save's queue (it flushes once a minute or on quit) and reads a value.
+	object Saved(string sql) { run.Player.Run("wait 61"); return run.Db(sql); }
+
+	[Fact]
+	public void ShopBuysWithDiamondsWithinItsLimitsAndTipsAShortfall()
+	{
+		ToMainMap("update user_info set rmb = 100");
+		Tap("gui/main_buttom/rmb"); // the top bar's diamonds open the diamond tab
+		Assert.True(PlayerCore.Find(Ui + "gui/Shop/tabs/diamonds").GetComponent<UIToggle>().value);
+		Tap("gui/Shop/tabs/offers");
+		Tap("gui/Shop/panel/grid/offers/grid/gui/ShopGift"); // the pack: 2000 coins, a knife, +5 steps; once a day
+		Assert.Equal("闯关礼包x1", Text("gui/Shop/buy/name"));
+		Assert.Equal("限购 1个", Text("gui/Shop/buy/limit"));
+		Tap("gui/Shop/buy/ok");
+		Assert.Equal("70", Text("gui/main_buttom/rmb/value"));
+		Tap("gui/Shop/panel/grid/offers/grid/gui/ShopGift");
+		Tap("gui/Shop/buy/ok");
+		Assert.Equal("该商品最多只能购买1次", Text("gui/PopNotice/tips 1/Sprite/txt"));
+		Tap("gui/Shop/tabs/tools");
+		Tap("gui/Shop/panel/grid/tools/grid/gui/ShopProp/item0"); // the big bottle, 40 each: two are more than 70
+		Tap("gui/Shop/buy/add");
+		Tap("gui/Shop/buy/ok");
+		Assert.Equal("钻石不足，是否购买钻石？", Text("gui/Shop/gui/tipsbig/Label"));
+		Assert.Empty(Host.Exceptions);
+		Assert.Equal(70L, Saved("select rmb from user_info"));
+		Assert.Equal(2000L, run.Db("select money from user_info"));
+		Assert.Equal("11:1 14:1", run.Db("select group_concat(item_id || ':' || count, ' ') from (select * from item order by item_id)"));
+		Assert.Equal(1L, run.Db("select count from shop_log where shop_id = 10"));
+		Assert.Equal(0L, run.Db("select count(*) from item where item_id = 33"));
+	}
+
+	[Fact]
+	public void DiamondTopUpGoesToTheStoreWhichAnswersUnpaid()
+	{
+		ToMainMap("update user_info set rmb = 5");
+		Tap("gui/main_buttom/rmb");
+		Tap("gui/Shop/panel/grid/diamonds/grid/gui/ShopRmb/gameobject/buy");
+		Assert.Equal("60钻石（首充双倍）", Text("gui/massagebuyitem/name"));
+		Assert.Equal("6 元", Text("gui/massagebuyitem/price"));
+		Tap("gui/massagebuyitem/ok");
+		Assert.False(Shown("gui/massagebuyitem"));
+		Assert.Equal("5", Text("gui/Shop/rmb/value"));
+		Assert.Empty(Host.Exceptions);
+		Assert.Equal(5L, Saved("select rmb from user_info"));
+		Assert.Equal("{}", run.Db("select rmb_pay from user_info"));
+		Assert.Equal(0L, run.Db("select count(*) from pay_log"));
+	}
+	[Fact]
+	public void EnergyComesBackAPointAnIntervalUpToTheMaximum()
+	{
+		// 10 in the save, 20 intervals (6 minutes each) to full of which one has passed while the game was off.
+		ToMainMap("update user_info set energy = 10, replay_energy_time = " + (Now + 19 * 360 - 5));
+		Assert.Equal("11/30", Text("gui/main_buttom/energy/value"));
+		long full = (long)Saved("select replay_energy_time from user_info"); // the 19 points still to come
+		Assert.InRange(full - Now, 19 * 360 - 10, 19 * 360);
+		run.Player.Stop();
+		run.Db("update user_info set replay_energy_time = " + (Now - 1)); // the time to full passes
+		run.Start();
+		Assert.Equal(30L, Saved("select energy from user_info"));
+	}
+
+	[Fact]
+	public void EnergyPanelUsesBottlesRefillsBuysTheBigBottleAndKeepsPlaying()
+	{
+		ToMainMap("update user_info set energy = 10, rmb = 200, replay_energy_time = " + (Now + 20 * 360),
+			"insert into item values(1, 31, 2)");
+		Tap("gui/main_buttom/energy");
+		Assert.Equal("2", Text("gui/BuyEnergy/small/count"));
+		Tap("gui/BuyEnergy/small");
+		Assert.Equal("11/30", Text("gui/main_buttom/energy/value"));
+		Assert.Equal("免费补满", Text("gui/BuyEnergy/add/free"));
+		Tap("gui/BuyEnergy/add"); // the first refill is free
+		Assert.Equal("30/30", Text("gui/main_buttom/energy/value"));
+		Assert.Equal("200", Text("gui/main_buttom/rmb/value"));
+		Assert.True(Shown("gui/BuyEnergy/keep"));
+		SqliteManager.Instance.UpdateUserEnergy(20, 4); // ten points played away
+		Assert.Equal("60", Text("gui/BuyEnergy/add/rmb/price")); // 6 diamonds a point: today's half price went with the free refill
+		Tap("gui/BuyEnergy/add");
+		Assert.Equal("140", Text("gui/main_buttom/rmb/value"));
+		Tap("gui/BuyEnergy/buybig");
+		Assert.Equal("40", Text("gui/BuyEnergy/buy/price"));
+		Tap("gui/BuyEnergy/buy/ok");
+		Assert.Equal("1", Text("gui/BuyEnergy/big/count"));
+		Tap("gui/BuyEnergy/keep");
+		Assert.False(Shown("gui/BuyEnergy"));
+		Assert.Empty(Host.Exceptions);
+		Assert.Equal("30 100", Saved("select energy || ' ' || rmb from user_info"));
+		Assert.Equal("31:1 33:1", run.Db("select group_concat(item_id || ':' || count, ' ') from (select * from item order by item_id)"));
+		Assert.Contains("energy_diamond", (string)run.Db("select rmb_pay from user_info"));
+	}
+
+	[Fact]
+	public void EnergyPanelAsksFriendsWithNoSmallBottleOrByItsButton()
+	{
+		ToMainMap("update user_info set energy = 10");
+		Tap("gui/main_buttom/energy");
+		Tap("gui/BuyEnergy/small"); // none owned
+		Assert.True(Shown("gui/requestEnergy"));
+		Assert.False(Shown("gui/BuyEnergy"));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void TheFirstStartOfADayResetsTheDailyState()
+	{
+		PlayerPrefs.FilePath = PlayerPrefs.FilePath; // this run's prefs
+		PlayerPrefs.SetInt("costrmb", 30); // yesterday's spending
+		ToMainMap("update user_info set last_clear_time = " + (Now - 86400) + ", first_sale = '{\"energy_diamond\":1}', medal = 5, medal_count = 2, medal_award = 1",
+			"insert into shop_log values(10, 1)",
+			"insert into friend(role_id, nick, icon, star, level, get_gift, send_gift, request_gift, create_time, request_help) values(42, 'Bo', 'head01', 3, 2, 1, 1, 1, 0, 1)");
+		Assert.Equal(0, PlayerPrefs.GetInt("costrmb"));
+		Tap("gui/main_buttom/rmb");
+		Tap("gui/Shop/tabs/offers");
+		Tap("gui/Shop/panel/grid/offers/grid/gui/ShopGift");
+		Assert.Equal("限购 1个", Text("gui/Shop/buy/limit")); // yesterday's purchase no longer counts
+		Assert.Equal(0L, Saved("select count(*) from shop_log"));
+		Assert.Equal("0 0 0 ", run.Db("select medal || ' ' || medal_count || ' ' || medal_award || ' ' || first_sale from user_info"));
+		Assert.Equal("0 0 0 0", run.Db("select get_gift || ' ' || send_gift || ' ' || request_gift || ' ' || request_help from friend"));
+		Assert.True((long)run.Db("select last_clear_time from user_info") >= Now - 60);
+	}
+
+	// A tap as the Player gives one, on an object that a path cannot single out (rows of the same name).
+	void Tap(GameObject g)
+	{
+		g.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		g.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		g.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		run.Player.Run("wait 1");
+	}
+
+	[Fact]
+	public void BagShowsNineStacksAPageWithATooltip()
+	{
+		ToMainMap("insert into item values(1, 1, 1), (2, 2, 1), (3, 3, 1), (4, 11, 5), (5, 12, 1), (6, 13, 1), (7, 14, 1), (8, 15, 1), (9, 16, 1)");
+		Tap("gui/main_logic/bag");
+		Assert.Equal(1, PlayerCore.Find("gui/Bag/pages/grid").transform.childCount);
+		Assert.Equal("5", Text("gui/Bag/pages/grid/gui/Page/grid/cell4/num"));
+		Tap("gui/Bag/pages/grid/gui/Page/grid/cell9");
+		Assert.Equal("交换", Text("gui/Bag/tooltip/name"));
+		Assert.Equal("交换任意两个相邻元素", Text("gui/Bag/tooltip/description"));
+		Tap("gui/Bag/mask");
+		Assert.False(Shown("gui/Bag/tooltip"));
+		ItemManager.addItem(31, 1, 5); // a tenth stack opens a second page
+		Assert.Equal(2, PlayerCore.Find("gui/Bag/pages/grid").transform.childCount);
+		Tap("gui/Bag/close");
+		Assert.False(Shown("gui/Bag"));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void NewPlayerGiftGivesAllThenOpensTheNextLevel()
+	{
+		ToMainMap();
+		Tap("gui/main_logic/new");
+		Assert.Equal("1000", Text("gui/newpackage/gift1/Label 1"));
+		Tap("gui/newpackage/get");
+		run.Player.Run("wait 2s");
+		Assert.False(Shown("gui/newpackage"));
+		Assert.True(Shown("gui/main_begin"));
+		Assert.Empty(Host.Exceptions);
+		Assert.Equal("1000 20 1", Saved("select money || ' ' || rmb || ' ' || get_new_gift from user_info"));
+		Assert.Equal("11:1 14:1", run.Db("select group_concat(item_id || ':' || count, ' ') from (select * from item order by item_id)"));
+	}
+
+	[Fact]
+	public void SuperValuePackGoesToTheStoreAndGrantsNothingUnpaid()
+	{
+		ToMainMap("update user_info set level = 8"); // offered from level 8
+		Tap("gui/main_logic/super");
+		Tap("gui/valuepackage/buy");
+		Assert.Equal("超值礼包", Text("gui/massagebuyitem/name"));
+		Tap("gui/massagebuyitem/ok");
+		Assert.True(Shown("gui/valuepackage"));
+		Assert.Empty(Host.Exceptions);
+		Assert.Equal("0 0 {}", Saved("select money || ' ' || rmb || ' ' || rmb_pay from user_info"));
+		Assert.Equal(0L, run.Db("select count(*) from item"));
+	}
+
+	[Fact]
+	public void StarChestsByTheWorldsStarsClaimOneOrGoGetStars()
+	{
+		ToMainMap("insert into battle(game_id, star, score, step) values(2, 3, 1, 1), (3, 3, 1, 1), (4, 3, 1, 1)"); // 12 stars
+		Tap("gui/main_logic/stars");
+		Transform chests = PlayerCore.Find("gui/starsaward/panel/grid").transform;
+		Assert.Equal("领取奖励", chests.GetChild(0).Find("b2/Label").GetComponent<UILabel>().text); // 10 stars: 500 coins
+		Assert.Equal("只需本地图再收集13颗星星", chests.GetChild(1).Find("Label 2").GetComponent<UILabel>().text);
+		Tap(chests.GetChild(0).Find("b2").gameObject);
+		Assert.Equal("已领取", chests.GetChild(0).Find("b2/Label").GetComponent<UILabel>().text);
+		Assert.False(chests.GetChild(0).Find("b2").GetComponent<UIButton>().isEnabled);
+		UIScrollView map = LogicController.instObj.mapPanel.GetComponent<UIScrollView>();
+		map.Drag(new Vector2(0, -600)); // the player has scrolled the map away from the current level
+		map.Press(false);
+		Vector3 away = map.transform.localPosition;
+		Tap(chests.GetChild(1).Find("b2").gameObject); // 25 stars: too few, the map scrolls to the current level
+		Assert.False(Shown("gui/starsaward"));
+		Assert.NotEqual(away, map.transform.localPosition);
+		Assert.Empty(Host.Exceptions);
+		Assert.Equal("500 {\"1\":[0]}", Saved("select money || ' ' || star_award from user_info"));
+		Assert.Equal(1L, run.Db("select count(*) from star_award where scene_id = 1"));
+	}
+}
