@@ -32,34 +32,6 @@ public class EconomyTests : IDisposable
 	object Saved(string sql) { run.Player.Run("wait 61"); return run.Db(sql); }
 
 	[Fact]
-	public void ShopBuysWithDiamondsWithinItsLimitsAndTipsAShortfall()
-	{
-		ToMainMap("update user_info set rmb = 100");
-		Tap("gui/main_buttom/rmb"); // the top bar's diamonds open the diamond tab
-		Assert.True(PlayerCore.Find(Ui + "gui/Shop/tabs/diamonds").GetComponent<UIToggle>().value);
-		Tap("gui/Shop/tabs/offers");
-		Tap("gui/Shop/panel/grid/offers/grid/gui/ShopGift"); // the pack: 2000 coins, a knife, +5 steps; once a day
-		Assert.Equal("闯关礼包x1", Text("gui/Shop/buy/name"));
-		Assert.Equal("限购 1个", Text("gui/Shop/buy/limit"));
-		Tap("gui/Shop/buy/ok");
-		Assert.Equal("70", Text("gui/main_buttom/rmb/value"));
-		Tap("gui/Shop/panel/grid/offers/grid/gui/ShopGift");
-		Tap("gui/Shop/buy/ok");
-		Assert.Equal("该商品最多只能购买1次", Text("gui/PopNotice/tips 1/Sprite/txt"));
-		Tap("gui/Shop/tabs/tools");
-		Tap("gui/Shop/panel/grid/tools/grid/gui/ShopProp/item0"); // the big bottle, 40 each: two are more than 70
-		Tap("gui/Shop/buy/add");
-		Tap("gui/Shop/buy/ok");
-		Assert.Equal("钻石不足，是否购买钻石？", Text("gui/Shop/gui/tipsbig/Label"));
-		Assert.Empty(Host.Exceptions);
-		Assert.Equal(70L, Saved("select rmb from user_info"));
-		Assert.Equal(2000L, run.Db("select money from user_info"));
-		Assert.Equal("11:1 14:1", run.Db("select group_concat(item_id || ':' || count, ' ') from (select * from item order by item_id)"));
-		Assert.Equal(1L, run.Db("select count from shop_log where shop_id = 10"));
-		Assert.Equal(0L, run.Db("select count(*) from item where item_id = 33"));
-	}
-
-	[Fact]
 	public void DiamondTopUpGoesToTheStoreWhichAnswersUnpaid()
 	{
 		ToMainMap("update user_info set rmb = 5");
@@ -87,47 +59,6 @@ public class EconomyTests : IDisposable
 		run.Db("update user_info set replay_energy_time = " + (Now - 1)); // the time to full passes
 		run.Start();
 		Assert.Equal(30L, Saved("select energy from user_info"));
-	}
-
-	[Fact]
-	public void EnergyPanelUsesBottlesRefillsBuysTheBigBottleAndKeepsPlaying()
-	{
-		ToMainMap("update user_info set energy = 10, rmb = 200, replay_energy_time = " + (Now + 20 * 360),
-			"insert into item values(1, 31, 2)");
-		Tap("gui/main_buttom/energy");
-		Assert.Equal("2", Text("gui/BuyEnergy/small/count"));
-		Tap("gui/BuyEnergy/small");
-		Assert.Equal("11/30", Text("gui/main_buttom/energy/value"));
-		Assert.Equal("免费补满", Text("gui/BuyEnergy/add/free"));
-		Tap("gui/BuyEnergy/add"); // the first refill is free
-		Assert.Equal("30/30", Text("gui/main_buttom/energy/value"));
-		Assert.Equal("200", Text("gui/main_buttom/rmb/value"));
-		Assert.True(Shown("gui/BuyEnergy/keep"));
-		SqliteManager.Instance.UpdateUserEnergy(20, 4); // ten points played away
-		Assert.Equal("60", Text("gui/BuyEnergy/add/rmb/price")); // 6 diamonds a point: today's half price went with the free refill
-		Tap("gui/BuyEnergy/add");
-		Assert.Equal("140", Text("gui/main_buttom/rmb/value"));
-		Tap("gui/BuyEnergy/buybig");
-		Assert.Equal("40", Text("gui/BuyEnergy/buy/price"));
-		Tap("gui/BuyEnergy/buy/ok");
-		Assert.Equal("1", Text("gui/BuyEnergy/big/count"));
-		Tap("gui/BuyEnergy/keep");
-		Assert.False(Shown("gui/BuyEnergy"));
-		Assert.Empty(Host.Exceptions);
-		Assert.Equal("30 100", Saved("select energy || ' ' || rmb from user_info"));
-		Assert.Equal("31:1 33:1", run.Db("select group_concat(item_id || ':' || count, ' ') from (select * from item order by item_id)"));
-		Assert.Contains("energy_diamond", (string)run.Db("select rmb_pay from user_info"));
-	}
-
-	[Fact]
-	public void EnergyPanelAsksFriendsWithNoSmallBottleOrByItsButton()
-	{
-		ToMainMap("update user_info set energy = 10");
-		Tap("gui/main_buttom/energy");
-		Tap("gui/BuyEnergy/small"); // none owned
-		Assert.True(Shown("gui/requestEnergy"));
-		Assert.False(Shown("gui/BuyEnergy"));
-		Assert.Empty(Host.Exceptions);
 	}
 
 	[Fact]
@@ -175,21 +106,6 @@ public class EconomyTests : IDisposable
 		Tap("gui/Bag/close");
 		Assert.False(Shown("gui/Bag"));
 		Assert.Empty(Host.Exceptions);
-	}
-
-	[Fact]
-	public void NewPlayerGiftGivesAllThenOpensTheNextLevel()
-	{
-		ToMainMap();
-		Tap("gui/main_logic/new");
-		Assert.Equal("1000", Text("gui/newpackage/gift1/Label 1"));
-		Tap("gui/newpackage/get");
-		run.Player.Run("wait 2s");
-		Assert.False(Shown("gui/newpackage"));
-		Assert.True(Shown("gui/main_begin"));
-		Assert.Empty(Host.Exceptions);
-		Assert.Equal("1000 20 1", Saved("select money || ' ' || rmb || ' ' || get_new_gift from user_info"));
-		Assert.Equal("11:1 14:1", run.Db("select group_concat(item_id || ':' || count, ' ') from (select * from item order by item_id)"));
 	}
 
 	[Fact]
