@@ -1132,6 +1132,7 @@ public partial class GameController : MonoBehaviour
 				tt.Clear();
 			}
 		}
+		Array.Clear(mTripletTypes, 0, mTripletTypes.Length);
 		
 		// Registers the empty type first so the table has its T_NULL entry for every later lookup.
 		AddTripletRole((int)TRIPLETTYPE.T_NULL, string.Empty, string.Empty, 0, 0, 0, 0);
