@@ -123,8 +123,9 @@ public class LuaGameScript {
     public static void SetStageNum(int _num)
     {
         // Sets the stage count for the whole game; it is a static value and overrides any earlier
-        // call.
+        // call. The guide's skip flags are sized by it, so they are made again here.
         UserModel.MAX_STAGE_NUM = _num;
+        GuideController.skipArr = new bool[_num];
     }
 
     [LuaGlobal]

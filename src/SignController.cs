@@ -320,7 +320,7 @@ public class Sign : MonoBehaviour
         }
 
 		GuideController.HideGuide();
-		GuideController.skipArr[7] = true;
+		GuideController.skipArr[8] = true;
     }
 
 	private void OnConnectError(EventBase evt)

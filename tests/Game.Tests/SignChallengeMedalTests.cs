@@ -1,0 +1,61 @@
+extern alias server;
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Player;
+
+// Jobs 29-31 through the host and the server stand-in: the daily sign-in, the boss challenge, the medals.
+[Collection("Player")]
+public class SignChallengeMedalTests
+{
+	const string StartButton = "tap \"UI Root/Camera/login(Clone)/startButton\"";
+	const string Sign = "tap \"UI Root/Camera/gui/Sign/";
+
+	// The server's role of this device with levels 1 to n-1 won, so the player logs in at level n.
+	static server::GameServer.Role AtLevel(PlayerRun run, int n)
+	{
+		server::GameServer.Role role = run.StartServer().State.Login("device-1");
+		for (int g = 1; g < n; g++) role.Battles[(ulong)g] = new server::GameServer.BattleRec { GameId = g, Result = 1, AddStar = 3, Score = 5000 };
+		return role;
+	}
+
+	// Waits (up to 20 s) for the server's replies: the machine may be busy.
+	static void Until(PlayerRun run, Func<bool> done)
+	{
+		for (int i = 0; i < 40 && !done(); i++) run.Player.Run("wait 0.5s");
+	}
+
+	[Fact]
+	public void SignInOpensByItselfFromLevel9SignsTodayAndMakesUpADay()
+	{
+		using (var run = new PlayerRun())
+		{
+			server::GameServer.Role role = AtLevel(run, 9);
+			role.Rmb = 50;
+			run.Start();
+			run.Player.Run(StartButton);
+			Until(run, () => PlayerCore.Screen().Contains("gui/Sign"));
+			string screen = PlayerCore.Screen();
+			Assert.Contains("gui/Sign", screen);
+			Assert.DoesNotContain("btn_close", screen);   // opened by itself: no close until signed
+			run.Player.Run(Sign + "btn_sign\"");
+			Until(run, () => role.LastSign != 0);
+			Assert.Equal(server::GameServer.State.Day(DateTime.Today), role.LastSign);
+			Assert.Contains("btn_close", PlayerCore.Screen());
+			run.Player.Run(Sign + "grid/signitem_6\"");   // hides the tip of the next day
+			run.Player.Run(Sign + "grid/signitem_6\"");   // day 7: two rewards in the tip
+			Assert.Contains("x10", PlayerCore.Screen());
+			if (DateTime.Today.Day > 1) run.Player.Run(Sign + "btn_buqian\"");   // a missed day for 10 diamonds
+			Until(run, () => DateTime.Today.Day == 1 || role.SignDays == 2);
+			Assert.Empty(Host.Exceptions);
+			run.Player.Stop();
+			Assert.Equal(2L, run.Db("select sign_status from user_info"));
+			Assert.Equal(200L, run.Db("select money from user_info"));   // day 1: 200 coins
+			if (DateTime.Today.Day == 1) return;
+			Assert.Equal(2, role.SignDays);
+			Assert.Equal(40L, run.Db("select rmb from user_info"));
+			Assert.Equal(1L, run.Db("select count from item where item_id = @a0", 31));   // day 2: an energy bottle
+		}
+	}
+}
