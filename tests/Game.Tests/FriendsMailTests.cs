@@ -24,13 +24,7 @@ public class FriendsMailTests
 		return me;
 	}
 
-	static void Open(PlayerRun run, string path, object param)
-	{
-		EventDispatcher.Instance().DispatchEvent(new OpenPanelEvent { eventName = ModuleEvent.OPEN_PANEL, path = path, param = param });
-		run.Player.Run("wait 2");
-		run.Player.Settle();
-	}
-
+	const string Map = "UI Root/Camera/gui/main_logic/";
 	const string F = "UI Root/Camera/gui/Friend/", Box = F + "addPanel/box/", Pad = Box + "search/keyboard/";
 
 	static void Tap(PlayerRun run, string path) => Assert.Equal("", run.Player.Run("tap \"" + path + "\""));
@@ -53,7 +47,8 @@ public class FriendsMailTests
 		using (var run = new PlayerRun())
 		{
 			Role me = SignIn(run, 1001, 1003);
-			Open(run, "Friend", -1);
+			lock (run.Server.State) for (int i = 2; i <= 6; i++) run.Server.State.Login("device-" + i);   // players 10002-10006 to suggest
+			Tap(run, Map + "friend");
 			var rows = PlayerCore.Find(F + "list/grid").GetComponentsInChildren<UILabel>().Where(l => l.name == "roleName").Select(l => l.text);
 			Assert.Equal(new[] { "大熊", "小明", UserModel.nickName }, rows);   // ranked by stars, the player among them
 			Tap(run, F + "myID");
@@ -73,14 +68,13 @@ public class FriendsMailTests
 			Tap(run, Box + "suggest/0/0");
 			Assert.NotNull(PlayerCore.Find(Box + "suggest/0/result"));
 			Assert.Contains(1004, me.Friends);
-			Tap(run, Box + "refresh");
-			System.Console.WriteLine(PlayerCore.Screen());
+			Tap(run, Box + "refresh");   // the next players who are not friends yet
+			Assert.Equal("玩家10006", Text(Box + "suggest/0/roleName"));
 
 			Tap(run, Box + "close");
 			Tap(run, F + "delete");
 			Tap(run, F + "list/grid/gui/FriendItem/check");
 			Tap(run, F + "add");
-			System.Console.WriteLine(PlayerCore.Screen());
 			Assert.DoesNotContain(1003, me.Friends);
 			Assert.Empty(Host.Exceptions);
 			run.Player.Stop();
