@@ -71,6 +71,8 @@ public class ChallengeController : MonoBehaviour
 
     private bool canGetWeekAward = false;
 
+    private int weekRatio = 1;
+
     private bool isStartChallenge = false;
 
     void Start()
@@ -247,6 +249,7 @@ public class ChallengeController : MonoBehaviour
             // of 0 throws. Example: score 40 with a ratio of 15 gives 2 + 1 = 3, so every shown
             // count is 3 times its table num.
             int ratio = (int)Math.Floor((double)(score / ChallengeDataManager.weekAwardRatio)) + 1;
+            weekRatio = ratio;
 
             // Progress against the 60 cap. Example: 40 gives 0.666 and shows "66%".
             float perValue = score * 1.0f / maxWeekScore;
@@ -494,26 +497,26 @@ public class ChallengeController : MonoBehaviour
                 updateWeekMedal();
                 getWeekButton.GetComponent<UIButton>().isEnabled = false;
                 List<RewardData> rewards = ChallengeDataManager.weekAwards;
-                // Credits each week reward's table num as it stands. Results other than 1 change
-                // nothing.
+                // Credits each week reward's count as shown: its table num times the ranking's
+                // ratio. Results other than 1 change nothing.
                 for (int i = 0; i < rewards.Count; i++)
                 {
                     RewardData planeType = rewards[i];
                     if (planeType.type == 21)
                     {
-                        SqliteManager.Instance.UpdateUserMoney(UserModel.money + planeType.num, 28);
+                        SqliteManager.Instance.UpdateUserMoney(UserModel.money + weekRatio * planeType.num, 28);
                     }
                     else if (planeType.type == 23)
                     {
-                        SqliteManager.Instance.UpdateUserEnergy(UserModel.energy + planeType.num, 26);
+                        SqliteManager.Instance.UpdateUserEnergy(UserModel.energy + weekRatio * planeType.num, 26);
                     }
                     else if (planeType.type == 22)
                     {
-                        SqliteManager.Instance.UpdateUserRmb(UserModel.rmb + planeType.num, 27, string.Empty);
+                        SqliteManager.Instance.UpdateUserRmb(UserModel.rmb + weekRatio * planeType.num, 27, string.Empty);
                     }
                     else
                     {
-                        ItemManager.addItem(planeType.type, planeType.num, 11, 0);
+                        ItemManager.addItem(planeType.type, weekRatio * planeType.num, 11, 0);
                     }
                 }
             }

@@ -58,4 +58,32 @@ public class SignChallengeMedalTests
 			Assert.Equal(1L, run.Db("select count from item where item_id = @a0", 31));   // day 2: an energy bottle
 		}
 	}
+
+	[Fact]
+	public void ChallengeGivesADayChestAndTheWeekAwardAndStartsTheBossLevel()
+	{
+		const string Challenge = "tap \"UI Root/Camera/gui/challenge/";
+		using (var run = new PlayerRun())
+		{
+			server::GameServer.Role role = AtLevel(run, 26);
+			for (int i = 0; i < 7; i++) run.Server.State.Befriend(role, run.Server.State.Login("friend-" + i));
+			role.BossScores[1] = new[] { 25, server::GameServer.State.Now };   // today's medals
+			run.Start();
+			run.Player.Run(StartButton);
+			Until(run, () => Application.loadedLevelName == "main");
+			run.Player.Run("tap \"UI Root/Camera/gui/main_logic/fight\"");
+			Until(run, () => PlayerCore.Screen().Contains("per \"26%\""));   // 8 in the ranking, all at or below: 16 of 60
+			Assert.Contains("count \"1000\"", PlayerCore.Screen());         // the week's 500 coins, twice
+			run.Player.Run(Challenge + "chests/0\"");                        // 10 medals: 500 coins
+			run.Player.Run(Challenge + "week/award/get\"");
+			Until(run, () => role.WeekAward != 0);
+			Assert.Equal(1, role.DayAwards[server::GameServer.State.Day(DateTime.Today)]);
+			run.Player.Run(Challenge + "start\"");
+			Until(run, () => Application.loadedLevelName == "battle");
+			Assert.Equal(9999, GameController.SceneID);
+			run.Player.Stop();
+			Assert.Equal(1500L, run.Db("select money from user_info"));
+			Assert.Equal(10L, run.Db("select rmb from user_info"));
+		}
+	}
 }
