@@ -486,18 +486,19 @@ public class StartBattleController : MonoBehaviour {
 				}
 			    if ( i < 10 )
 			    {
+			        string name;
 			        GameObject go = ResourceManager.inst.InstantiatePrefab("gui/FriendRank" , rankGrid.transform);
 					if ( friendList[i].roleID == UserModel.myId )
 					{
                         if (UserModel.nickName.Length <= 4)
                         {
-                            gameObject.name = UserModel.nickName;
+                            name = UserModel.nickName;
                         }
                         else
                         {
-                            gameObject.name = UserModel.nickName.Substring(0, 3) + "...";
+                            name = UserModel.nickName.Substring(0, 3) + "...";
                         }
-						go.transform.Find("name").GetComponent<UILabel>().text = gameObject.name;
+						go.transform.Find("name").GetComponent<UILabel>().text = name;
                         go.transform.Find("headIcon").GetComponent<UISprite>().spriteName = UserModel.head;
 					}
 					else
@@ -505,13 +506,13 @@ public class StartBattleController : MonoBehaviour {
 						string roleName = FriendManager.GetFriendByID( friendList[i].roleID ).roleName;
                         if (roleName.Length <= 4)
                         {
-                            gameObject.name = roleName;
+                            name = roleName;
                         }
                         else
                         {
-                            gameObject.name = roleName.Substring(0, 3) + "...";
+                            name = roleName.Substring(0, 3) + "...";
                         }
-			            go.transform.Find("name").GetComponent<UILabel>().text = gameObject.name;
+			            go.transform.Find("name").GetComponent<UILabel>().text = name;
                         if (FriendManager.GetFriendByID(friendList[i].roleID).roleResource != string.Empty)
                         {
                             go.transform.Find("headIcon").GetComponent<UISprite>().spriteName = FriendManager.GetFriendByID(friendList[i].roleID).roleResource;
@@ -559,6 +560,7 @@ public class StartBattleController : MonoBehaviour {
 			friendList.Add(friend);
 		}
 		friendList.Sort(onSort);
+		myRank = friendList.FindIndex(f => f.roleID == UserModel.myId) + 1;
 		
 		string nickName = string.Empty;
         if (UserModel.nickName.Length <= 4)

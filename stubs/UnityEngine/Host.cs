@@ -185,6 +185,8 @@ namespace UnityEngine
             if (ReferenceEquals(o, null) || o.destroyed) return;
             if (o is GameObject g)
             {
+                // As Unity: the object's scripts are disabled while its children still stand.
+                foreach (Component c in g.components.ToArray()) if (c is Behaviour b && b.awoken && !c.destroyed) SyncOff(b);
                 foreach (Transform ch in g.transform.children.ToArray()) DestroyNow(ch.gameObject);
                 foreach (Component c in g.components.ToArray()) Kill(c);
                 Transform p = g.transform.parent;
@@ -196,12 +198,13 @@ namespace UnityEngine
             else if (o is Component c) { Kill(c); c.go.components.Remove(c); }
             else o.destroyed = true;
         }
+        static void SyncOff(Behaviour b) { if (b.enableSent) { b.enableSent = false; if (b is MonoBehaviour) Call(b, "OnDisable", null, false); } }
         static void Kill(Component c)
         {
             if (c.destroyed) return;
             if (c is Behaviour b && b.awoken)
             {
-                if (b.enableSent) { b.enableSent = false; if (b is MonoBehaviour) Call(b, "OnDisable", null, false); }
+                SyncOff(b);
                 if (b is MonoBehaviour) Call(b, "OnDestroy", null, false);
             }
             c.destroyed = true;

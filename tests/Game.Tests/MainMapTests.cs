@@ -1,3 +1,4 @@
+extern alias server;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -9,15 +10,28 @@ public class MainMapTests
 {
 	const string Logic = "UI Root/Camera/gui/main_logic/";
 
-	// A returning player offline on the main map: levels 1..won won with the given stars, at level, worlds up to world open.
-	static PlayerRun MainMap(int won = 1, int stars = 3, int level = 2, int world = 1)
+	const string Begin = "UI Root/gui/main_begin/";
+
+	// A returning player on the main map with levels 1..won won with the given stars (400 points a star), at level won + 1,
+	// worlds up to world open and the coins: offline from the save, or online from the server's copy, with the server's
+	// seeded players 1001-1003 as friends.
+	static PlayerRun MainMap(int won = 1, int stars = 3, int world = 1, int money = 0, bool online = false)
 	{
 		var run = new PlayerRun();
+		if (online)
+		{
+			server::GameServer.Role role = run.StartServer().State.Login("device-1");
+			for (int i = 1; i <= won; i++)
+				role.Battles[(ulong)i] = new server::GameServer.BattleRec { GameId = i, Result = 1, AddStar = stars, Score = 400 * stars };
+			role.Coins = money;
+			role.Friends.AddRange(new[] { 1001, 1002, 1003 });
+		}
 		for (int i = 1; i <= won; i++)
-			run.Db("insert into battle(game_id, star, score, step) values(@a0, @a1, @a2, @a3)", i, stars, 1000 * stars, 20);
-		run.Db("update user_info set level = @a0, OpenWorldID = @a1", level, world);
+			run.Db("insert into battle(game_id, star, score, step) values(@a0, @a1, @a2, @a3)", i, stars, 400 * stars, 20);
+		run.Db("update user_info set level = @a0, OpenWorldID = @a1, money = @a2", won + 1, world, money);
 		run.Start();
 		Assert.Equal("", run.Player.Run("tap \"UI Root/Camera/login(Clone)/startButton\""));
+		for (int i = 0; i < 10 && Application.loadedLevelName == "login"; i++) run.Player.Run("wait 1s"); // the server's replies
 		Assert.Equal("main", Application.loadedLevelName);
 		return run;
 	}
@@ -37,7 +51,7 @@ public class MainMapTests
 	[Fact]
 	public void WorldMapShowsTheNodesAndGoesBetweenTheOpenedWorlds()
 	{
-		using (var run = MainMap(won: 20, stars: 1, level: 21, world: 2))
+		using (var run = MainMap(won: 20, stars: 1, world: 2))
 		{
 			Assert.Equal(new[] { "21:0", "lock", "lock" }, Nodes().Take(3));
 			Assert.Equal("0/30", Text(Logic + "stars/count"));
@@ -58,6 +72,35 @@ public class MainMapTests
 			run.Player.Run("tap \"UI Root/Camera/gui/mainmap/panel\"");
 			Assert.Null(PlayerCore.Find("UI Root/Camera/gui/mainmap"));
 			Assert.Equal("1:1", Nodes()[0]);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void LevelNodeOpensTheStartScreenWhoseItemsAndStartCheckTheCoins()
+	{
+		using (var run = MainMap(won: 11, stars: 3, money: 400, online: true))
+		{
+			run.Player.Run("tap \"" + Logic + "panel/map/nodes/gui/main_mapnode/btn_start\""); // level 1
+			run.Player.Run("wait 1s");
+			Assert.Equal("1", Text(Begin + "level"));
+			Assert.Equal("消除足够数量目标", Text(Begin + "goal/title"));
+			// The friends' ranking (server 117): 大熊 1600, 阿花 1300, the player 1200, 小明 1000.
+			Assert.Equal(new[] { "1600", "1300", "1200", "1000" }, PlayerCore.Find(Begin + "rank/grid").GetComponentsInChildren<UILabel>().Where(l => l.name == "score").Select(l => l.text));
+			Assert.Equal("3", Text(Begin + "rank/me/rank"));
+			// Item 3 opens at level 23; items 1 (200) and 2 (300) together cost more than the 400 coins.
+			Assert.Equal("23关解锁", Text(Begin + "prices/3/num"));
+			run.Player.Run("tap \"" + Begin + "items/1/gui/useitem1\"");
+			Assert.Equal("已选择", Text(Begin + "prices/1/num"));
+			Assert.Equal("200", Text(Begin + "price/value"));
+			run.Player.Run("tap \"" + Begin + "items/2/gui/useitem2\"");
+			Assert.Equal("金币不足，是否购买金币？", Text(Begin + "gui/tipsbig/Label"));
+			run.Player.Run("tap \"" + Begin + "gui/tipsbig/close\"");
+			Assert.Equal("300", Text(Begin + "prices/2/num"));
+			run.Player.Run("tap \"" + Begin + "start\"");
+			Assert.Equal("battle", Application.loadedLevelName);
+			Assert.Equal(1, GameController.SceneID);
+			Assert.Equal(new[] { true, false, false }, StartBattleController.mSelectItem);
 			Assert.Empty(Host.Exceptions);
 		}
 	}
