@@ -82,4 +82,31 @@ public class FriendsMailTests
 			Assert.Equal(1L, run.Db("select count(*) from friend where role_id = @a0", 1001));
 		}
 	}
+
+	[Fact]
+	public void MailButtonCountsTheMailsThePanelListsAndDeletes()
+	{
+		using (var run = new PlayerRun())
+		{
+			Role me = SignIn(run);   // a new role's two mails: the welcome and a friend request
+			Assert.Equal("2", Text(Map + "mail/num/txt"));
+			Tap(run, Map + "mail");
+			const string M = "UI Root/Camera/gui/Mail/list/grid";
+			var titles = PlayerCore.Find(M).GetComponentsInChildren<UILabel>().Where(l => l.name == "title").Select(l => l.text);
+			Assert.Equal(new[] { "欢迎", "好友申请" }, titles);
+			Tap(run, M + "/gui/MailItem/delete");
+			Assert.Equal(new[] { "好友申请" }, me.Mails.Select(m => m.title));
+			Assert.Single(PlayerCore.Find(M).GetComponentsInChildren<UILabel>().Where(l => l.name == "title"));
+			Assert.Equal("1", Text(Map + "mail/num/txt"));
+			run.Player.Run("wait 61");   // the save's queue goes out
+			Assert.Equal(1L, run.Db("select count(*) from mail"));
+			Tap(run, "UI Root/Camera/gui/Mail/deleteAll");
+			Assert.Empty(me.Mails);
+			Assert.NotNull(PlayerCore.Find("UI Root/Camera/gui/Mail/noMail"));
+			Assert.Null(PlayerCore.Find(Map + "mail"));
+			Assert.Empty(Host.Exceptions);
+			run.Player.Stop();
+			Assert.Equal(0L, run.Db("select count(*) from mail"));
+		}
+	}
 }
