@@ -819,7 +819,8 @@ public partial class GameController : MonoBehaviour
 		mTripletTypeRandList[x].Clear();
 		
 		// mTripletTypeSeed is one static shared by every column, so it holds the total of
-		// whichever column was rebuilt last.
+		// whichever column was rebuilt last; RandTripletType reads column x's total from its last
+		// limit.
 		mTripletTypeSeed = 0;
 		foreach (TripletType tt in mTripletTypes)
 		{
@@ -853,7 +854,7 @@ public partial class GameController : MonoBehaviour
 			return ttlist[0].type;
 		}
 		
-		int randnum = UnityEngine.Random.Range(0, mTripletTypeSeed);
+		int randnum = UnityEngine.Random.Range(0, ttlist[ttlist.Count - 1].randnum[x]);
 		for (int i = 0; i < ttlist.Count; ++i)
 		{
 			TripletType tt = ttlist[i];
@@ -1081,7 +1082,7 @@ public partial class GameController : MonoBehaviour
 		onCreateBottomElement = lua.GetFunction("onCreateBottomElement");
 		onGameOut = lua.GetFunction("onGameOut");
 
-		if (UnityEngine.Random.Range(0, 1) == 0)
+		if (UnityEngine.Random.Range(0, 2) == 0)
 		{
 			MusicManager.instObj.PlayBackground("sound/music_battle1.ogg");
 		}
@@ -1116,6 +1117,7 @@ public partial class GameController : MonoBehaviour
 		mPortalFlag = new bool[boardSize, boardSize];
 
 		mFrameSN = 0;
+		BattleStep = 0;
 		mGuidSeed = 1;
 		mScheduleSeed = 1;
 		_moveSeq = 1;
@@ -1670,7 +1672,7 @@ public partial class GameController : MonoBehaviour
 		}
 		else
 		{
-			if (roleidx > rolecount)
+			if (roleidx >= rolecount)
 			{
 				Console.error("invalid role index:" + (roleidx + 1));
 				return null;
@@ -2697,6 +2699,7 @@ public partial class GameController : MonoBehaviour
 					elemB.mTripletRole.OnEvent((int)mSwapping.elementAx, (int)mSwapping.elementAy, (int)UserEvent.E_POS, 0);
 					RemoveTriplets();
 					PushState(BState.PLAYING);
+					BattleStep++;
 					onStep.Call();
 
 					if (SceneID == 111 && GuideController.currentStep == MapGuideConfig.getData(SceneID).num)
@@ -2720,6 +2723,7 @@ public partial class GameController : MonoBehaviour
 				if (swapByPlayer)
 				{
 					GuideController.HideGuide(false);
+					BattleStep++;
 					onStep.Call();
 				}
 				else
@@ -3765,7 +3769,6 @@ public partial class GameController : MonoBehaviour
 					count++;
 					
 					end = row;
-					continue;
 				}
 				else
 				{
@@ -3822,8 +3825,8 @@ public partial class GameController : MonoBehaviour
 					end = 0;
 				}
 				
-				// Unlike the horizontal pass, this end-of-line check sits inside the loop, so it
-				// also runs on each step while the vertical run keeps growing.
+				// Unlike the horizontal pass, this end-of-line check sits inside the loop: a run
+				// that reaches the last row is closed here.
 				if (count >= 3)
 				{
 					if (end == boardSize - 1)
@@ -4437,8 +4440,6 @@ public partial class GameController : MonoBehaviour
 		
 		// BI
 		QihooManager.inst.finishLevel(SceneID);
-		
-		loseCnt ++;
 
 		BattleScore = 0;
 		BattleResult = false;
@@ -6562,6 +6563,7 @@ public partial class GameController : MonoBehaviour
 		// success each piece rotates to its new cell. If every try fails, the grid is restored.
 		case BState.REST:
 			{
+				Freeze();
 				hintDirty = true;
 				hintShowed = false;
 				List<Element> eles = new List<Element>();

@@ -15,7 +15,7 @@ namespace Player
 		public const string FirstScene = "start";
 		public const string Help =
 			"tap PATH | press PATH [FRAMES] | drag PATH PATH | type PATH TEXT | submit PATH | key NAME (back = Escape)\n" +
-			"send PATH MESSAGE [ARG] | pause | resume | wait N | wait Ns | screen | quit | help\n" +
+			"send PATH MESSAGE [ARG] | pause | resume | wait N | wait Ns | screen [PATH] | quit | help\n" +
 			"PATH: names from a root joined by '/' (or from any object); quote a word that holds spaces.\n";
 
 		public bool Quitting { get { return Host.quitRequested; } }
@@ -117,7 +117,7 @@ namespace Player
 						string w = a.Count > 1 ? a[1] : "1";
 						Frames(w.EndsWith("s") ? (int)Math.Ceiling(float.Parse(w.TrimEnd('s'), CultureInfo.InvariantCulture) / Host.FrameTime) : int.Parse(w));
 						return "";
-					case "screen": return Screen();
+					case "screen": return a.Count > 1 ? Screen(Need(a, 1)) : Screen();
 					case "quit": Host.Quit(); return "";
 					case "help": return Help;
 					default: return "unknown command " + a[0] + "; type help\n";
@@ -136,10 +136,24 @@ namespace Player
 			return sb.ToString();
 		}
 
-		static void Tree(StringBuilder sb, GameObject g, int depth)
+		/// <summary>One object and what is under it, each with its place on the screen (x, y in pixels), as the eye
+		/// would see where things are (e.g. which board piece lies next to which).</summary>
+		public static string Screen(GameObject g)
+		{
+			var sb = new StringBuilder();
+			Tree(sb, g, 0, Camera.main ?? new Camera());
+			return sb.ToString();
+		}
+
+		static void Tree(StringBuilder sb, GameObject g, int depth, Camera at = null)
 		{
 			if (!g.activeInHierarchy) return;
 			sb.Append(' ', depth * 2).Append(g.name);
+			if (at != null)
+			{
+				Vector3 p = at.WorldToScreenPoint(g.transform.position);
+				sb.Append(" @").Append((int)Math.Round(p.x)).Append(',').Append((int)Math.Round(p.y));
+			}
 			foreach (UILabel l in g.GetComponents<UILabel>()) sb.Append(" \"").Append(l.text.Replace("\n", "\\n")).Append('"');
 			foreach (UISprite s in g.GetComponents<UISprite>()) sb.Append(" sprite=").Append(s.spriteName);
 			foreach (UITexture t in g.GetComponents<UITexture>()) if (t.mainTexture != null) sb.Append(" texture=").Append(t.mainTexture.name);
@@ -148,7 +162,7 @@ namespace Player
 			foreach (UIButton b in g.GetComponents<UIButton>()) sb.Append(b.isEnabled ? " (button)" : " (button off)");
 			if (g.GetComponent<UIButton>() == null && g.GetComponent<UIEventListener>() != null) sb.Append(" (button)");
 			sb.Append('\n');
-			foreach (Transform c in g.transform) Tree(sb, c.gameObject, depth + 1);
+			foreach (Transform c in g.transform) Tree(sb, c.gameObject, depth + 1, at);
 		}
 
 		/// <summary>An active object by its path: names from a root joined by '/', names that hold '/' included

@@ -257,7 +257,7 @@ namespace UnityEngine
         {
             foreach (Invocation i in invokes.ToArray())
             {
-                if (i.at > (float)time || i.owner.destroyed || !i.owner.go.live || !invokes.Contains(i)) continue;
+                if (i.at > (float)time || i.owner.destroyed || !invokes.Contains(i)) continue; // an inactive object's Invoke still runs, as in Unity
                 invokes.Remove(i);
                 if (!Call(i.owner, i.method, null, false)) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
             }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Player;
@@ -36,6 +37,116 @@ public class BattleTests
 			for (int x = 1; x <= 7; x++)
 				for (int y = 1; y <= 7; y++)
 					Assert.NotNull(GameController.instObj.GetElement(x, y));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+}
+
+// The board's rules, on level 21's full 9 x 9 board of six colours laid out by the test: colours 0-4 in a pattern
+// with no line and no move, colour 5 where a case needs it.
+[Collection("Player")]
+public class BoardRuleTests
+{
+	static GameController Board { get { return GameController.instObj; } }
+
+	static PlayerRun Level21()
+	{
+		var run = new PlayerRun();
+		run.Start();
+		MainController.SceneID = 21;
+		GameStart.lual.GetFunction("getMapGoal").Call(21);
+		GameStart.loadScene.Call(21);
+		run.Player.Run("wait 5s");
+		return run;
+	}
+
+	static void Lay(params int[] fives)
+	{
+		for (int y = 0; y < 9; y++)
+			for (int x = 0; x < 9; x++)
+				Board.CreateElementFromScript(x, y, 1, (x + 2 * y) % 5, 1);
+		for (int i = 0; i < fives.Length; i += 2) Board.CreateElementFromScript(fives[i], fives[i + 1], 1, 5, 1);
+	}
+
+	static int[,] Guids()
+	{
+		var g = new int[9, 9];
+		for (int y = 0; y < 9; y++)
+			for (int x = 0; x < 9; x++)
+				g[x, y] = Board.GetElement(x, y).mGuid;
+		return g;
+	}
+
+	static string Drag(PlayerRun run, int ax, int ay, int bx, int by)
+	{
+		return run.Player.Run("drag \"UI Root/Camera/game/board/pieces/" + Board.GetElement(ax, ay).root.name + "\" \"UI Root/Camera/game/board/pieces/" + Board.GetElement(bx, by).root.name + "\"");
+	}
+
+	[Fact]
+	public void LinesAcrossAndDownGoAtTheEdgesPiecesFallAndANoLineSwapIsUndone()
+	{
+		using (var run = Level21())
+		{
+			Lay(0, 6, 0, 7, 1, 8, 6, 0, 7, 0, 8, 1, 4, 3, 4, 4, 3, 5);
+			run.Player.Run("wait 10");
+			int[,] before = Guids();
+			Assert.Equal("", Drag(run, 3, 3, 3, 4)); // no line: swapped back, no step
+			Assert.Equal(before, Guids());
+			Assert.Equal("30", PlayerCore.Find("UI Root/Camera/ui/counter").GetComponent<UILabel>().text);
+			Assert.Equal("", Drag(run, 1, 8, 0, 8)); // down the left edge to the last row
+			int[,] after = Guids();
+			for (int y = 0; y < 6; y++) Assert.Equal(before[0, y], after[0, y + 3]); // the column fell three
+			for (int y = 0; y < 3; y++) Assert.DoesNotContain(after[0, y], before.Cast<int>()); // and was refilled
+			before = after;
+			Assert.Equal("", Drag(run, 8, 1, 8, 0)); // across the top edge
+			after = Guids();
+			for (int x = 6; x < 9; x++) Assert.NotEqual(before[x, 0], after[x, 0]);
+			Assert.Equal("28", PlayerCore.Find("UI Root/Camera/ui/counter").GetComponent<UILabel>().text);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void FourInALineMakeALinePieceThatClearsItsColumn()
+	{
+		using (var run = Level21())
+		{
+			Lay(1, 4, 2, 4, 4, 4, 3, 5, 7, 1, 7, 2, 6, 3);
+			run.Player.Run("wait 10");
+			Drag(run, 3, 5, 3, 4);
+			int ax = Enumerable.Range(1, 4).Single(x => Board.GetElement(x, 4).mTripletRole.type == 3); // LINE_V
+			Assert.Equal(5, Board.GetElement(ax, 4).mTripletRole.role);
+			Board.CreateElementFromScript(ax + 1, 4, 1, 5, 1);
+			Board.CreateElementFromScript(ax + 2, 5, 1, 5, 1);
+			run.Player.Run("wait 10");
+			int[,] before = Guids();
+			Drag(run, ax + 2, 5, ax + 2, 4); // a line with the line piece
+			int[,] after = Guids();
+			for (int y = 0; y < 9; y++) Assert.NotEqual(before[ax, y], after[ax, y]);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void ABoardWithNoMoveIsShuffled()
+	{
+		using (var run = Level21())
+		{
+			Lay();
+			Assert.False(Board.TripletMovesLeft());
+			int[,] before = Guids();
+			run.Player.Run("wait 1s");
+			Assert.NotNull(PlayerCore.Find("UI Root/gui/battle_tip")); // "no more moves"
+			run.Player.Run("wait 5s");
+			Assert.Null(PlayerCore.Find("UI Root/gui/battle_tip"));
+			int[,] after = Guids();
+			Assert.True(Board.TripletMovesLeft());
+			Assert.False(Board.CountMatch3());
+			Assert.Equal(before.Cast<int>().OrderBy(g => g), after.Cast<int>().OrderBy(g => g)); // the same pieces
+			for (int y = 0; y < 9; y++)
+				for (int x = 0; x < 9; x++)
+					Assert.NotEqual(before[x, y], after[x, y]); // each in another cell
+			Assert.False(Board.freezed);
 			Assert.Empty(Host.Exceptions);
 		}
 	}
