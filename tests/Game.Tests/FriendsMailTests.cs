@@ -29,6 +29,18 @@ public class FriendsMailTests
 
 	static void Tap(PlayerRun run, string path) => Assert.Equal("", run.Player.Run("tap \"" + path + "\""));
 
+	// A tap whose notice (PopManager.showNotice) is read at once, before the frames that run after a tap take it away.
+	static string TapForNotice(PlayerRun run, string path)
+	{
+		GameObject g = PlayerCore.Find(path);
+		g.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		g.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		g.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		string notice = Object.FindObjectsOfType<PopNotice>().Select(n => n.transform.Find("Sprite/txt").GetComponent<UILabel>().text).LastOrDefault();
+		run.Player.Settle();
+		return notice;
+	}
+
 	static string Text(string path) => PlayerCore.Find(path).GetComponent<UILabel>().text;
 
 	// Types an ID on the number pad and confirms it.
@@ -80,6 +92,57 @@ public class FriendsMailTests
 			run.Player.Stop();
 			Assert.Equal(0L, run.Db("select count(*) from friend where role_id = @a0", 1003));
 			Assert.Equal(1L, run.Db("select count(*) from friend where role_id = @a0", 1001));
+		}
+	}
+
+	[Fact]
+	public void AddingRefusesTheSelfAFriendAndAFullList()
+	{
+		using (var run = new PlayerRun())
+		{
+			Role me = SignIn(run, 1001);
+			lock (run.Server.State)
+				for (int i = 2; i <= 50; i++) run.Server.State.Befriend(me, run.Server.State.Login("device-" + i));
+			Tap(run, Map + "friend");
+			Tap(run, F + "add");
+			Search(run, me.Id.ToString());
+			Assert.Equal("不能添加自己为好友", TapForNotice(run, Box + "search/found/request"));
+			Search(run, "1001");
+			Assert.Equal("对方已经是你的好友了", TapForNotice(run, Box + "search/found/request"));
+			Search(run, "1002");
+			Assert.Equal("好友数量已达上限50人", TapForNotice(run, Box + "search/found/request"));
+			Assert.Equal(50, me.Friends.Count);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void AskingChosenFriendsThenAllForEnergy()
+	{
+		using (var run = new PlayerRun())
+		{
+			Role me = SignIn(run, 1001, 1003);
+			const string R = "UI Root/Camera/gui/requestEnergy/";
+			Tap(run, "UI Root/Camera/gui/main_buttom/energy");
+			Tap(run, "UI Root/Camera/gui/BuyEnergy/friends");
+			Assert.Equal(2, PlayerCore.Find(R + "have/grid").transform.childCount);
+			Assert.Equal("请先选择好友", TapForNotice(run, R + "have/send"));
+			Tap(run, R + "have/grid/gui/friendHead");   // 大熊, the first by stars
+			Assert.Equal("请求已发送", TapForNotice(run, R + "have/send"));
+			Assert.Null(PlayerCore.Find(R));
+			Assert.Equal(new[] { "大熊" }, me.Mails.Where(m => m.type == 12).Select(m => m.senderName));   // a seeded player sends at once
+
+			Tap(run, "UI Root/Camera/gui/main_buttom/energy");
+			Tap(run, "UI Root/Camera/gui/BuyEnergy/friends");
+			Assert.Equal("小明", Text(R + "have/grid/gui/friendHead/txt_name"));
+			Assert.Equal("请求已发送", TapForNotice(run, R + "have/sendAll"));
+			Assert.Equal(new[] { "大熊", "小明" }, me.Mails.Where(m => m.type == 12).Select(m => m.senderName));
+			Tap(run, "UI Root/Camera/gui/main_buttom/energy");
+			Tap(run, "UI Root/Camera/gui/BuyEnergy/friends");
+			Assert.NotNull(PlayerCore.Find(R + "none"));
+			Assert.Empty(Host.Exceptions);
+			run.Player.Stop();
+			Assert.Equal(2L, run.Db("select count(*) from friend where request_gift = 1"));
 		}
 	}
 
