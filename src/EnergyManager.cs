@@ -94,6 +94,9 @@ public class EnergyManager : MonoBehaviour
 			MusicManager.instObj.PlayBackground ("sound/music_main.ogg");
 
 			SqliteManager.Instance.QueryData ();
+			// The medals' stored exp, which Lua's AddMedalExp adds to and the energy maximum reads.
+			MedalModel.init ();
+			MedalModel.getMedalList ();
 			// Any exception from the level-day update is swallowed so startup continues.
 			try{
 				SqliteManager.Instance.UpdateLevelDay();

@@ -33,3 +33,5 @@ create table friend_rank(id integer primary key autoincrement, role_id integer, 
 create table mail(id integer primary key, type integer, title text, content text, senderId integer, senderName text,
   senderIcon text, sendTime integer, expireTime integer);
 create table medal([index] integer primary key, exp integer);
+-- Every medal of main.lua's SetMedalData starts at 0 exp; Lua's AddMedalExp adds to its row.
+insert into medal values(1, 0), (2, 0), (3, 0), (4, 0), (5, 0), (6, 0), (7, 0);

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's events and controls (EventDelegate, UIEventListener, UIButton, UIToggle, UIInput): they react to the OnClick/OnPress/OnDrag messages the host sends.
+// Stand-in for NGUI's events and controls (EventDelegate, UIEventListener, UIButton, UIButtonActivate, UIToggle, UIInput): they react to the OnClick/OnPress/OnDrag messages the host sends.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -89,6 +89,15 @@ public class UIButton : MonoBehaviour
 	public bool isEnabled { get { return enabled && mIsEnabled; } set { mIsEnabled = value; } }
 
 	void OnClick() { if (isEnabled) EventDelegate.Execute(onClick); }
+}
+
+// A click sets the target object active (state true) or inactive.
+public class UIButtonActivate : MonoBehaviour
+{
+	public GameObject target;
+	public bool state = true;
+
+	void OnClick() { if (target != null) target.SetActive(state); }
 }
 
 // A check box or a tab. `startsActive` is the value the view gives; toggles of one non-zero group

@@ -86,4 +86,36 @@ public class SignChallengeMedalTests
 			Assert.Equal(10L, run.Db("select rmb from user_info"));
 		}
 	}
+
+	[Fact]
+	public void TheMedalPanelShowsTheStoredLevelsAndMedalSevenRaisesTheEnergyMaximum()
+	{
+		const string Medals = "UI Root/Camera/gui/challenge/medals/";
+		using (var run = new PlayerRun())
+		{
+			AtLevel(run, 26);
+			run.Db("update medal set exp = @a0 where [index] = @a1", 30, 7);   // level 2 of 4 (10, 30, 60, 100): 10 more energy
+			run.Db("update medal set exp = @a0 where [index] = @a1", 25, 3);   // level 1, 15 of the 20 to level 2
+			run.Start();
+			run.Player.Run(StartButton);
+			Until(run, () => Application.loadedLevelName == "main");
+			Assert.EndsWith("/40", Text("UI Root/Camera/gui/main_buttom/energy/value"));
+			run.Player.Run("tap \"UI Root/Camera/gui/main_logic/fight\"");
+			run.Player.Run("tap \"UI Root/Camera/gui/challenge/statues\"");
+			Assert.NotNull(PlayerCore.Find(Medals + "items/7/stars/2/light"));
+			Assert.Null(PlayerCore.Find(Medals + "items/7/stars/3/light"));
+			run.Player.Run("tap \"" + Medals + "items/3\"");
+			Assert.Equal("Lv.1", Text(Medals + "tip/level"));
+			Assert.Equal("75%", Text(Medals + "tip/progress/label"));
+			run.Player.Run("tap \"" + Medals + "items/1\"");   // hides the tip
+			run.Player.Run("tap \"" + Medals + "items/1\"");
+			Assert.Equal("该神像暂未激活", Text(Medals + "tip/des"));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	static string Text(string path)
+	{
+		return PlayerCore.Find(path).GetComponent<UILabel>().text;
+	}
 }
