@@ -28,8 +28,44 @@ public class EconomyTests : IDisposable
 	static string Text(string path) { return PlayerCore.Find(Ui + path).GetComponent<UILabel>().text; }
 	static bool Shown(string path) { return PlayerCore.Find(Ui + path) != null; }
 
+	// A tap as the Player gives one, on an object that a path cannot single out (rows of the same name).
+	void Tap(GameObject g)
+	{
+		g.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		g.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		g.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		run.Player.Run("wait 1");
+	}
+
 	// Writes the save's queue (it flushes once a minute or on quit) and reads a value.
 	object Saved(string sql) { run.Player.Run("wait 61"); return run.Db(sql); }
+
+	[Fact]
+	public void ShopBuysWithDiamondsWithinItsLimitsAndTipsAShortfall()
+	{
+		ToMainMap("update user_info set rmb = 300");
+		Tap("gui/main_buttom/rmb"); // the top bar's diamonds open the diamond tab
+		Assert.True(PlayerCore.Find("gui/Shop/tabs/diamonds").GetComponent<UIToggle>().value);
+		Tap("gui/Shop/tabs/offers");
+		for (int i = 0; i < 3; i++) // the offer of 3 steps+5 for 72, twice a day
+		{
+			Tap(PlayerCore.Find("gui/Shop/panel/grid/offers/grid").transform.GetChild(1).gameObject);
+			Assert.Equal("步数+5特惠x3", Text("gui/Shop/buy/name"));
+			Assert.Equal(i < 2 ? "限购 " + (2 - i) + "个" : "限购 0个", Text("gui/Shop/buy/limit"));
+			Tap("gui/Shop/buy/ok");
+		}
+		Assert.Equal("156", Text("gui/Shop/rmb/value")); // the third was refused
+		Tap("gui/Shop/tabs/tools");
+		Tap("gui/Shop/panel/grid/tools/grid/gui/ShopProp/item0"); // the big bottle, 40 each: four are more than 156
+		for (int i = 0; i < 3; i++) Tap("gui/Shop/buy/add");
+		Assert.Equal("160", Text("gui/Shop/buy/price"));
+		Tap("gui/Shop/buy/ok");
+		Assert.Equal("钻石不足，是否购买钻石？", Text("gui/Shop/gui/tipsbig/Label"));
+		Assert.Empty(Host.Exceptions);
+		Assert.Equal(156L, Saved("select rmb from user_info"));
+		Assert.Equal("14:6", run.Db("select group_concat(item_id || ':' || count, ' ') from item"));
+		Assert.Equal(2L, run.Db("select count from shop_log where shop_id = 11"));
+	}
 
 	[Fact]
 	public void DiamondTopUpGoesToTheStoreWhichAnswersUnpaid()
@@ -51,14 +87,56 @@ public class EconomyTests : IDisposable
 	public void EnergyComesBackAPointAnIntervalUpToTheMaximum()
 	{
 		// 10 in the save, 20 intervals (6 minutes each) to full of which one has passed while the game was off.
+		long before = Now;
 		ToMainMap("update user_info set energy = 10, replay_energy_time = " + (Now + 19 * 360 - 5));
 		Assert.Equal("11/30", Text("gui/main_buttom/energy/value"));
 		long full = (long)Saved("select replay_energy_time from user_info"); // the 19 points still to come
-		Assert.InRange(full - Now, 19 * 360 - 10, 19 * 360);
+		Assert.InRange(full, before + 19 * 360, Now + 19 * 360);
 		run.Player.Stop();
 		run.Db("update user_info set replay_energy_time = " + (Now - 1)); // the time to full passes
 		run.Start();
 		Assert.Equal(30L, Saved("select energy from user_info"));
+	}
+
+	[Fact]
+	public void EnergyPanelUsesBottlesRefillsBuysTheBigBottleAndKeepsPlaying()
+	{
+		ToMainMap("update user_info set energy = 10, rmb = 200, replay_energy_time = " + (Now + 20 * 360),
+			"insert into item values(1, 31, 2)");
+		Tap("gui/main_buttom/energy");
+		Assert.Equal("2", Text("gui/BuyEnergy/small/count"));
+		Tap("gui/BuyEnergy/small");
+		Assert.Equal("11/30", Text("gui/main_buttom/energy/value"));
+		Assert.Equal("免费补满", Text("gui/BuyEnergy/add/free"));
+		Tap("gui/BuyEnergy/add"); // the first refill is free
+		Assert.Equal("30/30", Text("gui/main_buttom/energy/value"));
+		Assert.Equal("200", Text("gui/main_buttom/rmb/value"));
+		Assert.True(Shown("gui/BuyEnergy/keep"));
+		SqliteManager.Instance.UpdateUserEnergy(20, 4); // ten points played away
+		Assert.Equal("60", Text("gui/BuyEnergy/add/rmb/price")); // 6 diamonds a point: today's half price went with the free refill
+		Tap("gui/BuyEnergy/add");
+		Assert.Equal("140", Text("gui/main_buttom/rmb/value"));
+		Tap("gui/BuyEnergy/buybig");
+		Assert.Equal("40", Text("gui/BuyEnergy/buy/price"));
+		Tap("gui/BuyEnergy/buy/ok");
+		Assert.Equal("1", Text("gui/BuyEnergy/big/count"));
+		Tap("gui/BuyEnergy/keep");
+		Assert.False(Shown("gui/BuyEnergy"));
+		Assert.Empty(Host.Exceptions);
+		Assert.Equal("30 100", Saved("select energy || ' ' || rmb from user_info"));
+		Assert.Equal("31:1 33:1", run.Db("select group_concat(item_id || ':' || count, ' ') from (select * from item order by item_id)"));
+		Assert.Contains("energy_diamond", (string)run.Db("select rmb_pay from user_info"));
+	}
+
+	[Fact]
+	public void EnergyPanelWithNoSmallBottleAsksFriends()
+	{
+		ToMainMap("update user_info set energy = 10");
+		Tap("gui/main_buttom/energy");
+		Tap("gui/BuyEnergy/small"); // none owned
+		Assert.True(Shown("gui/requestEnergy"));
+		Assert.False(Shown("gui/BuyEnergy"));
+		Assert.Empty(Host.Exceptions);
 	}
 
 	[Fact]
@@ -67,26 +145,17 @@ public class EconomyTests : IDisposable
 		PlayerPrefs.FilePath = PlayerPrefs.FilePath; // this run's prefs
 		PlayerPrefs.SetInt("costrmb", 30); // yesterday's spending
 		ToMainMap("update user_info set last_clear_time = " + (Now - 86400) + ", first_sale = '{\"energy_diamond\":1}', medal = 5, medal_count = 2, medal_award = 1",
-			"insert into shop_log values(10, 1)",
+			"insert into shop_log values(11, 2)",
 			"insert into friend(role_id, nick, icon, star, level, get_gift, send_gift, request_gift, create_time, request_help) values(42, 'Bo', 'head01', 3, 2, 1, 1, 1, 0, 1)");
 		Assert.Equal(0, PlayerPrefs.GetInt("costrmb"));
 		Tap("gui/main_buttom/rmb");
 		Tap("gui/Shop/tabs/offers");
-		Tap("gui/Shop/panel/grid/offers/grid/gui/ShopGift");
-		Assert.Equal("限购 1个", Text("gui/Shop/buy/limit")); // yesterday's purchase no longer counts
+		Tap(PlayerCore.Find("gui/Shop/panel/grid/offers/grid").transform.GetChild(1).gameObject);
+		Assert.Equal("限购 2个", Text("gui/Shop/buy/limit")); // yesterday's purchases no longer count
 		Assert.Equal(0L, Saved("select count(*) from shop_log"));
 		Assert.Equal("0 0 0 ", run.Db("select medal || ' ' || medal_count || ' ' || medal_award || ' ' || first_sale from user_info"));
 		Assert.Equal("0 0 0 0", run.Db("select get_gift || ' ' || send_gift || ' ' || request_gift || ' ' || request_help from friend"));
 		Assert.True((long)run.Db("select last_clear_time from user_info") >= Now - 60);
-	}
-
-	// A tap as the Player gives one, on an object that a path cannot single out (rows of the same name).
-	void Tap(GameObject g)
-	{
-		g.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		g.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		g.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		run.Player.Run("wait 1");
 	}
 
 	[Fact]
@@ -106,6 +175,21 @@ public class EconomyTests : IDisposable
 		Tap("gui/Bag/close");
 		Assert.False(Shown("gui/Bag"));
 		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void NewPlayerGiftGivesAllThenOpensTheNextLevel()
+	{
+		ToMainMap();
+		Tap("gui/main_logic/new");
+		Assert.Equal("1000", Text("gui/newpackage/gift1/Label 1"));
+		Tap("gui/newpackage/get");
+		run.Player.Run("wait 2s");
+		Assert.False(Shown("gui/newpackage"));
+		Assert.True(Shown("gui/main_begin"));
+		Assert.Empty(Host.Exceptions);
+		Assert.Equal("1000 20 1", Saved("select money || ' ' || rmb || ' ' || get_new_gift from user_info"));
+		Assert.Equal("11:1 14:1", run.Db("select group_concat(item_id || ':' || count, ' ') from (select * from item order by item_id)"));
 	}
 
 	[Fact]
