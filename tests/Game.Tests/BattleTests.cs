@@ -19,18 +19,22 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void LevelOneIsPlayedByDrags()
+	public void ALevelStartedFromItsStartScreenIsPlayedByDrags()
 	{
 		using (var run = new PlayerRun())
 		{
+			// A player who has won level 1 replays it from the main map (no guide then).
+			run.Db("insert into battle(game_id, star, score, step) values(1, 1, 1000, 15)");
+			run.Db("update user_info set level = 2");
 			run.Start();
 			run.Player.Run("tap \"UI Root/Camera/login(Clone)/startButton\"");
-			run.Player.Run("tap \"UI Root/gui/cg/bg\"");
-			run.Player.Run("wait 5s");
+			run.Player.Run("tap \"UI Root/Camera/gui/main_logic/panel/map/nodes/gui/main_mapnode/btn_start\"");
+			run.Player.Run("tap \"UI Root/gui/main_begin/start\"");
+			Assert.Equal("battle", Application.loadedLevelName);
+			run.Player.Run("wait 5s"); // the goal intro
 			Assert.Equal("20", Text("UI Root/Camera/ui/counter"));
-			// The guide's swap: (4,5) up to (4,4) makes a line of colour 1 on row 4, which goes; pieces fall and refill.
+			// (4,5) up to (4,4) makes a line of colour 1 on row 4, which goes; pieces fall and refill.
 			Assert.Equal("", run.Player.Run("drag " + Piece(4, 5) + " " + Piece(4, 4)));
-			run.Player.Run("wait 3s");
 			Assert.Equal("19", Text("UI Root/Camera/ui/counter"));
 			Assert.True(int.Parse(Text("UI Root/Camera/ui/goals/1/ballooonbg/num")) <= 7);
 			Assert.True(int.Parse(Text("UI Root/Camera/ui/score/text")) >= 30);
