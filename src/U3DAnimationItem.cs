@@ -11,9 +11,10 @@ public class U3DAnimationItem
 	public bool active;
 	public Transform obj;
 	/// <summary>
-	/// Negative means no effect time has been set for this item.
+	/// Time left until the callback; 0 calls it once the effect's tweens are done (EffectHold sets
+	/// a time then), negative once it has been called.
 	/// </summary>
-	public float effectTime = -1.0f;
+	public float effectTime = 0.0f;
 	public List<Behaviour> modifies = new List<Behaviour>();
 	public LuaFunction callback = null;
 }

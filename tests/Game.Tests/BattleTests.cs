@@ -127,6 +127,9 @@ public class BoardRuleTests
 			Drag(run, ax + 2, 5, ax + 2, 4); // a line with the line piece
 			int[,] after = Guids();
 			for (int y = 0; y < 9; y++) Assert.NotEqual(before[ax, y], after[ax, y]);
+			run.Player.Run("wait 1s"); // its beam is shown, then gone, and the board takes swaps again
+			Assert.Equal(0, PlayerCore.Find("UI Root/Camera/game/board/effects").transform.Cast<Transform>().Count(t => t.gameObject.activeSelf && t.name.StartsWith("line")));
+			Assert.False(Board.freezed);
 			Assert.Empty(Host.Exceptions);
 		}
 	}
