@@ -32,7 +32,7 @@ public class SignChallengeMedalTests
 		using (var run = new PlayerRun())
 		{
 			server::GameServer.Role role = AtLevel(run, 9);
-			role.Rmb = 50;
+			role.Rmb = 15;
 			run.Start();
 			run.Player.Run(StartButton);
 			Until(run, () => PlayerCore.Screen().Contains("gui/Sign"));
@@ -46,15 +46,21 @@ public class SignChallengeMedalTests
 			run.Player.Run(Sign + "grid/signitem_6\"");   // hides the tip of the next day
 			run.Player.Run(Sign + "grid/signitem_6\"");   // day 7: two rewards in the tip
 			Assert.Contains("x10", PlayerCore.Screen());
-			if (DateTime.Today.Day > 1) run.Player.Run(Sign + "btn_buqian\"");   // a missed day for 10 diamonds
-			Until(run, () => DateTime.Today.Day == 1 || role.SignDays == 2);
+			if (DateTime.Today.Day > 2)
+			{
+				run.Player.Run(Sign + "btn_buqian\"");   // a missed day for 10 diamonds
+				Until(run, () => role.SignDays == 2);
+				run.Player.Run(Sign + "btn_buqian\"");   // the next for 20: 5 left, the shortfall tip
+				Assert.NotNull(PlayerCore.Find("UI Root/Camera/gui/Sign/gui/tipsbig"));
+				Assert.Equal(15, TipsbigController.rmb);
+			}
 			Assert.Empty(Host.Exceptions);
 			run.Player.Stop();
 			Assert.Equal(2L, run.Db("select sign_status from user_info"));
 			Assert.Equal(200L, run.Db("select money from user_info"));   // day 1: 200 coins
-			if (DateTime.Today.Day == 1) return;
+			if (DateTime.Today.Day <= 2) return;
 			Assert.Equal(2, role.SignDays);
-			Assert.Equal(40L, run.Db("select rmb from user_info"));
+			Assert.Equal(5L, run.Db("select rmb from user_info"));
 			Assert.Equal(1L, run.Db("select count from item where item_id = @a0", 31));   // day 2: an energy bottle
 		}
 	}
@@ -78,6 +84,9 @@ public class SignChallengeMedalTests
 			run.Player.Run(Challenge + "week/award/get\"");
 			Until(run, () => role.WeekAward != 0);
 			Assert.Equal(1, role.DayAwards[server::GameServer.State.Day(DateTime.Today)]);
+			run.Player.Run(Challenge + "rank\"");                            // the medal ranking: the 8, the player first
+			Assert.Equal(8, PlayerCore.Find("UI Root/Camera/gui/challenge/rankPanel/grid").transform.childCount);
+			Assert.Equal("25", Text("UI Root/Camera/gui/challenge/rankPanel/grid/gui/FriendItem/starScore"));
 			run.Player.Run(Challenge + "start\"");
 			Until(run, () => Application.loadedLevelName == "battle");
 			Assert.Equal(9999, GameController.SceneID);
