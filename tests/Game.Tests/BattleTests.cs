@@ -158,3 +158,36 @@ public class BoardRuleTests
 		}
 	}
 }
+
+// A time level: its clock runs while the board waits; when it runs out short of the first star, the level is lost and the
+// result is saved with the swaps made.
+[Collection("Player")]
+public class TimeLevelTests
+{
+	[Fact]
+	public void ATimeLevelIsLostWhenItsClockRunsOutAndItsStepsAreSaved()
+	{
+		using (var run = new PlayerRun())
+		{
+			run.Start();
+			MainController.SceneID = 6;
+			GameStart.lual.GetFunction("getMapGoal").Call(6);
+			GameStart.loadScene.Call(6);
+			run.Player.Run("wait 5s");
+			GameController board = GameController.instObj;
+			for (int i = 0; i < 2; i++)
+			{
+				Assert.True(board.GetSwapCount() > 0);
+				board.GetSwap(0, out int x1, out int y1, out int x2, out int y2);
+				run.Player.Run("drag \"UI Root/Camera/game/board/pieces/" + board.GetElement(x1, y1).root.name + "\" \"UI Root/Camera/game/board/pieces/" + board.GetElement(x2, y2).root.name + "\"");
+			}
+			Assert.True(board.isActive);
+			run.Player.Run("wait 65s");
+			Assert.Equal("0", PlayerCore.Find("UI Root/Camera/ui/counter").GetComponent<UILabel>().text);
+			Assert.False(board.isActive);
+			Assert.Equal(0L, run.Db("select result from battle_log where game_id = 6"));
+			Assert.Equal(2L, run.Db("select step from battle_log where game_id = 6"));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+}
