@@ -46,6 +46,9 @@ public class SignChallengeMedalTests
 			run.Player.Run(Sign + "grid/signitem_6\"");   // hides the tip of the next day
 			run.Player.Run(Sign + "grid/signitem_6\"");   // day 7: two rewards in the tip
 			Assert.Contains("x10", PlayerCore.Screen());
+			run.Player.Run(Sign + "btn_close\"");
+			run.Player.Run("tap \"UI Root/Camera/gui/main_logic/sign\"");       // the map's sign button opens it again
+			Assert.NotNull(PlayerCore.Find("UI Root/Camera/gui/Sign/btn_buqian"));
 			if (DateTime.Today.Day > 2)
 			{
 				run.Player.Run(Sign + "btn_buqian\"");   // a missed day for 10 diamonds
