@@ -160,7 +160,7 @@ public class BoardRuleTests
 }
 
 // A time level: its clock runs while the board waits; when it runs out short of the first star, the level is lost and the
-// result is saved with the swaps made.
+// result is saved with the swaps made. Then another level.
 [Collection("Player")]
 public class TimeLevelTests
 {
@@ -187,6 +187,14 @@ public class TimeLevelTests
 			Assert.False(board.isActive);
 			Assert.Equal(0L, run.Db("select result from battle_log where game_id = 6"));
 			Assert.Equal(2L, run.Db("select step from battle_log where game_id = 6"));
+			// The next battle registers its five colours afresh: every piece is one of them.
+			MainController.goalList.Clear();
+			GameStart.lual.GetFunction("getMapGoal").Call(2);
+			GameStart.loadScene.Call(2);
+			run.Player.Run("wait 5s");
+			for (int y = 1; y <= 7; y++)
+				for (int x = 1; x <= 7; x++)
+					Assert.InRange(GameController.instObj.GetElement(x, y).mTripletRole.role, 0, 4);
 			Assert.Empty(Host.Exceptions);
 		}
 	}
