@@ -194,11 +194,11 @@ public class WorldUnlock : MonoBehaviour
         // OnPayResult stores UNLOCK_MAP in rmbPay, so later purchases use PAY_UNLOCK.
         if (!UserModel.isForeverRmbPay(UserModel.UNLOCK_MAP))
         {
-            PayManager.inst.pay(PayManager.PAY_UNLOCK_FIRST, PayTable.inst.lookupDes(PayManager.PAY_UNLOCK_FIRST));
+            PayManager.inst.pay(PayManager.PAY_UNLOCK_FIRST, PayTable.inst.lookupDes(PayTable.inst.lookupID(PayManager.PAY_UNLOCK_FIRST)));
         }
         else
         {
-            PayManager.inst.pay(PayManager.PAY_UNLOCK, PayTable.inst.lookupDes(PayManager.PAY_UNLOCK));
+            PayManager.inst.pay(PayManager.PAY_UNLOCK, PayTable.inst.lookupDes(PayTable.inst.lookupID(PayManager.PAY_UNLOCK)));
         }
 	}
 

@@ -76,6 +76,7 @@ public class EconomyTests : IDisposable
 		Assert.Equal("60钻石（首充双倍）", Text("gui/massagebuyitem/name"));
 		Assert.Equal("6 元", Text("gui/massagebuyitem/price"));
 		Tap("gui/massagebuyitem/ok");
+		Assert.Contains("currentActivity.Pay(2, 60钻石（首充双倍）, 6)", AndroidJavaObject.calls);
 		Assert.False(Shown("gui/massagebuyitem"));
 		Assert.Equal("5", Text("gui/Shop/rmb/value"));
 		Assert.Empty(Host.Exceptions);
@@ -83,6 +84,18 @@ public class EconomyTests : IDisposable
 		Assert.Equal("{}", run.Db("select rmb_pay from user_info"));
 		Assert.Equal(0L, run.Db("select count(*) from pay_log"));
 	}
+	// The store is told what is bought: the next world's unlock by its description, looked up under its pay id.
+	[Fact]
+	public void PayingForTheNextWorldNamesItToTheStore()
+	{
+		ToMainMap("insert into battle(game_id, star, score, step) values(20, 1, 1, 1)", "update user_info set level = 21");
+		Tap("gui/main_logic/unlock");
+		Tap("gui/mapunlock/moneyUnlock");
+		Tap("gui/massagebuyitem/ok");
+		Assert.Contains("currentActivity.Pay(8, 解锁新世界（首次）, 1)", AndroidJavaObject.calls);
+		Assert.Empty(Host.Exceptions);
+	}
+
 	[Fact]
 	public void EnergyComesBackAPointAnIntervalUpToTheMaximum()
 	{
