@@ -202,7 +202,7 @@ public class GameStart : MonoBehaviour
 				jb.Call("exit");
 			} else
 			{
-				GameObject obj = GameObject.Find("gui/closegame");
+				GameObject obj = FindObjectOfType<CloseGame>() ? FindObjectOfType<CloseGame>().gameObject : null;
 				UIRoot uiroot=FindObjectOfType<UIRoot>();
 					// The back key toggles the close dialog: the first press opens it, the next
 					// destroys the instance found at the top of the handler.

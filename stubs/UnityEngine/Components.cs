@@ -67,6 +67,7 @@ namespace UnityEngine
         // Clips carry no sound, so every clip lasts this long.
         public const float ClipLength = 1f;
         public float time { get; set; }
+        public bool isPlaying { get { return playing && !paused; } }
         public void Play() { begun = playing = true; paused = false; time = 0f; }
         public void Stop() { begun = true; playing = paused = false; time = 0f; }
         public void Pause() { paused = true; }

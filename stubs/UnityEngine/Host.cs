@@ -37,13 +37,16 @@ namespace UnityEngine
         {
             foreach (GameObject g in Roots) { try { DestroyNow(g); } catch (Exception e) { Report(e); } }
             roots.Clear(); behaviours.Clear(); ticking.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); endOfFrame.Clear();
-            Exceptions.Clear(); quitRequested = false; frameCount = 0; time = unscaledTime = 0; Time.timeScale = 1f;
+            Exceptions.Clear(); quitRequested = paused = false; frameCount = 0; time = unscaledTime = 0; Time.timeScale = 1f;
             Input.Reset(); Random.InitState(0);
         }
 
+        /// <summary>Whether the app is in the background: the player loop stands still until it resumes.</summary>
+        public static bool paused;
+
         public static void Step(int frames = 1)
         {
-            for (int i = 0; i < frames; i++) Frame();
+            for (int i = 0; i < frames && !paused; i++) Frame();
         }
 
         static void Frame()
@@ -297,7 +300,7 @@ namespace UnityEngine
         public static void Key(KeyCode key, bool down) { if (down) Input.keys.Add(key); else Input.keys.Remove(key); }
         /// <summary>Down for one frame, then up for one frame (Escape is the phone's back key).</summary>
         public static void PressKey(KeyCode key) { Key(key, true); Step(1); Key(key, false); Step(1); }
-        public static void Pause(bool paused) { SendToAll("OnApplicationPause", paused); }
+        public static void Pause(bool pause) { paused = pause; SendToAll("OnApplicationPause", pause); }
         public static void Quit() { SendToAll("OnApplicationQuit"); quitRequested = true; }
     }
 }

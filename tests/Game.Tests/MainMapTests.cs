@@ -104,4 +104,113 @@ public class MainMapTests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
+
+	// The text of the newest notice (PopManager.showNotice).
+	static string Notice() { return Object.FindObjectsOfType<PopNotice>().Last().transform.Find("Sprite/txt").GetComponent<UILabel>().text; }
+
+	static void SetUpEnergy(PlayerRun run, int energy)
+	{
+		int now = (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		run.Db("update user_info set energy = @a0, replay_energy_time = @a1", energy, now + (30 - energy) * 360);
+	}
+
+	[Fact]
+	public void BackKeyOpensAndClosesTheQuitDialogAndAPausedAppStopsTheMusicAndRegainsEnergyOnResume()
+	{
+		using (var run = new PlayerRun())
+		{
+			run.Db("insert into battle(game_id, star, score, step) values(1, 3, 1200, 20)");
+			SetUpEnergy(run, 28);
+			run.Start();
+			run.Player.Run("tap \"UI Root/Camera/login(Clone)/startButton\"");
+			run.Player.Run("key back");
+			Assert.Equal("真的要退出三消游戏了吗？", Text("UI Root/gui/closegame/txt"));
+			run.Player.Run("key back");
+			Assert.Null(PlayerCore.Find("UI Root/gui/closegame"));
+			run.Player.Run("key back");
+			run.Player.Run("tap \"UI Root/gui/closegame/cancel\"");
+			Assert.Null(PlayerCore.Find("UI Root/gui/closegame"));
+			// In the background the music stands still; six minutes there give a point of energy back on return.
+			AudioSource music = MusicManager.instObj._BackgroundMusic;
+			Assert.True(music.isPlaying);
+			run.Player.Run("pause");
+			Assert.False(music.isPlaying);
+			UserModel.replayEnergyTime -= 360;
+			run.Player.Run("wait 30");
+			Assert.Equal("28/30", Text("UI Root/Camera/gui/main_buttom/energy/value"));
+			run.Player.Run("resume");
+			Assert.True(music.isPlaying);
+			run.Player.Run("wait 1s");
+			Assert.Equal("29/30", Text("UI Root/Camera/gui/main_buttom/energy/value"));
+			// In battle the back key pauses the level.
+			run.Player.Run("tap \"" + Logic + "panel/map/nodes/gui/main_mapnode/btn_start\"");
+			run.Player.Run("tap \"" + Begin + "start\"");
+			run.Player.Run("key back");
+			Assert.NotNull(PlayerCore.Find("UI Root/gui/battle_pause"));
+			Assert.Null(PlayerCore.Find("UI Root/gui/closegame"));
+			run.Player.Run("tap \"UI Root/gui/battle_pause/quit\"");
+			run.Player.Run("key back");
+			Assert.Equal("the game quit\n", run.Player.Run("tap \"UI Root/gui/closegame/ok\""));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void TopBarFollowsEnergyDiamondsAndCoinsAndOpensTheEnergyPanelAndTheShopsTabs()
+	{
+		using (var run = new PlayerRun())
+		{
+			run.Db("insert into battle(game_id, star, score, step) values(1, 3, 1200, 20)");
+			run.Db("update user_info set rmb = 20, money = 500");
+			SetUpEnergy(run, 25);
+			run.Start();
+			run.Player.Run("tap \"UI Root/Camera/login(Clone)/startButton\"");
+			const string Bar = "UI Root/Camera/gui/main_buttom/";
+			Assert.Equal(new[] { "25/30", "20", "500" }, new[] { "energy", "rmb", "money" }.Select(b => Text(Bar + b + "/value")));
+			run.Player.Run("tap \"" + Bar + "energy\"");
+			run.Player.Run("tap \"UI Root/Camera/gui/BuyEnergy/add\""); // the first refill is free
+			Assert.Equal("30/30", Text(Bar + "energy/value"));
+			run.Player.Run("tap \"UI Root/Camera/gui/BuyEnergy/close\"");
+			run.Player.Run("tap \"" + Bar + "rmb\"");
+			Assert.True(PlayerCore.Find("UI Root/Camera/gui/Shop/tabs/diamonds").GetComponent<UIToggle>().value);
+			run.Player.Run("tap \"UI Root/Camera/gui/Shop/close\"");
+			run.Player.Run("tap \"" + Bar + "money\"");
+			Assert.True(PlayerCore.Find("UI Root/Camera/gui/Shop/tabs/coins").GetComponent<UIToggle>().value);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void SettingsCheckTheNewNameAndKeepNameHeadSoundAndMusicInTheSave()
+	{
+		using (var run = MainMap())
+		{
+			const string Set = "UI Root/Camera/gui/main_set/";
+			run.Player.Run("tap \"" + Logic + "set\"");
+			foreach (var (name, notice) in new[] { ("", "名字不能为空"), ("a b", "名字不能包含空格"), ("大笨蛋", "名字包含不允许使用的词语"), ("a_b!", "名字只能使用汉字、字母和数字") })
+			{
+				run.Player.Run("type \"" + Set + "name\" " + name);
+				run.Player.Run("tap \"" + Set + "name\"");
+				run.Player.Run("tap \"" + Set + "namemask\"");
+				Assert.Equal(notice, Notice());
+				Assert.NotNull(PlayerCore.Find(Set + "namemask"));
+			}
+			run.Player.Run("type \"" + Set + "name\" 小猫Ann7");
+			run.Player.Run("tap \"" + Set + "namemask\"");
+			Assert.Null(PlayerCore.Find(Set + "namemask"));
+			run.Player.Run("tap \"" + Set + "head\"");
+			run.Player.Run("tap \"" + Set + "heads/2\"");
+			Assert.Equal("head02", PlayerCore.Find(Set + "head/icon").GetComponent<UISprite>().spriteName);
+			run.Player.Run("tap \"" + Set + "sound\"");
+			Assert.Equal("音效已关闭", Notice());
+			run.Player.Run("tap \"" + Set + "music\"");
+			Assert.Equal("音乐已关闭", Notice());
+			run.Player.Run("tap \"" + Set + "about\"");
+			run.Player.Run("tap \"UI Root/Camera/gui/about/close\"");
+			Assert.Null(PlayerCore.Find("UI Root/Camera/gui/about"));
+			run.Player.Run("wait 61"); // the save's queued writes
+			Assert.Equal("小猫Ann7 head02 0 0", run.Db("select nick || ' ' || head || ' ' || sound || ' ' || music from user_info"));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
 }
