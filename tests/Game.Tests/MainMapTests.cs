@@ -105,7 +105,7 @@ public class MainMapTests
 		}
 	}
 
-	// The text of the newest notice (PopManager.showNotice).
+	// The text of the newest notice (PopManager.showNotice); it goes in 5 s: a test waits that long before the next one.
 	static string Notice() { return Object.FindObjectsOfType<PopNotice>().Last().transform.Find("Sprite/txt").GetComponent<UILabel>().text; }
 
 	static void SetUpEnergy(PlayerRun run, int energy)
@@ -194,6 +194,7 @@ public class MainMapTests
 				run.Player.Run("tap \"" + Set + "namemask\"");
 				Assert.Equal(notice, Notice());
 				Assert.NotNull(PlayerCore.Find(Set + "namemask"));
+				run.Player.Run("wait 6s");
 			}
 			run.Player.Run("type \"" + Set + "name\" 小猫Ann7");
 			run.Player.Run("tap \"" + Set + "namemask\"");
@@ -203,6 +204,7 @@ public class MainMapTests
 			Assert.Equal("head02", PlayerCore.Find(Set + "head/icon").GetComponent<UISprite>().spriteName);
 			run.Player.Run("tap \"" + Set + "sound\"");
 			Assert.Equal("音效已关闭", Notice());
+			run.Player.Run("wait 6s");
 			run.Player.Run("tap \"" + Set + "music\"");
 			Assert.Equal("音乐已关闭", Notice());
 			run.Player.Run("tap \"" + Set + "about\"");
