@@ -1,6 +1,5 @@
 extern alias server;
 using System;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 using Player;
@@ -126,8 +125,47 @@ public class SignChallengeMedalTests
 		}
 	}
 
+	[Fact]
+	public void TheBossLevelPlaysToItsResultAndAddsMedalExpToTheStoredExp()
+	{
+		const string Challenge = "UI Root/Camera/gui/challenge/";
+		using (var run = new PlayerRun())
+		{
+			AtLevel(run, 26);
+			run.Db("update medal set exp = @a0 where [index] = @a1", 9, 3);   // medal 3, the boss level's, 1 short of level 1
+			run.Start();
+			run.Player.Run(StartButton);
+			Until(run, () => Application.loadedLevelName == "main");
+			run.Player.Run("tap \"UI Root/Camera/gui/main_logic/fight\"");
+			run.Player.Run("tap \"" + Challenge + "start\"");
+			Until(run, () => Application.loadedLevelName == "battle");
+			run.Player.Run("wait 5s");
+			// 30 swaps, each the first the board offers, then the result.
+			for (int i = 0; i < 60 && PlayerCore.Find("UI Root/Camera/gui/challengedone") == null; i++)
+			{
+				GameController g = GameController.instObj;
+				if (g.GetSwapCount() > 0 && g.GetSwap(0, out int x1, out int y1, out int x2, out int y2))
+					run.Player.Run("drag " + Piece(x1, y1) + " " + Piece(x2, y2));
+				run.Player.Run("wait 1s");
+			}
+			string medals = Text("UI Root/Camera/gui/challengedone/medal/count");
+			Assert.NotEqual("0", medals);
+			run.Player.Run("tap \"UI Root/Camera/gui/challengedone/close\"");
+			Until(run, () => PlayerCore.Find(Challenge + "medal/count") != null);   // the map opens the challenge again
+			Assert.Equal(medals, Text(Challenge + "medal/count"));
+			Assert.Empty(Host.Exceptions);
+			run.Player.Stop();
+			Assert.True((long)run.Db("select exp from medal where [index] = @a0", 3) >= 10);
+		}
+	}
+
 	static string Text(string path)
 	{
 		return PlayerCore.Find(path).GetComponent<UILabel>().text;
+	}
+
+	static string Piece(int x, int y)
+	{
+		return "\"UI Root/Camera/game/board/pieces/" + GameController.instObj.GetElement(x, y).root.name + "\"";
 	}
 }
