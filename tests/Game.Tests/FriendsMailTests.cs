@@ -9,12 +9,16 @@ using Role = server::GameServer.Role;
 [Collection("Player")]
 public class FriendsMailTests
 {
-	// A returning player (level 1 won) signs in online to the main map; the server's role for the device has friends.
-	static Role SignIn(PlayerRun run, params int[] friends)
+	// A returning player signs in online to the main map; the server's role for the device has won the first levels with
+	// so many stars each (level 1 with 3 unless told) and has friends.
+	static Role SignIn(PlayerRun run, params int[] friends) { return SignIn(run, 1, 3, friends); }
+
+	static Role SignIn(PlayerRun run, int levels, int stars, params int[] friends)
 	{
 		var st = run.StartServer().State;
 		Role me = st.Login("device-1");
-		me.Battles[1] = new server::GameServer.BattleRec { GameId = 1, Result = 1, AddStar = 3, Score = 5000 };
+		for (int g = 1; g <= levels; g++)
+			me.Battles[(ulong)g] = new server::GameServer.BattleRec { GameId = g, Result = 1, AddStar = stars, Score = 5000 };
 		foreach (int f in friends) st.Befriend(me, st.Get(f));
 		run.Start();
 		Assert.Equal("", run.Player.Run("tap \"UI Root/Camera/login(Clone)/startButton\""));
@@ -143,6 +147,74 @@ public class FriendsMailTests
 			Assert.Empty(Host.Exceptions);
 			run.Player.Stop();
 			Assert.Equal(2L, run.Db("select count(*) from friend where request_gift = 1"));
+		}
+	}
+
+	const string U = "UI Root/gui/mapunlock";
+
+	[Fact]
+	public void WorldOpensByStarsAfterGettingMoreWithNobodyToAskForHelp()
+	{
+		using (var run = new PlayerRun())
+		{
+			Role me = SignIn(run, 20, 2);   // world 1 won with 40 stars, 30 open world 2
+			Tap(run, Map + "unlock");
+			Assert.Equal("40/30", Text(U + "/bar/txt"));
+			Tap(run, U + "/getMoreStar");
+			Assert.Null(PlayerCore.Find(U));
+			Assert.Equal(1, GameController.SceneID);   // the first level short of three stars
+			Tap(run, Map + "unlock");
+			Tap(run, U + "/heads/0");   // no friend to ask: the way to the friends panel
+			Assert.Null(PlayerCore.Find(U));
+			Tap(run, "UI Root/gui/requestHelp/addFriend");
+			Assert.NotNull(PlayerCore.Find(Box + "suggest/0"));
+			Tap(run, Box + "close");
+			Tap(run, F + "close");
+			Tap(run, Map + "unlock");
+			Tap(run, U + "/unlock");
+			Assert.Null(PlayerCore.Find(U));
+			Assert.Equal(2, (int)UserModel.OpenWorldID);
+			Assert.Empty(Host.Exceptions);
+			run.Player.Stop();
+			Assert.Equal(2L, run.Db("select OpenWorldID from user_info"));
+			Assert.Equal(2L, run.Db("select type from unlock_log where map_id = @a0", 2));
+		}
+	}
+
+	[Fact]
+	public void WorldOpensWithThreeHelpersAfterTheStoreSaysUnpaid()
+	{
+		using (var run = new PlayerRun())
+		{
+			Role me = SignIn(run, 20, 1, 1001, 1002, 1003, 1004);   // 20 stars of 30
+			Tap(run, Map + "unlock");
+			Assert.Null(PlayerCore.Find(U + "/unlock").GetComponent<BoxCollider>());
+			Tap(run, U + "/moneyUnlock");
+			Tap(run, "UI Root/gui/massagebuyitem/ok");   // the store answers unpaid
+			Assert.Equal("currentActivity.Pay(8, 解锁新世界（首次）, 1)", AndroidJavaObject.calls.Last());
+			Assert.NotNull(PlayerCore.Find(U));
+			Assert.Equal(1, (int)UserModel.OpenWorldID);
+
+			Tap(run, U + "/heads/0");
+			Tap(run, "UI Root/gui/helpunlock/grid/head_0");   // 大熊
+			Tap(run, "UI Root/gui/helpunlock/send");
+			Assert.Null(PlayerCore.Find("UI Root/gui/helpunlock"));
+			Tap(run, U + "/close");
+			Tap(run, Map + "unlock");
+			Assert.Equal("大熊", Text(U + "/heads/0/txt_name"));
+			Tap(run, U + "/heads/1");
+			Assert.Equal(3, PlayerCore.Find("UI Root/gui/helpunlock/grid").transform.childCount);   // the friends not yet asked
+			Tap(run, "UI Root/gui/helpunlock/sendAll");
+			Assert.Equal(4, me.Helpers[2].Count);
+			Tap(run, U + "/close");
+			Tap(run, Map + "unlock");
+			Assert.Equal("小明", Text(U + "/heads/1/txt_name"));
+			Tap(run, U + "/unlock");
+			Assert.Equal(2, (int)UserModel.OpenWorldID);
+			Assert.Empty(Host.Exceptions);
+			run.Player.Stop();
+			Assert.Equal(1L, run.Db("select type from unlock_log where map_id = @a0", 2));
+			Assert.Equal(4L, run.Db("select count(*) from friend where request_help = 1"));
 		}
 	}
 
