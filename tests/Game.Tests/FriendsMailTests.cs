@@ -15,17 +15,28 @@ public class FriendsMailTests
 
 	static Role SignIn(PlayerRun run, int levels, int stars, params int[] friends)
 	{
+		Role me = Serve(run, levels, stars, friends);
+		Enter(run);
+		return me;
+	}
+
+	static Role Serve(PlayerRun run, int levels, int stars, params int[] friends)
+	{
 		var st = run.StartServer().State;
 		Role me = st.Login("device-1");
 		for (int g = 1; g <= levels; g++)
 			me.Battles[(ulong)g] = new server::GameServer.BattleRec { GameId = g, Result = 1, AddStar = stars, Score = 5000 };
 		foreach (int f in friends) st.Befriend(me, st.Get(f));
+		return me;
+	}
+
+	static void Enter(PlayerRun run)
+	{
 		run.Start();
 		Assert.Equal("", run.Player.Run("tap \"UI Root/Camera/login(Clone)/startButton\""));
 		run.Player.Run("wait 5s");
 		run.Player.Settle();
 		Assert.Equal("main", Application.loadedLevelName);
-		return me;
 	}
 
 	const string Map = "UI Root/Camera/gui/main_logic/";
@@ -157,12 +168,14 @@ public class FriendsMailTests
 	{
 		using (var run = new PlayerRun())
 		{
-			Role me = SignIn(run, 20, 2);   // world 1 won with 40 stars, 30 open world 2
+			Role me = Serve(run, 20, 2);   // world 1 won with 39 stars, 30 open world 2
+			me.Battles[7].AddStar = 1;
+			Enter(run);
 			Tap(run, Map + "unlock");
-			Assert.Equal("40/30", Text(U + "/bar/txt"));
+			Assert.Equal("39/30", Text(U + "/bar/txt"));
 			Tap(run, U + "/getMoreStar");
 			Assert.Null(PlayerCore.Find(U));
-			Assert.Equal(1, GameController.SceneID);   // the first level short of three stars
+			Assert.Equal(7, GameController.SceneID);   // the level with the fewest stars
 			Tap(run, Map + "unlock");
 			Tap(run, U + "/heads/0");   // no friend to ask: the way to the friends panel
 			Assert.Null(PlayerCore.Find(U));
