@@ -11,9 +11,9 @@ public class FriendsMailTests
 {
 	// A returning player signs in online to the main map; the server's role for the device has won the first levels with
 	// so many stars each (level 1 with 3 unless told) and has friends.
-	static Role SignIn(PlayerRun run, params int[] friends) { return SignIn(run, 1, 3, friends); }
+	static Role SignIn(PlayerRun run, params int[] friends) { return SignInWon(run, 1, 3, friends); }
 
-	static Role SignIn(PlayerRun run, int levels, int stars, params int[] friends)
+	static Role SignInWon(PlayerRun run, int levels, int stars, params int[] friends)
 	{
 		Role me = Serve(run, levels, stars, friends);
 		Enter(run);
@@ -199,7 +199,7 @@ public class FriendsMailTests
 	{
 		using (var run = new PlayerRun())
 		{
-			Role me = SignIn(run, 20, 1, 1001, 1002, 1003, 1004);   // 20 stars of 30
+			Role me = SignInWon(run, 20, 1, 1001, 1002, 1003, 1004);   // 20 stars of 30
 			Tap(run, Map + "unlock");
 			Assert.Null(PlayerCore.Find(U + "/unlock").GetComponent<BoxCollider>());
 			Tap(run, U + "/moneyUnlock");
