@@ -114,29 +114,30 @@ public class EconomyTests : IDisposable
 	[Fact]
 	public void EnergyPanelUsesBottlesRefillsBuysTheBigBottleAndKeepsPlaying()
 	{
-		ToMainMap("update user_info set energy = 10, rmb = 200, replay_energy_time = " + (Now + 20 * 360),
+		ToMainMap("update user_info set energy = 3, rmb = 300, replay_energy_time = " + (Now + 27 * 360),
 			"insert into item values(1, 31, 2)");
-		Tap("gui/main_buttom/energy");
+		Tap("gui/main_logic/panel/map/nodes/gui/main_mapnode/btn_start");
+		Tap("gui/main_begin/start"); // a level takes 5
 		Assert.Equal("2", Text("gui/BuyEnergy/small/count"));
 		Tap("gui/BuyEnergy/small");
-		Assert.Equal("11/30", Text("gui/main_buttom/energy/value"));
+		Assert.Equal("4/30", Text("gui/main_buttom/energy/value"));
 		Assert.Equal("免费补满", Text("gui/BuyEnergy/add/free"));
 		Tap("gui/BuyEnergy/add"); // the first refill is free
 		Assert.Equal("30/30", Text("gui/main_buttom/energy/value"));
-		Assert.Equal("200", Text("gui/main_buttom/rmb/value"));
-		Assert.True(Shown("gui/BuyEnergy/keep"));
-		SqliteManager.Instance.UpdateUserEnergy(20, 4); // ten points played away
-		Assert.Equal("60", Text("gui/BuyEnergy/add/rmb/price")); // 6 diamonds a point: today's half price went with the free refill
+		Assert.Equal("300", Text("gui/main_buttom/rmb/value"));
+		SqliteManager.Instance.UpdateUserEnergy(2, 4); // played away
+		Assert.Equal("168", Text("gui/BuyEnergy/add/rmb/price")); // 6 diamonds a point: today's half price went with the free refill
 		Tap("gui/BuyEnergy/add");
-		Assert.Equal("140", Text("gui/main_buttom/rmb/value"));
+		Assert.Equal("132", Text("gui/main_buttom/rmb/value"));
 		Tap("gui/BuyEnergy/buybig");
 		Assert.Equal("40", Text("gui/BuyEnergy/buy/price"));
 		Tap("gui/BuyEnergy/buy/ok");
 		Assert.Equal("1", Text("gui/BuyEnergy/big/count"));
 		Tap("gui/BuyEnergy/keep");
-		Assert.False(Shown("gui/BuyEnergy"));
+		run.Player.Run("wait 2s");
+		Assert.Equal("battle", Application.loadedLevelName);
 		Assert.Empty(Host.Exceptions);
-		Assert.Equal("30 100", Saved("select energy || ' ' || rmb from user_info"));
+		Assert.Equal("25 92", Saved("select energy || ' ' || rmb from user_info"));
 		Assert.Equal("31:1 33:1", run.Db("select group_concat(item_id || ':' || count, ' ') from (select * from item order by item_id)"));
 		Assert.Contains("energy_diamond", (string)run.Db("select rmb_pay from user_info"));
 	}
