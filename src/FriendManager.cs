@@ -93,8 +93,8 @@ public class FriendManager
 	}
 
 	/// <summary>
-	/// Syncs SQLite with the server list, but leaves the in-memory dictionary untouched, so UI
-	/// reading friends keeps the old set until Init is called.
+	/// Syncs SQLite with the server list; each row written calls Init back (SqliteManager), which
+	/// updates the in-memory dictionary and fires FRIEND_CHANGE.
 	/// </summary>
 	private static void GetFriendList(object sender, MessageEventArgs e)
 	{
