@@ -23,16 +23,18 @@ public class BattleTests
 	{
 		using (var run = new PlayerRun())
 		{
-			// A player who has won level 1 replays it from the main map (no guide then).
+			// A player at level 9 (the start bomb opens there) replays level 1 from the main map (no guide then).
 			run.Db("insert into battle(game_id, star, score, step) values(1, 1, 1000, 15)");
-			run.Db("update user_info set level = 2");
+			run.Db("update user_info set level = 9, money = 1000");
 			run.Start();
 			run.Player.Run("tap \"UI Root/Camera/login(Clone)/startButton\"");
 			run.Player.Run("tap \"UI Root/Camera/gui/main_logic/panel/map/nodes/gui/main_mapnode/btn_start\"");
+			Assert.Equal("", run.Player.Run("tap \"UI Root/gui/main_begin/items/1/gui/useitem1\"")); // the start bomb
 			run.Player.Run("tap \"UI Root/gui/main_begin/start\"");
 			Assert.Equal("battle", Application.loadedLevelName);
 			run.Player.Run("wait 5s"); // the goal intro
 			Assert.Equal("20", Text("UI Root/Camera/ui/counter"));
+			Assert.Single(Enumerable.Range(0, 81), c => GameController.instObj.GetElement(c % 9, c / 9)?.mTripletRole.type == 4); // the bomb is on the board
 			// (4,5) up to (4,4) makes a line of colour 1 on row 4, which goes; pieces fall and refill.
 			Assert.Equal("", run.Player.Run("drag " + Piece(4, 5) + " " + Piece(4, 4)));
 			Assert.Equal("19", Text("UI Root/Camera/ui/counter"));
