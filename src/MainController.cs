@@ -127,9 +127,10 @@ public class MainController : MonoBehaviour {
         }
         else
         {
-            // Coming back from a battle opens the Friend panel with param 1.
+            // Coming back from a battle opens the Friend panel with param 1, once.
             if (RequestEnergyController.loadedLevelName == "battle")
             {
+                RequestEnergyController.loadedLevelName = string.Empty;
                 OpenPanelEvent eb = new OpenPanelEvent();
                 eb.eventName = ModuleEvent.OPEN_PANEL;
                 eb.path = "Friend";

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using System.Text;
@@ -192,11 +193,30 @@ namespace Player
 		static GameObject Match(GameObject g, string path)
 		{
 			if (!g.activeInHierarchy || !path.StartsWith(g.name, StringComparison.Ordinal)) return null;
-			if (path.Length == g.name.Length) return g;
-			if (path[g.name.Length] != '/') return null;
-			string rest = path.Substring(g.name.Length + 1);
+			int end = g.name.Length;
+			if (end < path.Length && path[end] == '[')
+			{
+				// name[n]: the n-th active object of that name under the same parent, from 1.
+				int close = path.IndexOf(']', end);
+				if (close < 0 || path.Substring(end + 1, close - end - 1) != Place(g).ToString()) return null;
+				end = close + 1;
+			}
+			if (path.Length == end) return g;
+			if (path[end] != '/') return null;
+			string rest = path.Substring(end + 1);
 			foreach (Transform c in g.transform) if (Match(c.gameObject, rest) is GameObject f) return f;
 			return null;
+		}
+
+		static int Place(GameObject g)
+		{
+			int n = 0;
+			foreach (GameObject o in g.transform.parent == null ? Host.Roots : g.transform.parent.Cast<Transform>().Select(t => t.gameObject))
+			{
+				if (o.activeInHierarchy && o.name == g.name) n++;
+				if (o == g) break;
+			}
+			return n;
 		}
 
 		static GameObject Need(List<string> a, int i)

@@ -54,7 +54,7 @@ namespace UnityEngine
         }
 
         /// <summary>The scene switch (at the end of a frame, or by the host at start): roots not kept with DontDestroyOnLoad
-        /// are destroyed (LoadLevel only; a kept child leaves its root first), Assets/Scenes/name.view is built into the scene, OnLevelWasLoaded(index) goes to all.</summary>
+        /// are destroyed (LoadLevel only), Assets/Scenes/name.view is built into the scene, OnLevelWasLoaded(index) goes to all.</summary>
         public static void SwitchLevel()
         {
             string name = pendingLevel;
@@ -70,12 +70,7 @@ namespace UnityEngine
             List<GameObject> roots = Views.Load(Path.Combine(dir, name + Views.Extension));
             if (!additive)
             {
-                foreach (GameObject g in Host.Roots)
-                {
-                    if (Host.IsKept(g)) continue;
-                    foreach (Transform t in g.GetComponentsInChildren<Transform>(true)) if (t.gameObject.kept) t.parent = null;
-                    Object.DestroyImmediate(g);
-                }
+                foreach (GameObject g in Host.Roots) if (!Host.IsKept(g)) Object.DestroyImmediate(g);
                 loadedLevelName = name;
             }
             foreach (GameObject g in roots) Views.IntoScene(g);

@@ -26,7 +26,9 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object o)
         {
             GameObject g = o as GameObject ?? (o as Component)?.gameObject;
-            if (g != null) g.kept = true; // a child is kept too: the scene switch takes it out of its root
+            // As Unity: only a root is kept; a child goes with its scene's root.
+            if (g != null && g.transform.parent != null) Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+            else if (g != null) g.kept = true;
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null); }

@@ -13,9 +13,9 @@ public class MainMapTests
 	const string Begin = "UI Root/gui/main_begin/";
 
 	// A returning player on the main map with levels 1..won won with the given stars (400 points a star), at level won + 1,
-	// worlds up to world open and the coins: offline from the save, or online from the server's copy, with the server's
+	// worlds up to world open, the energy and the coins: offline from the save, or online from the server's copy, with the server's
 	// seeded players 1001-1003 as friends.
-	static PlayerRun MainMap(int won = 1, int stars = 3, int world = 1, int money = 0, bool online = false)
+	static PlayerRun MainMap(int won = 1, int stars = 3, int world = 1, int money = 0, bool online = false, int energy = 30)
 	{
 		var run = new PlayerRun();
 		if (online)
@@ -29,6 +29,7 @@ public class MainMapTests
 		for (int i = 1; i <= won; i++)
 			run.Db("insert into battle(game_id, star, score, step) values(@a0, @a1, @a2, @a3)", i, stars, 400 * stars, 20);
 		run.Db("update user_info set level = @a0, OpenWorldID = @a1, money = @a2", won + 1, world, money);
+		SetUpEnergy(run, energy);
 		run.Start();
 		Assert.Equal("", run.Player.Run("tap \"UI Root/Camera/login(Clone)/startButton\""));
 		for (int i = 0; i < 10 && Application.loadedLevelName == "login"; i++) run.Player.Run("wait 1s"); // the server's replies
@@ -212,6 +213,39 @@ public class MainMapTests
 			Assert.Null(PlayerCore.Find("UI Root/Camera/gui/about"));
 			run.Player.Run("wait 61"); // the save's queued writes
 			Assert.Equal("小猫Ann7 head02 0 0", run.Db("select nick || ' ' || head || ' ' || sound || ' ' || music from user_info"));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void StartShortOfEnergyOpensTheEnergyPanelWhoseAddFriendFromABattleOpensTheFriendsOnce()
+	{
+		using (var run = MainMap(won: 2, energy: 8))
+		{
+			run.Player.Run("tap \"" + Logic + "panel/map/nodes/gui/main_mapnode[2]/btn_start\"");
+			Assert.Equal("2", Text(Begin + "level"));
+			run.Player.Run("tap \"" + Begin + "start\"");
+			Assert.Equal("battle", Application.loadedLevelName);
+			// 3 energy left: replaying the level from the pause panel finds too little for another start.
+			run.Player.Run("key back");
+			run.Player.Run("tap \"UI Root/gui/battle_pause/replay\"");
+			run.Player.Run("tap \"" + Begin + "start\"");
+			Assert.Null(PlayerCore.Find("UI Root/gui/main_begin"));
+			run.Player.Run("tap \"UI Root/gui/BuyEnergy/friends\"");
+			run.Player.Run("tap \"UI Root/gui/requestEnergy/none/addFriend\""); // no friend to ask
+			Assert.Equal("main", Application.loadedLevelName);
+			Assert.NotNull(PlayerCore.Find("UI Root/Camera/gui/Friend"));
+			// The friends open that once, not on each later return to the map.
+			run.Player.Run("tap \"UI Root/Camera/gui/Friend/close\"");
+			run.Player.Run("tap \"UI Root/Camera/gui/main_buttom/energy\"");
+			run.Player.Run("tap \"UI Root/Camera/gui/BuyEnergy/add\"");
+			run.Player.Run("tap \"UI Root/Camera/gui/BuyEnergy/close\"");
+			run.Player.Run("tap \"" + Logic + "panel/map/nodes/gui/main_mapnode[2]/btn_start\"");
+			run.Player.Run("tap \"" + Begin + "start\"");
+			run.Player.Run("key back");
+			run.Player.Run("tap \"UI Root/gui/battle_pause/quit\"");
+			Assert.Equal("main", Application.loadedLevelName);
+			Assert.Null(PlayerCore.Find("UI Root/Camera/gui/Friend"));
 			Assert.Empty(Host.Exceptions);
 		}
 	}
