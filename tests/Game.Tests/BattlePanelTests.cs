@@ -1,0 +1,115 @@
+using UnityEngine;
+using Xunit;
+using Player;
+
+// Jobs 12-16 through the host: the battle's items and panels, from level 1 played offline.
+[Collection("Player")]
+public class BattlePanelTests
+{
+	const string Pause = "UI Root/gui/battle_pause/", Win = "UI Root/Camera/gui/battle_win/script/";
+
+	/// <summary>A new player offline, through the intro into level 1, with play begun.</summary>
+	static PlayerRun LevelOne(bool online = false)
+	{
+		var run = new PlayerRun();
+		if (online) run.StartServer();
+		run.Start();
+		run.Player.Run("tap \"UI Root/Camera/login(Clone)/startButton\"");
+		for (int i = 0; i < 20 && PlayerCore.Find("UI Root/gui/cg/bg") == null; i++) run.Player.Run("wait 0.5s"); // online: the server's answers
+		run.Player.Run("tap \"UI Root/gui/cg/bg\"");
+		run.Player.Run("wait 5s");
+		Assert.True(GameController.instObj.isActive);
+		return run;
+	}
+
+	static string Text(string path)
+	{
+		return PlayerCore.Find(path).GetComponent<UILabel>().text;
+	}
+
+	// The path of the piece at cell x, y, as the Player names it.
+	static string Piece(int x, int y)
+	{
+		return "\"UI Root/Camera/game/board/pieces/" + GameController.instObj.GetElement(x, y).root.name + "\"";
+	}
+
+	/// <summary>Plays swaps until the path shows: each time the swap (of those the game's hints find) whose lines
+	/// hold the most pieces of role 0 (level 1's goal); a swap the board does not take is not tried again.</summary>
+	static void PlayUntil(PlayerRun run, string path)
+	{
+		var refused = new System.Collections.Generic.HashSet<string>();
+		for (int n = 0; n < 40 && PlayerCore.Find(path) == null; n++)
+		{
+			int best = -1;
+			string swap = null;
+			for (int i = LuaBattleScript.GetSwapCount() - 1; i >= 0; i--)
+			{
+				LuaBattleScript.GetSwap(i, out int x1, out int y1, out int x2, out int y2);
+				int goal = 0, count = LuaBattleScript.CountMatchs(x1, y1, x2, y2);
+				for (int m = 0; m < count; m++)
+				{
+					LuaBattleScript.GetMatch(m, out int x, out int y);
+					LuaBattleScript.GetElement(x == x1 && y == y1 ? x2 : x == x2 && y == y2 ? x1 : x, x == x1 && y == y1 ? y2 : x == x2 && y == y2 ? y1 : y,
+						out int type, out int role, out int layer, out int effect);
+					if (role == 0) goal += 10;
+				}
+				string s = "drag " + Piece(x1, y1) + " " + Piece(x2, y2);
+				if (goal + count > best && !refused.Contains(s)) { best = goal + count; swap = s; }
+			}
+			string steps = Text("UI Root/Camera/ui/counter");
+			run.Player.Run(swap);
+			run.Player.Run("wait 3s");
+			if (Text("UI Root/Camera/ui/counter") == steps) refused.Add(swap);
+		}
+	}
+
+	[Fact]
+	public void WinCountsUpGrantsSavesAndGoesOnToTheNextLevel()
+	{
+		using (PlayerRun run = LevelOne(true))
+		{
+			Assert.Equal("", run.Player.Run("tap \"UI Root/gui/Newguide/jump\"")); // the guide's skip
+			PlayUntil(run, Win + "next");
+			string score = Text("UI Root/Camera/ui/score/text");
+			Assert.Equal(score, Text(Win + "score")); // counted up
+			Assert.Equal("100", Text(Win + "reward1/txt_num"));
+			Assert.Equal(score, Text(Win + "ranks/gui/FriendRank/score")); // the player's own row
+			Assert.Equal(100L, run.Db("select money from user_info"));
+			Assert.Equal(long.Parse(score), run.Db("select score from battle where game_id = 1"));
+			Assert.Equal(2L, run.Db("select level from user_info"));
+			run.Player.Run("tap \"" + Win + "next\"");
+			run.Player.Run("wait 5s");
+			Assert.Equal("main", Application.loadedLevelName);
+			Assert.NotNull(PlayerCore.Find("UI Root/effect/getresource")); // the rewards fly in
+			Assert.Equal(1L, run.Db("select state from battle_log where game_id = 1 and result = 1"));
+			Assert.Equal(1, run.Server.State.Roles[10001].Battles.Count);
+			Assert.Equal("2", Text("UI Root/gui/main_begin/level")); // the next level's start panel
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void PauseResumesReplaysQuitsAndKeepsSoundAndMusic()
+	{
+		using (PlayerRun run = LevelOne())
+		{
+			run.Player.Run("key back");
+			Assert.True(GameController.instObj.freezed);
+			Assert.Equal("", run.Player.Run("tap \"" + Pause + "sound\""));
+			Assert.Equal("", run.Player.Run("tap \"" + Pause + "music\""));
+			Assert.False(MusicManager.instObj.isOpenSound || MusicManager.instObj.isOpenMusic);
+			Assert.Equal("", run.Player.Run("tap \"" + Pause + "resume\""));
+			Assert.Null(PlayerCore.Find(Pause + "resume"));
+			Assert.False(GameController.instObj.freezed);
+			run.Player.Run("tap \"UI Root/Camera/game/stop\"");
+			Assert.Equal("", run.Player.Run("tap \"" + Pause + "replay\""));
+			Assert.Equal("1", Text("UI Root/gui/main_begin/level")); // the level's start panel again
+			run.Player.Run("tap \"UI Root/Camera/game/stop\"");
+			Assert.Equal("", run.Player.Run("tap \"" + Pause + "quit\""));
+			Assert.Equal("main", Application.loadedLevelName);
+			run.Player.Run("wait 61"); // the save's writes go out every 60 frames
+			Assert.Equal(0L, run.Db("select sound + music from user_info"));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+}
