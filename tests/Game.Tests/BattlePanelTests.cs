@@ -9,9 +9,10 @@ public class BattlePanelTests
 	const string Pause = "UI Root/gui/battle_pause/", Win = "UI Root/Camera/gui/battle_win/script/";
 
 	/// <summary>A new player offline, through the intro into level 1, with play begun.</summary>
-	static PlayerRun LevelOne(bool online = false)
+	static PlayerRun LevelOne(bool online = false, string sql = null)
 	{
 		var run = new PlayerRun();
+		if (sql != null) run.Db(sql);
 		if (online) run.StartServer();
 		run.Start();
 		run.Player.Run("tap \"UI Root/Camera/login(Clone)/startButton\"");
@@ -34,13 +35,13 @@ public class BattlePanelTests
 	}
 
 	/// <summary>Plays swaps until the path shows: each time the swap (of those the game's hints find) whose lines
-	/// hold the most pieces of role 0 (level 1's goal); a swap the board does not take is not tried again.</summary>
-	static void PlayUntil(PlayerRun run, string path)
+	/// hold the most pieces of the goals' roles, or the fewest; a swap the board does not take is not tried again.</summary>
+	static void PlayUntil(PlayerRun run, string path, bool win = true)
 	{
 		var refused = new System.Collections.Generic.HashSet<string>();
 		for (int n = 0; n < 40 && PlayerCore.Find(path) == null; n++)
 		{
-			int best = -1;
+			int best = int.MinValue;
 			string swap = null;
 			for (int i = LuaBattleScript.GetSwapCount() - 1; i >= 0; i--)
 			{
@@ -51,9 +52,10 @@ public class BattlePanelTests
 					LuaBattleScript.GetMatch(m, out int x, out int y);
 					LuaBattleScript.GetElement(x == x1 && y == y1 ? x2 : x == x2 && y == y2 ? x1 : x, x == x1 && y == y1 ? y2 : x == x2 && y == y2 ? y1 : y,
 						out int type, out int role, out int layer, out int effect);
-					if (role == 0) goal += 10;
+					if (MainController.goalList.Exists(g => g.role == role)) goal += 10;
 				}
 				string s = "drag " + Piece(x1, y1) + " " + Piece(x2, y2);
+				if (!win) goal = -goal;
 				if (goal + count > best && !refused.Contains(s)) { best = goal + count; swap = s; }
 			}
 			string steps = Text("UI Root/Camera/ui/counter");
@@ -84,6 +86,33 @@ public class BattlePanelTests
 			Assert.Equal(1L, run.Db("select state from battle_log where game_id = 1 and result = 1"));
 			Assert.Equal(1, run.Server.State.Roles[10001].Battles.Count);
 			Assert.Equal("2", Text("UI Root/gui/main_begin/level")); // the next level's start panel
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void ItemsAreUsedOnAPieceAndOnASwapAndOneNotOwnedGoesToTheStore()
+	{
+		using (PlayerRun run = LevelOne(sql: "insert into item(id, item_id, count) values (1, 11, 1), (2, 16, 1)"))
+		{
+			run.Player.Run("tap \"UI Root/gui/Newguide/jump\"");
+			const string Items = "UI Root/Camera/ui/items/";
+			Assert.Equal("1", Text(Items + "1/gui/battleitem11/num"));
+			Assert.Equal("", run.Player.Run("tap \"" + Items + "1/gui/battleitem11\""));
+			run.Player.Run("drag " + Piece(4, 4) + " " + Piece(4, 4)); // a touch held on the piece
+			run.Player.Run("wait 3s");
+			Assert.NotEqual("0", Text("UI Root/Camera/ui/score/text")); // the knife cleared it
+			Assert.Equal("", run.Player.Run("tap \"" + Items + "3/gui/battleitem16\""));
+			run.Player.Run("drag " + Piece(1, 1) + " " + Piece(2, 1));
+			run.Player.Run("wait 3s");
+			Assert.Equal("20", Text("UI Root/Camera/ui/counter")); // items take no step
+			Assert.Equal("", Text(Items + "3/gui/battleitem16/num"));
+			Assert.Equal("", run.Player.Run("tap \"" + Items + "2/gui/battleitem15\"")); // not owned: the store, unpaid
+			Assert.Equal("", run.Player.Run("tap \"UI Root/gui/massagebuyitem/ok\""));
+			Assert.False(GameController.instObj.freezed);
+			run.Player.Run("wait 61");
+			Assert.Equal(0L, run.Db("select count(*) from item"));
+			Assert.Equal(2L, run.Db("select count(*) from item_log where type = 2"));
 			Assert.Empty(Host.Exceptions);
 		}
 	}
