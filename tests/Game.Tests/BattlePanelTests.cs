@@ -6,7 +6,8 @@ using Player;
 [Collection("Player")]
 public class BattlePanelTests
 {
-	const string Pause = "UI Root/gui/battle_pause/", Win = "UI Root/Camera/gui/battle_win/script/";
+	const string Pause = "UI Root/gui/battle_pause/", Win = "UI Root/Camera/gui/battle_win/script/",
+		Continue = "UI Root/Camera/gui/buystep/", Lose = "UI Root/Camera/gui/battle_lose/";
 
 	/// <summary>A new player offline, through the intro into level 1, with play begun.</summary>
 	static PlayerRun LevelOne(bool online = false, string sql = null)
@@ -28,6 +29,30 @@ public class BattlePanelTests
 		return PlayerCore.Find(path).GetComponent<UILabel>().text;
 	}
 
+	static bool NextToIce(int x, int y)
+	{
+		for (int d = 0; d < 4; d++)
+		{
+			int nx = x + (d == 0 ? 1 : d == 1 ? -1 : 0), ny = y + (d == 2 ? 1 : d == 3 ? -1 : 0);
+			if (nx >= 0 && nx < 9 && ny >= 0 && ny < 9 && GameController.instObj.GetElement(nx, ny)?.mTripletRole.type == 61) return true;
+		}
+		return false;
+	}
+
+	/// <summary>Level 12 (15 ice in 25 steps), started as its start panel starts it.</summary>
+	static PlayerRun LevelTwelve(string sql = null)
+	{
+		var run = new PlayerRun();
+		if (sql != null) run.Db(sql);
+		run.Start();
+		MainController.SceneID = 12;
+		MainController.goalList.Clear();
+		GameStart.lual.GetFunction("getMapGoal").Call(12);
+		GameStart.loadScene.Call(12);
+		run.Player.Run("wait 5s");
+		return run;
+	}
+
 	// The path of the piece at cell x, y, as the Player names it.
 	static string Piece(int x, int y)
 	{
@@ -35,8 +60,8 @@ public class BattlePanelTests
 	}
 
 	/// <summary>Plays swaps until the path shows: each time the swap (of those the game's hints find) whose lines
-	/// hold the most pieces of the goals' roles; a swap the board does not take is not tried again.</summary>
-	static void PlayUntil(PlayerRun run, string path)
+	/// hold the most pieces of the goals' roles or next to ice, or (to lose) the fewest; a swap the board does not take is not tried again.</summary>
+	static void PlayUntil(PlayerRun run, string path, bool win = true)
 	{
 		var refused = new System.Collections.Generic.HashSet<string>();
 		for (int n = 0; n < 40 && PlayerCore.Find(path) == null; n++)
@@ -52,10 +77,10 @@ public class BattlePanelTests
 					LuaBattleScript.GetMatch(m, out int x, out int y);
 					LuaBattleScript.GetElement(x == x1 && y == y1 ? x2 : x == x2 && y == y2 ? x1 : x, x == x1 && y == y1 ? y2 : x == x2 && y == y2 ? y1 : y,
 						out int type, out int role, out int layer, out int effect);
-					if (MainController.goalList.Exists(g => g.type == 1 && g.role == role)) goal += 10;
+					if (MainController.goalList.Exists(g => g.type == 1 && g.role == role) || NextToIce(x, y)) goal += 10;
 				}
 				string s = "drag " + Piece(x1, y1) + " " + Piece(x2, y2);
-				int score = goal + count;
+				int score = win ? goal + count : -goal - count;
 				if (score > best && !refused.Contains(s)) { best = score; swap = s; }
 			}
 			string steps = Text("UI Root/Camera/ui/counter");
@@ -113,6 +138,28 @@ public class BattlePanelTests
 			run.Player.Run("wait 61");
 			Assert.Equal(0L, run.Db("select count(*) from item"));
 			Assert.Equal(2L, run.Db("select count(*) from item_log where type = 2"));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void OutOfStepsTheStoreIsUnpaidTheOfferRunsOutAndTheLevelIsLost()
+	{
+		using (PlayerRun run = LevelTwelve())
+		{
+			PlayUntil(run, Continue + "button", false);
+			Assert.NotNull(PlayerCore.Find(Continue + "buy")); // none owned: the offer to buy
+			Assert.Equal("", run.Player.Run("tap \"" + Continue + "button\""));
+			Assert.Equal("", run.Player.Run("tap \"UI Root/gui/massagebuyitem/ok\""));
+			Assert.Null(PlayerCore.Find("UI Root/gui/massagebuyitem/ok"));
+			run.Player.Run("wait 11s"); // its countdown runs out
+			Assert.Null(PlayerCore.Find(Continue + "button"));
+			Assert.Equal("还有冰块没有消除啊！", Text(Lose + "title"));
+			Assert.Equal("", run.Player.Run("tap \"" + Lose + "retry\""));
+			Assert.Equal("12", Text("UI Root/gui/main_begin/level"));
+			run.Player.Run("wait 61");
+			Assert.Equal(0L, run.Db("select count(*) from item"));
+			Assert.Equal(0L, run.Db("select result from battle_log where game_id = 12"));
 			Assert.Empty(Host.Exceptions);
 		}
 	}
