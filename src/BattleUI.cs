@@ -518,7 +518,7 @@ public class BattleUI : MonoBehaviour {
 
 		// Handler is added with +=, so calling SetItem twice on one slot adds a second handler.
 		UIEventListener.Get (useItem.gameObject).onClick += delegate (GameObject o) {
-            newGuide = GameObject.Find("gui/Newguide");
+            newGuide = CacheGUI.inst.shownGuid;
 			if (GameController.instObj == null) {
 				return;
 			}

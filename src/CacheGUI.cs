@@ -106,6 +106,15 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The tutorial view while it is shown, else null. GameObject.Find("gui/Newguide") cannot stand for this: Find reads
+	/// the '/' of the view's name as a path.
+	/// </summary>
+	public UnityEngine.GameObject shownGuid
+	{
+		get { return this.mGuidView != null && this.mGuidView.activeInHierarchy ? this.mGuidView : null; }
+	}
+
 	public void OpenGuid()
 	{
 		bool flag = UIRoot.list.Count == 0;

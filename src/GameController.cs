@@ -2602,7 +2602,7 @@ public partial class GameController : MonoBehaviour
 										
 										if (m_useItem != null && m_useItem.useOnElement)
 										{
-											GameObject G = GameObject.Find("gui/Newguide");
+											GameObject G = CacheGUI.inst.shownGuid;
 											if (G!=null)
 											{
 												if (MainController.SceneID == 5 && G.activeSelf)
@@ -2730,7 +2730,7 @@ public partial class GameController : MonoBehaviour
 				{
 					if (MainController.SceneID == 18)
 					{
-						GameObject guide = GameObject.Find("gui/Newguide");
+						GameObject guide = CacheGUI.inst.shownGuid;
 						if (guide != null && guide.activeSelf) {
 							GuideController.CheckNextMapGuide();
 						} else {

@@ -79,10 +79,12 @@ public class MapGuideView : MonoBehaviour
 		return ResourceManager.inst.InstantiatePrefab("gui/guide/stage" + sceneID + "_" + step, stage, null);
 	}
 
-	private static Vector3 CellPos(Vector2 cell)
+	// A cell's place on the board (the pieces' space), in StagePanel's space, where the pages are.
+	private Vector3 CellPos(Vector2 cell)
 	{
 		Vector2 pos = GameController.GetPos((int)cell.x, (int)cell.y);
-		return new Vector3(pos.x, pos.y, 0);
+		Vector3 world = GameController.instObj.TheBoard.TransformPoint(new Vector3(pos.x, pos.y, 0));
+		return transform.Find("StagePanel").InverseTransformPoint(world);
 	}
 
 	private void OnNextClick(GameObject go)

@@ -28,6 +28,14 @@ public class UIGrid : MonoBehaviour
 
 	// The game's own addition: the same placement, at once.
 	public void RepositionFast() { Reposition(); }
+
+	// Lays out its children on its first frame, and again after it is turned back on (BattleUI's item bar), then turns
+	// itself off.
+	void Update()
+	{
+		Reposition();
+		enabled = false;
+	}
 }
 
 // Dragging moves the panel (and shifts its clipOffset back) along `movement`; letting go keeps the
