@@ -23,7 +23,9 @@ public class BattleLoader : MonoBehaviour
 			return;
 		}
 		inited = true;
-		if (MainController.goalType == GOALTYPE.G_TYPE_BOSS && BattleManager.GetBattleByLevel(MainController.SceneID) == null)
+		// Entering a level saves its row with no star: a level not yet won has none or 0 stars.
+		Battle battle = BattleManager.GetBattleByLevel(MainController.SceneID);
+		if (MainController.goalType == GOALTYPE.G_TYPE_BOSS && (battle == null || battle.star == 0))
 		{
 			ResourceManager.inst.InstantiatePrefab("gui/bosstalk", transform.parent, null);
 		}
