@@ -19,15 +19,19 @@ public class BossTalkTests
 		run.Start();
 		run.Player.Run("tap \"UI Root/Camera/login(Clone)/startButton\"");
 		run.Player.Run("tap \"UI Root/Camera/gui/main_logic/panel/map/nodes/gui/main_mapnode[" + n + "]/btn_start\"");
-		run.Player.Run("tap \"UI Root/gui/main_begin/start\"");
+		// The start tap as the Player sends it, then frame by frame (the goal intro closes itself after 2.5 s).
+		PlayerCore.Find("UI Root/gui/main_begin/start").SendMessage("OnClick");
+		Frames(() => PlayerCore.Find("UI Root/Camera/loader") != null);
+		Host.Step(2);
 		return run;
 	}
 
 	static string Text(string path) { return PlayerCore.Find(path)?.GetComponent<UILabel>().text; }
 
-	static void Until(PlayerRun run, Func<bool> done)
+	// Runs frames (up to 30 s of game time) until done.
+	static void Frames(Func<bool> done)
 	{
-		for (int i = 0; i < 40 && !done(); i++) run.Player.Run("wait 0.25s");
+		for (int i = 0; i < 900 && !done(); i++) Host.Step(1);
 	}
 
 	[Fact]
@@ -35,15 +39,19 @@ public class BossTalkTests
 	{
 		using (PlayerRun run = Level(8))
 		{
+			Frames(() => Text(Talk + "boss/talk") != "");
 			Assert.Equal("哼哼猪", Text(Talk + "boss/name"));
-			Assert.StartsWith("不错", Text(Talk + "boss/talk")); // world 1's second boss level: its second talk
+			Assert.Equal("不", Text(Talk + "boss/talk")); // world 1's second boss level: its second talk, a letter at a time
+			Frames(() => Text(Talk + "boss/talk") == "不错，你已经通过了最初的考验~");
 			Assert.False(GameController.instObj.isActive);
-			Until(run, () => Text(Talk + "cat/talk") == "马马虎虎啦~");
-			Until(run, () => Text(Talk + "cat/talk") == "谢谢师父~"); // the last line: then both slide back
-			Until(run, () => PlayerCore.Find("UI Root/Camera/gui/bosstalk") == null);
+			Frames(() => Text(Talk + "cat/talk") == "马马虎虎啦~");
+			Frames(() => Text(Talk + "cat/talk") == "谢谢师父~"); // the last line: then both slide back
+			Frames(() => PlayerCore.Find("UI Root/Camera/gui/bosstalk") == null);
 			Assert.Equal("通过BOSS考验", Text("UI Root/battle_goal001/title"));
-			run.Player.Run("wait 3s");
+			Assert.False(GameController.instObj.isActive);
+			Frames(() => GameController.instObj.isActive);
 			Assert.True(GameController.instObj.isActive);
+			Assert.Null(PlayerCore.Find("UI Root/battle_goal001"));
 			Assert.Empty(Host.Exceptions);
 		}
 	}
@@ -54,7 +62,7 @@ public class BossTalkTests
 		using (PlayerRun run = Level(3))
 		{
 			run.Player.Run("tap \"" + Talk + "close\"");
-			Until(run, () => PlayerCore.Find(Guide + "StagePanel/gui/guide/stage3") != null);
+			Frames(() => PlayerCore.Find(Guide + "StagePanel/gui/guide/stage3") != null);
 			Assert.Equal(720, PlayerCore.Find(Guide + "StagePanel/gui/guide/stage3/bg").GetComponent<UISprite>().width);
 			run.Player.Run("tap \"" + Guide + "jump\"");
 			Assert.Null(PlayerCore.Find("UI Root/gui/Newguide"));
@@ -78,8 +86,9 @@ public class BossTalkTests
 		{
 			Assert.Null(PlayerCore.Find("UI Root/Camera/gui/bosstalk"));
 			Assert.NotNull(PlayerCore.Find("UI Root/battle_goal001"));
-			run.Player.Run("wait 5s");
+			Frames(() => GameController.instObj.isActive);
 			Assert.True(GameController.instObj.isActive);
+			run.Player.Run("wait 5s");
 			Assert.Null(PlayerCore.Find("UI Root/gui/Newguide"));
 			Assert.Empty(Host.Exceptions);
 		}
