@@ -205,4 +205,42 @@ public class BattlePanelTests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
+	[Fact]
+	public void FiveStepsLeftTheGoalTipFreezesAndClosesItself()
+	{
+		using (PlayerRun run = LevelTwelve())
+		{
+			PlayUntil(run, "UI Root/tipgoal001/goals", false);
+			Assert.Equal("5", Text("UI Root/Camera/ui/counter"));
+			Assert.True(GameController.instObj.freezed);
+			Assert.Equal(1, PlayerCore.Find("UI Root/tipgoal001/goals").transform.childCount); // level 12's one goal, ice
+			run.Player.Run("wait 3s");
+			Assert.Null(PlayerCore.Find("UI Root/tipgoal001/goals"));
+			Assert.False(GameController.instObj.freezed);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void AfterThreeTriesTheThirdStartItemIsOfferedAtHalfPrice()
+	{
+		GameController.loseCnt = 0;
+		using (PlayerRun run = LevelTwelve("update user_info set level = 23, money = 1000, energy = 30"))
+		{
+			for (int i = 0; i < 3; i++)
+			{
+				Assert.Null(PlayerCore.Find("UI Root/gui/helpprop/start"));
+				run.Player.Run("tap \"UI Root/Camera/game/stop\"");
+				run.Player.Run("tap \"" + Pause + "replay\"");
+				run.Player.Run("tap \"UI Root/gui/main_begin/start\"");
+				run.Player.Run("wait 5s");
+			}
+			Assert.Equal("250", Text("UI Root/gui/helpprop/item/num")); // 500 coins, half price today
+			run.Player.Run("tap \"UI Root/gui/helpprop/start\"");
+			Assert.Equal(750L, run.Db("select money from user_info"));
+			Assert.Equal("28", Text("UI Root/Camera/ui/counter")); // three more steps
+			Assert.True(GameController.instObj.isActive);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
 }
