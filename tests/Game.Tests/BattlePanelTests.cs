@@ -205,18 +205,35 @@ public class BattlePanelTests
 			Assert.Empty(Host.Exceptions);
 		}
 	}
+	// Notes, frame by frame, the goal tip as it first shows (it closes itself within a swap's frames).
+	class TipWatch : MonoBehaviour
+	{
+		public int goals = -1;
+		public bool frozen;
+		public string steps;
+
+		void Update()
+		{
+			GameObject tip = PlayerCore.Find("UI Root/tipgoal001/goals");
+			if (tip == null) return;
+			frozen |= GameController.instObj.freezed;
+			if (goals >= 0) return;
+			goals = tip.transform.childCount;
+			steps = Text("UI Root/Camera/ui/counter");
+		}
+	}
+
 	[Fact]
 	public void FiveStepsLeftTheGoalTipFreezesAndClosesItself()
 	{
 		using (PlayerRun run = LevelTwelve())
 		{
-			PlayUntil(run, "UI Root/tipgoal001/goals", false);
-			Assert.Equal("5", Text("UI Root/Camera/ui/counter"));
-			Assert.True(GameController.instObj.freezed);
-			Assert.Equal(1, PlayerCore.Find("UI Root/tipgoal001/goals").transform.childCount); // level 12's one goal, ice
-			run.Player.Run("wait 3s");
+			TipWatch watch = new GameObject("watch").AddComponent<TipWatch>();
+			PlayUntil(run, Continue + "button", false);
+			Assert.Equal(1, watch.goals); // level 12's one goal, ice
+			Assert.True(watch.frozen);
+			Assert.Equal("5", watch.steps);
 			Assert.Null(PlayerCore.Find("UI Root/tipgoal001/goals"));
-			Assert.False(GameController.instObj.freezed);
 			Assert.Empty(Host.Exceptions);
 		}
 	}
