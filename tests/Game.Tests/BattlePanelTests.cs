@@ -39,12 +39,13 @@ public class BattlePanelTests
 		return false;
 	}
 
-	/// <summary>Level 12 (15 ice in 25 steps), started as its start panel starts it.</summary>
-	static PlayerRun LevelTwelve(string sql = null)
+	/// <summary>Level 12 (15 ice in 25 steps, or as many steps as given), started as its start panel starts it.</summary>
+	static PlayerRun LevelTwelve(string sql = null, int steps = 25)
 	{
 		var run = new PlayerRun();
 		if (sql != null) run.Db(sql);
 		run.Start();
+		GameStart.lual.DoString("levels[12][2] = " + steps);
 		MainController.SceneID = 12;
 		MainController.goalList.Clear();
 		GameStart.lual.GetFunction("getMapGoal").Call(12);
@@ -145,7 +146,7 @@ public class BattlePanelTests
 	[Fact]
 	public void OutOfStepsTheStoreIsUnpaidTheOfferRunsOutAndTheLevelIsLost()
 	{
-		using (PlayerRun run = LevelTwelve())
+		using (PlayerRun run = LevelTwelve(steps: 2))
 		{
 			PlayUntil(run, Continue + "button", false);
 			Assert.NotNull(PlayerCore.Find(Continue + "buy")); // none owned: the offer to buy
@@ -160,6 +161,23 @@ public class BattlePanelTests
 			run.Player.Run("wait 61");
 			Assert.Equal(0L, run.Db("select count(*) from item"));
 			Assert.Equal(0L, run.Db("select result from battle_log where game_id = 12"));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void OutOfStepsAnOwnedPlusFiveStepsItemIsUsed()
+	{
+		using (PlayerRun run = LevelTwelve("insert into item(id, item_id, count) values (1, 14, 1)", 2))
+		{
+			PlayUntil(run, Continue + "button", false);
+			Assert.NotNull(PlayerCore.Find(Continue + "use"));
+			run.Player.Run("tap \"" + Continue + "button\"");
+			Assert.Null(PlayerCore.Find(Continue + "button"));
+			Assert.Equal("5", Text("UI Root/Camera/ui/counter"));
+			Assert.True(GameController.instObj.isActive);
+			run.Player.Run("wait 61");
+			Assert.Equal(0L, run.Db("select count(*) from item where item_id = 14")); // used up
 			Assert.Empty(Host.Exceptions);
 		}
 	}
