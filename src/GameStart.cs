@@ -202,7 +202,8 @@ public class GameStart : MonoBehaviour
 				jb.Call("exit");
 			} else
 			{
-				GameObject obj = FindObjectOfType<CloseGame>() ? FindObjectOfType<CloseGame>().gameObject : null;
+				CloseGame close = FindObjectOfType<CloseGame>();
+				GameObject obj = close != null ? close.gameObject : null;
 				UIRoot uiroot=FindObjectOfType<UIRoot>();
 					// The back key toggles the close dialog: the first press opens it, the next
 					// destroys the instance found at the top of the handler.
