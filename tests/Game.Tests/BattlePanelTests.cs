@@ -1,6 +1,7 @@
 using UnityEngine;
 using Xunit;
 using Player;
+using static PlayerRun;
 
 // Jobs 12-16 through the host: the battle's items and panels, from level 1 played offline.
 [Collection("Player")]
@@ -22,11 +23,6 @@ public class BattlePanelTests
 		run.Player.Run("wait 5s");
 		Assert.True(GameController.instObj.isActive);
 		return run;
-	}
-
-	static string Text(string path)
-	{
-		return PlayerCore.Find(path).GetComponent<UILabel>().text;
 	}
 
 	static bool NextToIce(int x, int y)
@@ -52,12 +48,6 @@ public class BattlePanelTests
 		GameStart.loadScene.Call(12);
 		run.Player.Run("wait 5s");
 		return run;
-	}
-
-	// The path of the piece at cell x, y, as the Player names it.
-	static string Piece(int x, int y)
-	{
-		return "\"UI Root/Camera/game/board/pieces/" + GameController.instObj.GetElement(x, y).root.name + "\"";
 	}
 
 	/// <summary>Plays swaps until the path shows: each time the swap (of those the game's hints find) whose lines

@@ -2,21 +2,12 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using Player;
+using static PlayerRun;
 
 // Job 11 through the host: a level is played by drags between board pieces; its script keeps score, goals and steps.
 [Collection("Player")]
 public class BattleTests
 {
-	// The path of the piece at cell x, y, as the Player names it.
-	static string Piece(int x, int y)
-	{
-		return "\"UI Root/Camera/game/board/pieces/" + GameController.instObj.GetElement(x, y).root.name + "\"";
-	}
-
-	static string Text(string path)
-	{
-		return PlayerCore.Find(path).GetComponent<UILabel>().text;
-	}
 
 	[Fact]
 	public void ALevelStartedFromItsStartScreenIsPlayedByDrags()

@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using Player;
+using static PlayerRun;
 using Role = server::GameServer.Role;
 
 // Jobs 24-27 through the host and the server stand-in: friends, asking friends for energy, opening the next world, mail.
@@ -55,8 +56,6 @@ public class FriendsMailTests
 		run.Player.Settle();
 		return notice;
 	}
-
-	static string Text(string path) => PlayerCore.Find(path).GetComponent<UILabel>().text;
 
 	// Types an ID on the number pad and confirms it.
 	static void Search(PlayerRun run, string id)

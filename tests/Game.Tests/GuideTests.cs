@@ -1,6 +1,7 @@
 using UnityEngine;
 using Xunit;
 using Player;
+using static PlayerRun;
 using Assets.Scripts.com.tortaren.app.guide;
 
 // Job 16: the item guides of levels 5, 7 and 18 on their first battle, and their skip.
@@ -21,11 +22,6 @@ public class GuideTests
 		run.Player.Run("tap \"UI Root/gui/main_begin/start\"");
 		run.Player.Run("wait 5s"); // the goal intro
 		return run;
-	}
-
-	static string Piece(int x, int y)
-	{
-		return "\"UI Root/Camera/game/board/pieces/" + GameController.instObj.GetElement(x, y).root.name + "\"";
 	}
 
 	static string Tap(PlayerRun run, string path) { return run.Player.Run("tap \"" + path + "\""); }

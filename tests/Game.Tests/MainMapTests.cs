@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using Player;
+using static PlayerRun;
 
 // Jobs 6-10 through the host: the back key and the app's pause, the world map, the top bar, the settings, starting a level.
 [Collection("Player")]
@@ -36,8 +37,6 @@ public class MainMapTests
 		Assert.Equal("main", Application.loadedLevelName);
 		return run;
 	}
-
-	static string Text(string path) { return PlayerCore.Find(path).GetComponent<UILabel>().text; }
 
 	// The level nodes shown: number, stars, or "lock".
 	static string[] Nodes()

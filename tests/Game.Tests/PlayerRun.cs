@@ -17,6 +17,12 @@ public sealed class PlayerRun : IDisposable
 	public server::GameServer.Server Server;
 	readonly string home = Directory.GetCurrentDirectory();
 
+	/// <summary>The text of the label at path.</summary>
+	public static string Text(string path) { return PlayerCore.Find(path).GetComponent<UILabel>().text; }
+
+	/// <summary>The path of the piece at cell x, y, as the Player names it (quoted, for a drag).</summary>
+	public static string Piece(int x, int y) { return "\"UI Root/Camera/game/board/pieces/" + GameController.instObj.GetElement(x, y).root.name + "\""; }
+
 	public static string Assets([CallerFilePath] string file = "") { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "../../Assets")); }
 
 	public PlayerRun()

@@ -3,6 +3,7 @@ using System;
 using UnityEngine;
 using Xunit;
 using Player;
+using static PlayerRun;
 
 // Jobs 29-31 through the host and the server stand-in: the daily sign-in, the boss challenge, the medals.
 [Collection("Player")]
@@ -157,15 +158,5 @@ public class SignChallengeMedalTests
 			run.Player.Stop();
 			Assert.True((long)run.Db("select exp from medal where [index] = @a0", 3) >= 10);
 		}
-	}
-
-	static string Text(string path)
-	{
-		return PlayerCore.Find(path).GetComponent<UILabel>().text;
-	}
-
-	static string Piece(int x, int y)
-	{
-		return "\"UI Root/Camera/game/board/pieces/" + GameController.instObj.GetElement(x, y).root.name + "\"";
 	}
 }
