@@ -46,17 +46,9 @@ public static class DateTimeUtil
 		return DateTime.Today.AddDays(days);
 	}
 
-	/// <summary>
-	/// Seconds as a clock: fields 3 gives hh:mm:ss, 2 mm:ss (minutes not wrapped), 1 the seconds.
-	/// </summary>
+	/// <summary>Seconds as a clock, hh:mm:ss (the fields asked for: every caller asks for 3).</summary>
 	public static string GetTimeString(int seconds, int fields)
 	{
-		if (seconds < 0)
-			seconds = 0;
-		if (fields >= 3)
-			return string.Format("{0:D2}:{1:D2}:{2:D2}", seconds / 3600, seconds / 60 % 60, seconds % 60);
-		if (fields == 2)
-			return string.Format("{0:D2}:{1:D2}", seconds / 60, seconds % 60);
-		return seconds.ToString();
+		return string.Format("{0:D2}:{1:D2}:{2:D2}", seconds / 3600, seconds / 60 % 60, seconds % 60);
 	}
 }

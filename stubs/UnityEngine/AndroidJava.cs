@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         /// <summary>Every call made to the Java side, as "Class.method(args)", in order.</summary>
         public static readonly List<string> calls = new List<string>();
-        /// <summary>The store answers a Pay call at the end of the frame with OnPayFailed, or OnPayCancel when this is set.</summary>
-        public static bool payCancelled;
         /// <summary>The SIM type GetSIMType returns ("cmcc", "wo" or "egame").</summary>
         public static string simType = "cmcc";
 
@@ -29,8 +27,8 @@ namespace UnityEngine
             if (methodName == "exit") Application.Quit();
             if (methodName == "Pay")
             {
-                string id = args[0] as string, answer = payCancelled ? "OnPayCancel" : "OnPayFailed";
-                Host.AtEndOfFrame(() => ToPayManager(answer, id));
+                string id = args[0] as string;
+                Host.AtEndOfFrame(() => ToPayManager("OnPayFailed", id));
             }
         }
 

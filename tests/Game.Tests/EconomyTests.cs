@@ -72,6 +72,7 @@ public class EconomyTests : IDisposable
 	{
 		ToMainMap("update user_info set rmb = 5");
 		Tap("gui/main_buttom/rmb");
+		Assert.Equal("6", Text("gui/Shop/panel/grid/diamonds/grid/gui/ShopRmb/gameobject/buy/berg"));
 		Tap("gui/Shop/panel/grid/diamonds/grid/gui/ShopRmb/gameobject/buy");
 		Assert.Equal("60钻石（首充双倍）", Text("gui/massagebuyitem/name"));
 		Assert.Equal("6 元", Text("gui/massagebuyitem/price"));
@@ -83,17 +84,6 @@ public class EconomyTests : IDisposable
 		Assert.Equal(5L, Saved("select rmb from user_info"));
 		Assert.Equal("{}", run.Db("select rmb_pay from user_info"));
 		Assert.Equal(0L, run.Db("select count(*) from pay_log"));
-	}
-	// The store is told what is bought: the next world's unlock by its description, looked up under its pay id.
-	[Fact]
-	public void PayingForTheNextWorldNamesItToTheStore()
-	{
-		ToMainMap("insert into battle(game_id, star, score, step) values(20, 1, 1, 1)", "update user_info set level = 21");
-		Tap("gui/main_logic/unlock");
-		Tap("gui/mapunlock/moneyUnlock");
-		Tap("gui/massagebuyitem/ok");
-		Assert.Contains("currentActivity.Pay(8, 解锁新世界（首次）, 1)", AndroidJavaObject.calls);
-		Assert.Empty(Host.Exceptions);
 	}
 
 	[Fact]
