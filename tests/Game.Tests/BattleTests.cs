@@ -40,7 +40,7 @@ public class BattleTests
 }
 
 // The board's rules, on level 21's full 9 x 9 board of six colours laid out by the test: colours 0-4 in a pattern
-// with no line and no move, colour 5 where a case needs it.
+// with no line and no move, colour 5 where a case needs it; a refill under level 4's wall, on the same pattern.
 [Collection("Player")]
 public class BoardRuleTests
 {
@@ -123,6 +123,29 @@ public class BoardRuleTests
 			run.Player.Run("wait 1s"); // its beam is shown, then gone, and the board takes swaps again
 			Assert.Equal(0, PlayerCore.Find("UI Root/Camera/game/board/effects").transform.Cast<Transform>().Count(t => t.gameObject.activeSelf && t.name.StartsWith("line")));
 			Assert.False(Board.freezed);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void UnderLevelFoursWallEveryCellIsRefilled()
+	{
+		using (var run = new PlayerRun())
+		{
+			run.Start();
+			MainController.SceneID = 4;
+			GameStart.lual.GetFunction("getMapGoal").Call(4);
+			GameStart.loadScene.Call(4);
+			run.Player.Run("wait 5s");
+			Lay(); // colour 4 at (4,5), under the wall, and at (3,5) and (5,6): up to (5,5), a line of three there
+			Board.CreateElementFromScript(3, 5, 1, 4, 1);
+			Board.CreateElementFromScript(5, 6, 1, 4, 1);
+			run.Player.Run("wait 10");
+			Assert.Equal("", Drag(run, 5, 6, 5, 5));
+			Assert.Equal("24", Text("UI Root/Camera/ui/counter"));
+			for (int y = 0; y < 9; y++)
+				for (int x = 0; x < 9; x++)
+					Assert.NotNull(Board.GetElement(x, y));
 			Assert.Empty(Host.Exceptions);
 		}
 	}
