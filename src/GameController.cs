@@ -1224,7 +1224,8 @@ public partial class GameController : MonoBehaviour
 	
 	/// <summary>
 	/// Tells the script the game is ending, releases schedule callbacks and role data, and clears
-	/// animation lists, because the static tables outlive this object.
+	/// animation lists, because the static tables outlive this object. The level's guides stop
+	/// listening to its rounds.
 	/// </summary>
 	void OnDestroy()
 	{
@@ -1232,6 +1233,8 @@ public partial class GameController : MonoBehaviour
 		{
 			onGameOut.Call();
 		}
+		EventDispatcher.Instance().removeEventListener(ModuleEvent.BATTLE_ON_ROUND, GuideController.OnBattleRound);
+		EventDispatcher.Instance().removeEventListener(ModuleEvent.BATTLE_ON_ROUND, GuideController.OnBossRound);
 		
 		if (HelpUsePanel.isUseAddStep)
 		{

@@ -80,6 +80,25 @@ public class BossTalkTests
 	}
 
 	[Fact]
+	public void ABossLevelLeftDuringItsExplanationTakesItAlong()
+	{
+		using (PlayerRun run = Level(3))
+		{
+			run.Player.Run("tap \"" + Talk + "close\"");
+			Frames(() => PlayerCore.Find(Guide + "StagePanel/gui/guide/stage3") != null);
+			run.Player.Run("key back");
+			run.Player.Run("tap \"UI Root/gui/battle_pause/quit\"");
+			run.Player.Run("tap \"UI Root/Camera/gui/main_logic/panel/map/nodes/gui/main_mapnode[2]/btn_start\"");
+			run.Player.Run("tap \"UI Root/gui/main_begin/start\"");
+			run.Player.Run("wait 5s"); // level 2's goal intro, then its first round
+			Assert.True(GameController.instObj.isActive);
+			Assert.Null(PlayerCore.Find("UI Root/gui/Newguide"));
+			Assert.Null(GameController.instObj._holeGrids);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void AWonBossLevelHasNoTalkAndNoExplanation()
 	{
 		using (PlayerRun run = Level(3, won: 3))

@@ -154,7 +154,7 @@ namespace Assets.Scripts.com.tortaren.app.guide
 			IsShowBossGuide = false;
 		}
 		
-		private static void OnBossRound(EventBase e)
+		public static void OnBossRound(EventBase e)
 		{
 			BossSkillGuide();
 		}
