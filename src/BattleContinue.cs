@@ -107,12 +107,11 @@ public class BattleContinue : MonoBehaviour
     }
 
     /// <summary>
-    /// While a payment is pending the countdown freezes. time1 is not reset afterwards, so time
-    /// spent paying still counts, and a failed payment past 10 seconds closes the panel on the next
-    /// frame.
+    /// While a payment is pending the countdown stands still: time1 is kept as many whole seconds
+    /// back as have been counted.
     /// </summary>
     void Update() {
-        if (isPaying) { return; }
+        if (isPaying) { time1 = Time.time - (10 - countdown); return; }
         // Both times are truncated before subtracting. With time1=3.7 and Time.time=8.2 this gives
         // 10-(8-3)=5, so the first second can be shorter.
         countdown = 10 - ((int)Time.time - (int)time1);

@@ -141,8 +141,13 @@ public class BattlePanelTests
 			PlayUntil(run, Continue + "button", false);
 			Assert.NotNull(PlayerCore.Find(Continue + "buy")); // none owned: the offer to buy
 			Assert.Equal("", run.Player.Run("tap \"" + Continue + "button\""));
-			Assert.Equal("", run.Player.Run("tap \"UI Root/gui/massagebuyitem/ok\""));
+			int left = int.Parse(Text(Continue + "time"));
+			run.Player.Run("wait 12s"); // the store's dialog read a while: the countdown stands still
+			PlayerCore.Find("UI Root/gui/massagebuyitem/ok").SendMessage("OnClick"); // the tap as the Player sends it, then two frames
+			Host.Step(2);
 			Assert.Null(PlayerCore.Find("UI Root/gui/massagebuyitem/ok"));
+			Assert.NotNull(PlayerCore.Find(Continue + "button")); // the offer stands, from where it was
+			Assert.InRange(int.Parse(Text(Continue + "time")), left - 1, left);
 			run.Player.Run("wait 11s"); // its countdown runs out
 			Assert.Null(PlayerCore.Find(Continue + "button"));
 			Assert.Equal("还有冰块没有消除啊！", Text(Lose + "title"));
