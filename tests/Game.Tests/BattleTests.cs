@@ -46,13 +46,13 @@ public class BoardRuleTests
 {
 	static GameController Board { get { return GameController.instObj; } }
 
-	static PlayerRun Level21()
+	static PlayerRun Level(int id = 21)
 	{
 		var run = new PlayerRun();
 		run.Start();
-		MainController.SceneID = 21;
-		GameStart.lual.GetFunction("getMapGoal").Call(21);
-		GameStart.loadScene.Call(21);
+		MainController.SceneID = id;
+		GameStart.lual.GetFunction("getMapGoal").Call(id);
+		GameStart.loadScene.Call(id);
 		run.Player.Run("wait 5s");
 		return run;
 	}
@@ -82,7 +82,7 @@ public class BoardRuleTests
 	[Fact]
 	public void LinesAcrossAndDownGoAtTheEdgesPiecesFallAndANoLineSwapIsUndone()
 	{
-		using (var run = Level21())
+		using (var run = Level())
 		{
 			Lay(0, 6, 0, 7, 1, 8, 6, 0, 7, 0, 8, 1, 4, 3, 4, 4, 3, 5);
 			run.Player.Run("wait 10");
@@ -106,7 +106,7 @@ public class BoardRuleTests
 	[Fact]
 	public void FourInALineMakeALinePieceThatClearsItsColumn()
 	{
-		using (var run = Level21())
+		using (var run = Level())
 		{
 			Lay(1, 4, 2, 4, 4, 4, 3, 5, 7, 1, 7, 2, 6, 3);
 			run.Player.Run("wait 10");
@@ -130,13 +130,8 @@ public class BoardRuleTests
 	[Fact]
 	public void UnderLevelFoursWallEveryCellIsRefilled()
 	{
-		using (var run = new PlayerRun())
+		using (var run = Level(4))
 		{
-			run.Start();
-			MainController.SceneID = 4;
-			GameStart.lual.GetFunction("getMapGoal").Call(4);
-			GameStart.loadScene.Call(4);
-			run.Player.Run("wait 5s");
 			Lay(); // colour 4 at (4,5), under the wall, and at (3,5) and (5,6): up to (5,5), a line of three there
 			Board.CreateElementFromScript(3, 5, 1, 4, 1);
 			Board.CreateElementFromScript(5, 6, 1, 4, 1);
@@ -153,7 +148,7 @@ public class BoardRuleTests
 	[Fact]
 	public void ABoardWithNoMoveIsShuffled()
 	{
-		using (var run = Level21())
+		using (var run = Level())
 		{
 			Lay();
 			Assert.False(Board.TripletMovesLeft());
