@@ -99,7 +99,7 @@ namespace Player
 				{
 					case "tap": Tap(Need(a, 1)); break;
 					case "press":
-						GameObject p = Need(a, 1);
+						GameObject p = Touchable(Need(a, 1));
 						p.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 						Host.Step(a.Count > 2 ? int.Parse(a[2]) : 1);
 						p.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
@@ -234,14 +234,21 @@ namespace Player
 			return Enum.TryParse(k, true, out KeyCode key) ? key : throw new ArgumentException("no key " + k);
 		}
 
-		/// <summary>A tap as NGUI gives it: OnPress(true), OnPress(false), OnClick; an object whose collider is off takes none.</summary>
+		/// <summary>A tap as NGUI gives it: OnPress(true), OnPress(false), OnClick.</summary>
 		static void Tap(GameObject g)
 		{
-			Collider col = g.GetComponent<Collider>();
-			if (col != null && !col.enabled) throw new InvalidOperationException(g.name + " takes no taps (its collider is off)");
+			Touchable(g);
 			g.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			g.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			g.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		}
+
+		/// <summary>The object, if NGUI's raycast can find it: only an object with a collider that is on takes a tap or a press.</summary>
+		static GameObject Touchable(GameObject g)
+		{
+			Collider col = g.GetComponent<Collider>();
+			if (col == null || !col.enabled) throw new InvalidOperationException(g.name + " takes no taps (it has no collider that is on)");
+			return g;
 		}
 
 		/// <summary>The mouse from one object's screen position to another's over four frames; the first object gets OnPress and OnDrag.</summary>
