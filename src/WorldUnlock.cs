@@ -177,6 +177,9 @@ public class WorldUnlock : MonoBehaviour
 
             GetMoreSceneID = WorldMapDataManager.GetLessStarLevel(UserModel.currentWorldMap);
 		GameController.SceneID = GetMoreSceneID;
+		// Opened from main_logic's own unlock button, main_logic is shown: hidden here, it is enabled anew below and
+		// its nodes see GetMoreSceneID.
+		LogicController.instObj.gameObject.SetActive(false);
 		OpenPanelEvent e = new OpenPanelEvent();
         e.eventName = ModuleEvent.OPEN_PANEL;
         e.path = "main_logic";
