@@ -4,11 +4,13 @@ using UnityEngine;
 
 /// <summary>
 /// The mail panel (gui/Mail, opened by the main map's mail button): a gui/MailItem row a mail of MailModel's list, from the
-/// server (MAIL_LIST) or, offline, from the save (MAIL_LIST_DB, which MailModel passes on as MAIL_LIST). A row's delete button
-/// deletes that mail, the panel's one every mail (MAIL_OPERATE 106).
+/// server (MAIL_LIST) or, offline, from the save (MAIL_LIST_DB, which MailModel passes on as MAIL_LIST). A row's take button
+/// takes that mail up (a friend request becomes a friendship), its delete button deletes it, the panel's one every mail
+/// (MAIL_OPERATE 106).
 /// </summary>
 public class MailController : MonoBehaviour {
-	// Any operate other than 1 (take the mail up) only removes it.
+	// Operate 1 takes the mail up (and removes it); any other only removes it.
+	public const int OPERATE_TAKE = 1;
 	public const int OPERATE_DELETE = 2;
 	public GameObject mailGrid;
 	public GameObject noMail;
@@ -17,7 +19,7 @@ public class MailController : MonoBehaviour {
 		EventDispatcher.Instance().addEventListener(ModuleEvent.MAIL_LIST, OnMailChange);
 		EventDispatcher.Instance().addEventListener(ModuleEvent.MAIL_OPERATE, OnMailChange);
 		updateMail();
-		MailModel.getMailList(false);
+		MailModel.getMailList();
 	}
 
 	void OnDestroy () {
@@ -40,6 +42,10 @@ public class MailController : MonoBehaviour {
 			item.transform.Find("content").GetComponent<UILabel>().text = mail.content;
 			item.transform.Find("sender").GetComponent<UILabel>().text = mail.senderName;
 			RoleMailInfo info = mail;
+			UIEventListener.Get(item.transform.Find("take").gameObject).onClick = delegate (GameObject button) {
+				MusicManager.instObj.PlaySound("sound/button", true);
+				MailModel.OperateMail(OPERATE_TAKE, info);
+			};
 			UIEventListener.Get(item.transform.Find("delete").gameObject).onClick = delegate (GameObject button) {
 				MusicManager.instObj.PlaySound("sound/button", true);
 				MailModel.OperateMail(OPERATE_DELETE, info);
