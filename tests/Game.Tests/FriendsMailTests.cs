@@ -174,7 +174,8 @@ public class FriendsMailTests
 			Assert.Equal("39/30", Text(U + "/bar/txt"));
 			Tap(run, U + "/getMoreStar");
 			Assert.Null(PlayerCore.Find(U));
-			Assert.Equal(7, GameController.SceneID);   // the level with the fewest stars
+			Assert.Equal("7", Text("UI Root/gui/main_begin/level"));   // the level with the fewest stars
+			Tap(run, "UI Root/gui/main_begin/close");
 			Tap(run, Map + "unlock");
 			Tap(run, U + "/heads/0");   // no friend to ask: the way to the friends panel
 			Assert.Null(PlayerCore.Find(U));
@@ -190,6 +191,28 @@ public class FriendsMailTests
 			run.Player.Stop();
 			Assert.Equal(2L, run.Db("select OpenWorldID from user_info"));
 			Assert.Equal(2L, run.Db("select type from unlock_log where map_id = @a0", 2));
+		}
+	}
+
+	[Fact]
+	public void CarouselOffersTheNextWorldWhoseGetMoreStarsReachesTheFewestStarLevel()
+	{
+		using (var run = new PlayerRun())
+		{
+			Role me = Serve(run, 20, 2);
+			me.Battles[7].AddStar = 1;
+			Enter(run);
+			const string W = "UI Root/Camera/gui/mainmap/";
+			Tap(run, Map + "world");
+			Assert.Equal("0/30", Text(W + "stars"));   // world 2's card, with its hand
+			Assert.NotNull(PlayerCore.Find(W + "panel/grid/gui/checkpoint01[2]/hand"));
+			Tap(run, W + "panel");
+			Tap(run, U + "/getMoreStar");
+			Assert.Equal("7", Text("UI Root/gui/main_begin/level"));
+			Tap(run, "UI Root/gui/main_begin/close");
+			Tap(run, Map + "world");   // the carousel shown again
+			Assert.Equal("0/30", Text(W + "stars"));
+			Assert.Empty(Host.Exceptions);
 		}
 	}
 
@@ -254,6 +277,25 @@ public class FriendsMailTests
 			Assert.Empty(Host.Exceptions);
 			run.Player.Stop();
 			Assert.Equal(0L, run.Db("select count(*) from mail"));
+		}
+	}
+
+	[Fact]
+	public void MailPanelListsAMailThatCameAfterTheMapOpenedAndTakesAFriendRequestUp()
+	{
+		using (var run = new PlayerRun())
+		{
+			Role me = SignIn(run), other;
+			lock (run.Server.State) run.Server.State.Mail(me, 11, "好友申请", "想加你为好友。", other = run.Server.State.Login("device-2"));
+			Tap(run, Map + "mail");
+			const string Row = "UI Root/Camera/gui/Mail/list/grid/gui/MailItem[3]/";
+			Assert.Equal("玩家10002", Text(Row + "sender"));
+			Tap(run, Row + "take");
+			Assert.Contains(other.Id, me.Friends);
+			Assert.Equal(2, me.Mails.Count);
+			Assert.Empty(Host.Exceptions);
+			run.Player.Stop();
+			Assert.Equal(1L, run.Db("select count(*) from friend where role_id = @a0", other.Id));
 		}
 	}
 }
