@@ -95,6 +95,7 @@ public class BattlePanelTests
 			Assert.Equal(100L, run.Db("select money from user_info"));
 			Assert.Equal(long.Parse(score), run.Db("select score from battle where game_id = 1"));
 			Assert.Equal(2L, run.Db("select level from user_info"));
+			Assert.Equal(2, BattleManager.gameLevel); // the stage after the one won
 			run.Player.Run("tap \"" + Win + "next\"");
 			run.Player.Run("wait 5s");
 			Assert.Equal("main", Application.loadedLevelName);
