@@ -1474,9 +1474,8 @@ public partial class GameController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Replaces the piece at (x, y). With role -1 the piece is recreated at random until no match
-	/// of three exists anywhere on the board. This loops without end if every role completes a
-	/// line.
+	/// Replaces the piece at (x, y). With role -1 the piece is recreated at random until it ends no
+	/// line of three. This loops without end if every role completes a line.
 	/// </summary>
 	public void CreateElementFromScript(int x, int y, int type, int role, int layer)
 	{
@@ -1496,7 +1495,7 @@ public partial class GameController : MonoBehaviour
 			{
 				RemoveElementAt(x, y);
 				mElements[x, y] = instObj.CreateElement(x, y, type, -1, layer);
-			} while(instObj.CountMatch3());
+			} while(mElements[x, y] != null && mElements[x, y].canTriplet && HasTriplet(x, y, mElements[x, y].mTripletRole.cascadetype));
 			
 			if (mElements[x, y] != null)
 			{

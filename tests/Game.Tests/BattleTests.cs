@@ -146,6 +146,19 @@ public class BoardRuleTests
 	}
 
 	[Fact]
+	public void APieceMadeAtRandomWhileAnotherLineIsUnremovedIsMade()
+	{
+		using (var run = Level())
+		{
+			Lay(0, 0, 1, 0, 2, 0); // a line of colour 5, not removed yet
+			var make = System.Threading.Tasks.Task.Run(() => Board.CreateElementFromScript(8, 8, 1, -1, 1));
+			Assert.True(make.Wait(5000));
+			Assert.NotNull(Board.GetElement(8, 8));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void ABoardWithNoMoveIsShuffled()
 	{
 		using (var run = Level())
