@@ -218,7 +218,7 @@ public class BattleWin : MonoBehaviour {
 
 		nameLabel.GetComponent<UILabel>().text = nameStr;
 		headIcon.GetComponent<UISprite>().spriteName = UserModel.head;
-		levelIcon.GetComponent<UISprite>().spriteName = myRank <= 3?"no_" + myRank:string.Empty;
+		levelIcon.GetComponent<UISprite>().spriteName = myRank > 0 && myRank <= 3?"no_" + myRank:string.Empty;
 		rankLabel.GetComponent<UILabel>().text = myRank == 0?string.Empty:myRank.ToString();
 
 		if(battle != null){

@@ -281,7 +281,7 @@ public class StartBattleController : MonoBehaviour {
              if (UserModel.level < MainController.mUsedUnlock[i]) {
                  gameObj.GetComponent<BoxCollider>().enabled = false;
                  itemLocks[i].SetActive(true);
-                 UIEventListener.Get(itemLocks[i]).onClick += delegate(GameObject o)
+                 UIEventListener.Get(itemLocks[i]).onClick = delegate(GameObject o)
                  {
                      itemLocks[idx].GetComponent<Animator>().Play("lock", 0, 0.2f);
                  };
@@ -445,9 +445,11 @@ public class StartBattleController : MonoBehaviour {
 
     public void showPop() {
     }
+    private static GameObject handObj;
     public static void ShowGuideHand(GameObject target , Vector3 handScale) {
-        GameObject handObj;
-        handObj = ResourceManager.inst.InstantiatePrefab("gui/arrow", target.transform.parent);
+        if (handObj == null) {
+            handObj = ResourceManager.inst.InstantiatePrefab("gui/arrow", target.transform.parent);
+        }
         handObj.GetComponent<UIPanel>().depth = 11;
         handObj.GetComponent<UIPanel>().sortingOrder = 100;
         handObj.transform.localPosition = new Vector3(target.transform.localPosition.x + 57, target.transform.localPosition.y - 40);
@@ -573,7 +575,7 @@ public class StartBattleController : MonoBehaviour {
         }
 		nameLabel.GetComponent<UILabel>().text = nickName;
         headIcon.GetComponent<UISprite>().spriteName = UserModel.head;
-        levelIcon.GetComponent<UISprite>().spriteName = myRank <= 3 ? "no_" + myRank : string.Empty;
+        levelIcon.GetComponent<UISprite>().spriteName = myRank > 0 && myRank <= 3 ? "no_" + myRank : string.Empty;
         rankLabel.GetComponent<UILabel>().text = myRank == 0 ? string.Empty : myRank.ToString();
 		if ( battle != null )
 		{
