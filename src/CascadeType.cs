@@ -231,8 +231,8 @@ public class TripletType
 			obj.randnum[x] = num;
 		}
 
-		// The integer Random.Range excludes its upper bound, so draws run from 0 to num-2.
-		int rd = Random.Range(0, num-1);
+		// The integer Random.Range excludes its upper bound, so draws run from 0 to num-1.
+		int rd = Random.Range(0, num);
 		for(int i=0; i<roles.Count; ++i)
 		{
 			var obj = roles[i];

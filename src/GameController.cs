@@ -2400,6 +2400,7 @@ public partial class GameController : MonoBehaviour
 					if (si.cb != null)
 					{
 						si.cb.Call();
+						si.cb.Dispose();
 						si.cb = null;
 					}
 				}

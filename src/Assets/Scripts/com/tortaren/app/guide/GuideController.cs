@@ -81,6 +81,7 @@ namespace Assets.Scripts.com.tortaren.app.guide
 			int star=battle==null?0:(int)battle.star;
 			if(star>0)
 			{
+				EventDispatcher.Instance().removeEventListener(ModuleEvent.BATTLE_ON_ROUND, OnBossRound);
 				return;
 			}
 			else if(star==0)
