@@ -159,6 +159,17 @@ public class BoardRuleTests
 	}
 
 	[Fact]
+	public void AColumnDrawsFromItsOwnDropTable()
+	{
+		using (var run = Level())
+		{
+			GameController.SetTypeRate(3, 0, 1f); // line pieces drop in the first column as often as plain ones
+			GameController.SetTypeRate(1, 8, 1f); // the last column rebuilt holds plain pieces only
+			Assert.Contains(3, Enumerable.Range(0, 100).Select(i => Board.RandTripletType(0)));
+		}
+	}
+
+	[Fact]
 	public void ABoardWithNoMoveIsShuffled()
 	{
 		using (var run = Level())
