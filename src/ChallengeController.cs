@@ -432,7 +432,11 @@ public class ChallengeController : MonoBehaviour
             if (res.result == 1)
             {
                 UserModel.lastMedalAward = res.index;
-                SqliteManager.Instance.UpdateUserMedalAward(res.index);
+                // A chest of yesterday's tally (dated so by getAward) leaves today's claimed count.
+                if ((int)UserModel.lastMedal == (int)UserModel.medal)
+                {
+                    SqliteManager.Instance.UpdateUserMedalAward(res.index);
+                }
                 List<RewardData> rewards = ChallengeDataManager.GetChallengeDataByIndex(res.index - 1);
                 for (int i = 0; i < rewards.Count; i++)
                 {
@@ -455,9 +459,9 @@ public class ChallengeController : MonoBehaviour
                     }
                 }
 
-                // Finds the first threshold the shown medals haven't reached. If every threshold
-                // is reached, it stays 0.
-                int lastCount = 0;
+                // Finds the first threshold the shown medals haven't reached, which is how many
+                // chests they reach: all of them if every threshold is reached.
+                int lastCount = ChallengeDataManager.dayMedalCount.Count;
                 for (int i = 0; i < ChallengeDataManager.dayMedalCount.Count; i++)
                 {
                     if (medal < ChallengeDataManager.dayMedalCount[i])
@@ -466,9 +470,9 @@ public class ChallengeController : MonoBehaviour
                         break;
                     }
                 }
-                // medalAward still holds the count from before this claim, because updateDayMedal
-                // only runs below. On a match, the snapshot rolls forward to the live values.
-                if (lastCount == medalAward)
+                // Once this claim takes the last chest the shown medals reach, the snapshot rolls
+                // forward to the live values.
+                if (lastCount == res.index)
                 {
                     UserModel.lastMedal = UserModel.medal;
                     UserModel.lastMedalCount = UserModel.medalCount;

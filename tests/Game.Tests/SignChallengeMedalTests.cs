@@ -100,6 +100,33 @@ public class SignChallengeMedalTests
 	}
 
 	[Fact]
+	public void YesterdaysLastChestTakenTheChallengeShowsTodaysMedalsAndChests()
+	{
+		const string Challenge = "UI Root/Camera/gui/challenge/";
+		using (var run = new PlayerRun())
+		{
+			server::GameServer.Role role = AtLevel(run, 26);
+			role.BossScores[1] = new[] { 25, server::GameServer.State.Now };   // today's medals
+			int yesterday = server::GameServer.State.Day(DateTime.Today.AddDays(-1));
+			role.DayAwards[yesterday] = 3;
+			run.Start();
+			run.Player.Run(StartButton);
+			Until(run, () => Application.loadedLevelName == "main");
+			UserModel.lastMedal = 60;        // a challenge begun yesterday and won after midnight: yesterday's 60 medals,
+			UserModel.lastMedalAward = 3;    // three of its four chests taken
+			run.Player.Run("tap \"UI Root/Camera/gui/main_logic/fight\"");
+			Assert.Equal("60", Text(Challenge + "medal/count"));
+			run.Player.Run("tap \"" + Challenge + "chests/3\"");              // yesterday's last chest
+			Until(run, () => role.DayAwards[yesterday] == 4);
+			Assert.Equal("25", Text(Challenge + "medal/count"));               // then today's
+			run.Player.Run("tap \"" + Challenge + "chests/0\"");              // today's first chest
+			Until(run, () => role.DayAwards.Count > 1);
+			Assert.Equal(1, role.DayAwards[server::GameServer.State.Day(DateTime.Today)]);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void TheMedalPanelShowsTheStoredLevelsAndMedalSevenRaisesTheEnergyMaximum()
 	{
 		const string Medals = "UI Root/Camera/gui/challenge/medals/";
