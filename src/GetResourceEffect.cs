@@ -127,10 +127,9 @@ public class GetResourceEffect : MonoBehaviour
 						
 						StartCoroutine(DelayToInvoke.DelayToInvokeDo(
 							() =>{
-								DestroyObject(obj);
-								// The container is destroyed once its children are gone. Because
-								// Destroy is deferred, the icon just destroyed may still be
-								// counted here.
+								DestroyImmediate(obj);
+								// The container is destroyed once its children are gone; the icon
+								// goes at once, so it is no longer counted here.
 								if(transform.childCount == 0){
 									DestroyObject(gameObject);
 								}

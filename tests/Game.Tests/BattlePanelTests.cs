@@ -81,6 +81,14 @@ public class BattlePanelTests
 		}
 	}
 
+	// Notes, frame by frame, the rewards flying to the top bar (they go within the next button's frames).
+	class EffectWatch : MonoBehaviour
+	{
+		public bool seen;
+
+		void Update() { seen |= PlayerCore.Find("UI Root/effect/getresource") != null; }
+	}
+
 	[Fact]
 	public void WinCountsUpGrantsSavesAndGoesOnToTheNextLevel()
 	{
@@ -95,10 +103,13 @@ public class BattlePanelTests
 			Assert.Equal(100L, run.Db("select money from user_info"));
 			Assert.Equal(long.Parse(score), run.Db("select score from battle where game_id = 1"));
 			Assert.Equal(2L, run.Db("select level from user_info"));
+			EffectWatch watch = new GameObject("watch").AddComponent<EffectWatch>();
+			UnityEngine.Object.DontDestroyOnLoad(watch.gameObject);
 			run.Player.Run("tap \"" + Win + "next\"");
 			run.Player.Run("wait 5s");
 			Assert.Equal("main", Application.loadedLevelName);
-			Assert.NotNull(PlayerCore.Find("UI Root/effect/getresource")); // the rewards fly in
+			Assert.True(watch.seen); // the rewards fly in
+			Assert.Null(PlayerCore.Find("UI Root/effect/getresource")); // and go once they have flown
 			Assert.Equal(1L, run.Db("select state from battle_log where game_id = 1 and result = 1"));
 			Assert.Equal(1, run.Server.State.Roles[10001].Battles.Count);
 			Assert.Equal("2", Text("UI Root/gui/main_begin/level")); // the next level's start panel
