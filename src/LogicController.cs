@@ -472,7 +472,7 @@ public class LogicController : MonoBehaviour {
 
 	public void ShowHand(int level){
 		int temp = (level - 1) % 20; 
-		spotNodes[temp].GetComponent<SelectMap>().ShowGuideHand(Vector3.zero,2);
+		spotNodes[temp].transform.Find ("btn_start").GetComponent<SelectMap>().ShowGuideHand(Vector3.zero,2);
 	}
 
 	private void PlayHeadMove(){
@@ -692,12 +692,12 @@ public static void SetRewardCooldownTime(DateTime dateTime) {
 	public static DateTime GetRewardCooldownTime() {
 		// The default DateTime marks the cooldown as not loaded yet. The stored string is parsed
 		// with the current culture's format, and when nothing is stored the cooldown time is set
-		// to the current UTC time.
+		// to the current local time, as IsReady compares it with DateTime.Now.
 		if (default(DateTime).Equals(_rewardCooldownTime)) {
 			if (PlayerPrefs.HasKey("RewardCooldownTime"))
 				_rewardCooldownTime = DateTime.Parse(PlayerPrefs.GetString("RewardCooldownTime"));
 			else
-				_rewardCooldownTime = DateTime.UtcNow;
+				_rewardCooldownTime = DateTime.Now;
 		}
 		return _rewardCooldownTime;
 	}

@@ -57,6 +57,8 @@ public class MainMapTests
 			Assert.Equal("0/30", Text(Logic + "stars/count"));
 			Assert.NotNull(PlayerCore.Find(Logic + "panel/map/nodes/gui/main_mapnode/light")); // the current level
 			Assert.NotNull(PlayerCore.Find(Logic + "panel/map/nodes/gui/MyHead"));
+			LogicController.instObj.ShowHand(21); // the hand on the current level's node
+			Assert.NotNull(PlayerCore.Find(Logic + "panel/map/nodes/gui/main_mapnode/gui/arrow"));
 			run.Player.Run("tap \"" + Logic + "left\"");
 			Assert.Equal(Enumerable.Repeat(1, 20).Select((s, i) => (i + 1) + ":" + s), Nodes());
 			Assert.Equal("20/60", Text(Logic + "stars/count"));
