@@ -117,6 +117,7 @@ public class ShopController : MonoBehaviour
     void OnDestroy()
     {
         EventDispatcher.Instance().removeEventListener(ModuleEvent.PLAYER_CHANGE, playerChange);
+        EventDispatcher.Instance().removeEventListener(ModuleEvent.PAY_RESULT, OnPayResult);
     }
 
     private void playerChange(EventBase eb)

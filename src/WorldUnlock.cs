@@ -271,6 +271,7 @@ public class WorldUnlock : MonoBehaviour
 	void OnDestroy()
 	{
 		EventDispatcher.Instance().removeEventListener (ModuleEvent.GET_HELP_FRIENDS, OnHelpFriendsReciever);
+		EventDispatcher.Instance().removeEventListener (ModuleEvent.PAY_RESULT, OnPayResult);
 	}
 
 	// Update is called once per frame
