@@ -34,10 +34,10 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 			UnityEngine.Transform transform2 = this.mGuidView.transform.Find("BackPanel");
 			int childCount = transform.childCount;
 			// Empties the tutorial stage panel so a reused view starts without the previous
-			// stage's content.
+			// stage's content. Destroy is deferred, so each child is taken by its own index.
 			for (int i = 0; i < childCount; i++)
 			{
-				UnityEngine.Object.Destroy(transform.GetChild(0).gameObject);
+				UnityEngine.Object.Destroy(transform.GetChild(i).gameObject);
 			}
 			UIPanel component = transform2.GetComponent<UIPanel>();
 			// Drops the back panel's clipping so the next tutorial opens unclipped.

@@ -762,6 +762,7 @@ public class ResourceManager : MonoBehaviour {
 			Console.error("UnLoad Bundle's Ref Count != 0");
 		}
 		bundle.Unload(unloadAllLoadedObjects);
+		_loadBundles.Remove(bundle.name);
 	}
 
 	private delegate void HandleFinishDownload(WWW www);

@@ -213,14 +213,14 @@ public class StarsAwardController : MonoBehaviour {
 				// Re-parses after the add so the new "[]" string becomes an array node that
 				// accepts Add.
 				awardJosn = JSONNode.Parse(awardJosn.ToString());
-				// Records the list index as the claimed id, which updateButton compares with each
+				// Records the award's level as the claimed id, which updateButton compares with each
 				// award's level.
-				awardJosn[UserModel.currentWorldMap.ToString()].Add(temp.ToString());
+				awardJosn[UserModel.currentWorldMap.ToString()].Add(nowAwards[temp].level.ToString());
 				SqliteManager.Instance.UpdateUserStarAward(awardJosn.ToString());
 				
 				StarLog log = new StarLog();
 				log.sceneID = (int)UserModel.currentWorldMap;
-				log.level = temp;
+				log.level = nowAwards[temp].level;
 				log.time = Convert.ToInt32(DateTimeUtil.GetUnixTime(DateTime.Now));
 				SqliteManager.Instance.InsertStarAwardData(log);
 			}
