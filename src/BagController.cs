@@ -107,8 +107,8 @@ public class BagController : MonoBehaviour {
 					break;
 				}
 			}
-			currPageIcon.transform.localPosition = pageIcons[currPage - 1].transform.localPosition;
 		}		
+		currPageIcon.transform.localPosition = pageIcons[currPage - 1].transform.localPosition;
 	}
 	
 	void updatePage() {		

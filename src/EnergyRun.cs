@@ -15,8 +15,10 @@ public class EnergyRun : MonoBehaviour {
 		_from = runFrom;
 		_to = runTo;
 		currentNum = runFrom;
-		// Ten steps over runTime: runTime 2 ticks every 0.2 s.
+		// Ten steps over runTime: runTime 2 ticks every 0.2 s. A gap above ten takes steps of a
+		// tenth of it, rounded up: 28 steps by 3.
 		stepTime = runTime/10;
+		runStep = Mathf.Max(1, (runTo - runFrom + 9) / 10);
 		this.GetComponent<UILabel>().text = currentNum + "";
 		Invoke("InvokeRun",stepTime);
 	}

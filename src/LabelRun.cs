@@ -17,11 +17,14 @@ public class LabelRun : MonoBehaviour {
 		currentNum = runFrom;
 		stepTime = runTime/100;
 		this.GetComponent<UILabel>().text = currentNum + "";
+		runStep = 1;
 		if(Mathf.Abs(runTo - runFrom) > 100)
 		{
 			// Large ranges use a bigger step so about 100 ticks cover them: 0 to 5000 steps by 50.
 			runStep = Mathf.Abs(runTo - runFrom)/100;
 		}
+		// A count still running stops here, so only the new one advances the label.
+		CancelInvoke();
 		Invoke("InvokeRun",stepTime);
 	}
 	

@@ -130,8 +130,11 @@ public class MusicManager : MonoBehaviour
                 StartCoroutine(ResourceManager.inst.LoadSound(name, delegate (AudioClip remoteResource) {
                     Add(name, remoteResource);
                     mLoadingList.Remove(name);
-                    _BackgroundMusic.clip = remoteResource ;
-                    _BackgroundMusic.Play();
+                    // A track changed or music turned off meanwhile is not played.
+                    if (openMusic && name == backMusic) {
+                        _BackgroundMusic.clip = remoteResource ;
+                        _BackgroundMusic.Play();
+                    }
 
 			    }));
             }else {

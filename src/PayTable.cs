@@ -124,7 +124,7 @@ public class PayTable
         if (platform == PLATFORM_INTEGRATE) {
             // Integrate ids carry a prefix and the part after the first underscore is returned, so
             // such an id must contain an underscore.
-            string[] parts = lid.Split(new Char[] {'_'});
+            string[] parts = lid.Split(new Char[] {'_'}, 2);
 
             retid = parts[1];
 

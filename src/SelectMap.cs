@@ -102,6 +102,8 @@ public class SelectMap : MonoBehaviour {
 			// The tutorial pointer appears only on the current level, and only for levels 1 to 6.
 			if(num == UserModel.level && num <= 6){
                 ShowGuideHand(Vector3.one);
+			}else if(_hand != null){
+                _hand.SetActive(false);
 			}
 		// Only the first star_cnt slots are filled; later slots keep old values but the loop below
 		// never reads them.

@@ -27,7 +27,7 @@ public class StringTable {
 
         StringReader reader = new StringReader(data.text);
         string line = reader.ReadLine();
-        while (line != null && line.Length > 0) {
+        while (line != null) {
             string[] tokens = line.Split('=');
             if (tokens.Length == 2) {
                 _formats.Add(int.Parse(tokens[0].Trim()), tokens[1]);
