@@ -38,10 +38,9 @@ namespace Assets.Scripts.com.tortaren.app.guide
 			UIEventListener.Get(GameObject.Find("jump").gameObject).onClick = OnSkipGuideClick;
 
 			int size=contentT.childCount;
-			// Destroy is deferred to frame end, so child 0 is still present on each pass; it
-			// removes size objects counting from index 0, clearing every child.
+			// Destroy is deferred to frame end, so each child is taken by its own index.
 			for(int i=0;i<size;i++){
-				Object.Destroy(contentT.GetChild(0).gameObject);
+				Object.Destroy(contentT.GetChild(i).gameObject);
 			}
 				_currentStep=0;
 		}
