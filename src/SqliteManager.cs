@@ -160,6 +160,10 @@ public class SqliteManager : MonoBehaviour
             {
                 uploadUnlockLogs.Clear();
             }
+            if (uploadChallengeLogs != null && uploadChallengeLogs.Count > 0)
+            {
+                uploadChallengeLogs.Clear();
+            }
         }
     }
 

@@ -55,6 +55,29 @@ public class LoginTests
 		}
 	}
 
+	// The server lost while logs wait to go up (a challenge's score here): the next upload once it is back takes them.
+	[Fact]
+	public void LogsLeftWhenTheConnectionDroppedGoUpOnceTheServerIsBack()
+	{
+		using (var run = new PlayerRun())
+		{
+			SaveWithLevelOneWon(run);
+			server::GameServer.Server server = run.StartServer();
+			run.Start();
+			Assert.Equal("", run.Player.Run(StartButton));
+			server.Stop();
+			run.Player.Run("wait 1s");
+			SqliteManager.Instance.InsertChallengeLogData(new ChallengeLog { battle_id = 1, boss_id = 1, score = 25, time = 1797169000 });
+			SqliteManager.Instance.UploadServer(false); // as the main map does back from a level
+			run.Player.Run("wait 7s");
+			server.Start();
+			SqliteManager.Instance.UploadServer(false);
+			run.Player.Run("wait 7s");
+			Assert.Single(server.State.Roles[server.State.Devices["device-1"]].BossScores);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
 	[Fact]
 	public void OfflineGoesOnFromTheLocalSave()
 	{
