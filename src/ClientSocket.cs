@@ -379,7 +379,10 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 					bool flag2 = num <= 0;
 					if (flag2)
 					{
-						this.PostEvent(ClientSocket.Protocal.DISCONNECTED, null);
+						if (this.mReceiveFlag)
+						{
+							this.PostEvent(ClientSocket.Protocal.DISCONNECTED, null);
+						}
 						break;
 					}
 					this.OnReceive(num);
@@ -387,7 +390,10 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 				catch (Exception ex2)
 				{
 					Console.print(ex2.Message);
-					this.PostEvent(ClientSocket.Protocal.DISCONNECTED, null);
+					if (this.mReceiveFlag)
+					{
+						this.PostEvent(ClientSocket.Protocal.DISCONNECTED, null);
+					}
 					break;
 				}
 			}
@@ -475,10 +481,12 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 
 	/// <summary>
 	/// Errors while shutting down are ignored. Clearing mReceiveFlag ends the reader loop, and the
-	/// join waits at most 1 s.
+	/// join waits at most 1 s. It is cleared before the shutdown, so the reader that the shutdown
+	/// wakes posts no DISCONNECTED for a close asked for here.
 	/// </summary>
 	public void Close(bool connecterror = false)
 	{
+		this.mReceiveFlag = false;
 		bool flag = this.mClient != null;
 		if (flag)
 		{
@@ -492,7 +500,6 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 			{
 			}
 		}
-		this.mReceiveFlag = false;
 		bool flag2 = this.thread != null;
 		if (flag2)
 		{

@@ -78,6 +78,26 @@ public class LoginTests
 		}
 	}
 
+	// The server's address set again while connected (config/main.lua's SetConnectInfo): the new connection carries the requests.
+	[Fact]
+	public void AddressSetAgainWhileConnectedKeepsTheNewConnection()
+	{
+		using (var run = new PlayerRun())
+		{
+			SaveWithLevelOneWon(run);
+			server::GameServer.Server server = run.StartServer();
+			run.Start();
+			Assert.Equal("", run.Player.Run(StartButton));
+			run.Player.Run("wait 6s"); // past the 5 s between connection attempts
+			LuaNetScript.SetConnectInfo("127.0.0.1", server.Port);
+			run.Player.Run("wait 1s");
+			FriendManager.FindFriend(1001);
+			run.Player.Run("wait 1s");
+			Assert.Equal("小明", FriendManager.GetFindFriend()?.roleName);
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
 	[Fact]
 	public void OfflineGoesOnFromTheLocalSave()
 	{
