@@ -172,9 +172,9 @@ public class FriendManager
 		using(MemoryStream ms = e.data)
 		{
 			CMD_RES_107.CMD_RES_107 response=Serializer.Deserialize<CMD_RES_107.CMD_RES_107>(ms);
-			// Marks the role as requested with a null value; Add throws if the same roleId comes
-			// back twice.
-			addFriends.Add(response.roleId,null);
+			// Marks the role as requested with a null value; a repeated reply for the same roleId
+			// (a double tap) marks it again.
+			addFriends[response.roleId]=null;
 			EventDispatcher.Instance().DispatchEvent(ModuleEvent.FIND_FRIEND_CHANGE, null);
 			EventDispatcher.Instance().DispatchEvent(ModuleEvent.AUTO_FIND_FRIEND_CHANGE, null);
 		}
@@ -245,8 +245,9 @@ public class FriendManager
 					tmpFriend.roleResource=response.friendList[i].roleResource;
 					tmpFriend.starCount=response.friendList[i].starCount;
 					tmpFriend.gameLevel=response.friendList[i].gameLevel;
-					// Add throws if the server repeats a roleId in one reply.
-					autoFindFriends.Add(tmpFriend.roleID, tmpFriend);
+					// A roleId repeated in this reply, or already given by an earlier reply to a
+					// repeated refresh, is kept once.
+					autoFindFriends[tmpFriend.roleID]=tmpFriend;
 				}
 			}
 			// Fired even when result is not 1, so listeners see the cleared list.
@@ -307,8 +308,8 @@ public class FriendManager
 				// Returns null if the role is not in the friend list, in which case the next line
 				// throws.
 				Friend tmp=GetFriendByID(response.roleId);
-				// Marks this friend as already gifted today; the field name requestGift is what
-				// the send path sets.
+				// 116 asks the friend for energy: marks this friend as asked today (the callers
+				// ask only friends whose requestGift is 0).
 				tmp.requestGift=1;
 				SqliteManager.Instance.UpdateFriendData(tmp);
 			}

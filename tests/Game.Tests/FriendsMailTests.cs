@@ -109,6 +109,37 @@ public class FriendsMailTests
 		}
 	}
 
+	// A double tap: the request goes twice (two replies for one player), the refresh twice (two replies naming the same players).
+	[Fact]
+	public void DoubleTapsOnRequestAndRefresh()
+	{
+		using (var run = new PlayerRun())
+		{
+			SignIn(run);
+			Tap(run, Map + "friend");
+			Tap(run, F + "add");
+			Search(run, "1002");
+			DoubleTap(run, Box + "search/found/request");
+			Assert.Null(PlayerCore.Find(Box + "search/found/request"));
+			Tap(run, Box + "auto");
+			DoubleTap(run, Box + "refresh");
+			Assert.Equal("小明", Text(Box + "suggest/0/roleName"));
+			Assert.Empty(Host.Exceptions);
+		}
+	}
+
+	static void DoubleTap(PlayerRun run, string path)
+	{
+		GameObject g = PlayerCore.Find(path);
+		for (int i = 0; i < 2; i++)
+		{
+			g.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			g.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			g.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		}
+		run.Player.Settle();
+	}
+
 	[Fact]
 	public void AddingRefusesTheSelfAFriendAndAFullList()
 	{
