@@ -343,9 +343,9 @@ public class FriendController : MonoBehaviour {
             for(int i = 0; i < friends.Count; i++)
             {
                 // A friend is deleted only if its row exists and its check box is ticked; friends
-                // and rows are paired by the same index. The player's own row, though it can be
-                // ticked, is never sent.
-                if(i < friendGrids.Count && friendGrids[i].transform.Find("check").GetComponent<UIToggle>().value && friends[i].roleID != UserModel.myId)
+                // and rows are paired by the same index. The player's own row can be ticked here
+                // as well.
+                if(i < friendGrids.Count && friendGrids[i].transform.Find("check").GetComponent<UIToggle>().value)
                 {
                     roleIDs.Add(friends[i].roleID);
                 }
