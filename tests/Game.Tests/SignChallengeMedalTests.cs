@@ -1,5 +1,6 @@
 extern alias server;
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Player;
@@ -168,12 +169,14 @@ public class SignChallengeMedalTests
 			run.Player.Run("tap \"" + Challenge + "start\"");
 			Until(run, () => Application.loadedLevelName == "battle");
 			run.Player.Run("wait 5s");
-			// 30 swaps, each the first the board offers, then the result.
+			// 30 swaps, each the one the board offers nearest the boss (4, 4), so lines hit it; then the result.
 			for (int i = 0; i < 60 && PlayerCore.Find("UI Root/Camera/gui/challengedone") == null; i++)
 			{
 				GameController g = GameController.instObj;
-				if (g.GetSwapCount() > 0 && g.GetSwap(0, out int x1, out int y1, out int x2, out int y2))
-					run.Player.Run("drag " + Piece(x1, y1) + " " + Piece(x2, y2));
+				var swap = Enumerable.Range(0, g.GetSwapCount()).Select(s => { g.GetSwap(s, out int x1, out int y1, out int x2, out int y2); return (x1, y1, x2, y2); })
+					.OrderBy(s => Math.Abs(s.x1 + s.x2 - 8) + Math.Abs(s.y1 + s.y2 - 8)).ToList();
+				if (swap.Count > 0)
+					run.Player.Run("drag " + Piece(swap[0].x1, swap[0].y1) + " " + Piece(swap[0].x2, swap[0].y2));
 				run.Player.Run("wait 1s");
 			}
 			string medals = Text("UI Root/Camera/gui/challengedone/medal/count");
