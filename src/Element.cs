@@ -52,8 +52,7 @@ public class Element:ElementBase
 			this.mEffect = value;
 			// -1 means no effect. It hides ForceRoot children 0, 2 and 3 (3 is the counter label)
 			// and stops the animation.
-			bool flag = this.mEffect == -1;
-			if (flag)
+			if (this.mEffect == -1)
 			{
 				Transform child = this.ForceRoot.GetChild(0);
 				child.gameObject.SetActive(false);
@@ -107,41 +106,34 @@ public class Element:ElementBase
 		this.UpdateForce(delta);
 		// Disables the animator once the clip reaches its end, so an idle tile stops evaluating
 		// it.
-		bool flag = Mathf.Clamp01(this.animator.GetCurrentAnimatorStateInfo(0).normalizedTime) == 1f;
-		if (flag)
+		if (Mathf.Clamp01(this.animator.GetCurrentAnimatorStateInfo(0).normalizedTime) == 1f)
 		{
 			this.animator.enabled = false;
 		}
-		bool flag2 = this.mDead && !this.mToDelete;
-		if (flag2)
+		if (this.mDead && !this.mToDelete)
 		{
 			this.mTimeToDelete -= delta;
 			// A dead tile is marked for deletion only after its timer runs out and any pending
 			// effect has fired, which resets mEffect to -1.
-			bool flag3 = this.mTimeToDelete <= 0f && this.mEffect == -1;
-			if (flag3)
+			if (this.mTimeToDelete <= 0f && this.mEffect == -1)
 			{
 				this.mToDelete = true;
 			}
 		}
-		bool flag4 = this.mProtectTime > 0f;
-		if (flag4)
+		if (this.mProtectTime > 0f)
 		{
 			this.mProtectTime -= delta;
-			bool flag5 = this.mProtectTime < 0f;
-			if (flag5)
+			if (this.mProtectTime < 0f)
 			{
 				this.mProtectTime = 0f;
 			}
 		}
 		// A top element lifted during a drop rides along with the tile. When the move stops it is
 		// placed on the tile's new cell, or removed if it was deleted meanwhile.
-		bool flag6 = this.mTopFollowed != null;
-		if (flag6)
+		if (this.mTopFollowed != null)
 		{
 			this.mTopFollowed.DoUpdate();
-			bool mToDelete = this.mTopFollowed.mToDelete;
-			if (mToDelete)
+			if (this.mTopFollowed.mToDelete)
 			{
 				this.mTopFollowed.OnRemove();
 				this.mTopFollowed = null;
@@ -149,8 +141,7 @@ public class Element:ElementBase
 			else
 			{
 				this.mTopFollowed.root.localPosition = this.root.localPosition;
-				bool flag7 = !this.moving;
-				if (flag7)
+				if (!this.moving)
 				{
 					this.mTopFollowed.mx = this.mx;
 					this.mTopFollowed.my = this.my;
@@ -173,17 +164,15 @@ public class Element:ElementBase
 	{
 		get
 		{
-			bool flag = this.mTripletRole.HasConstraint(Constraint.L_MOVE);
 			bool result;
-			if (flag)
+			if (this.mTripletRole.HasConstraint(Constraint.L_MOVE))
 			{
 				result = true;
 			}
 			else
 			{
 				// Constraints can come from the tile's role or from the top element on its cell.
-				bool flag2 = GameController.instObj.HasTopConstraint(this.mx, this.my, Constraint.L_MOVE);
-				if (flag2)
+				if (GameController.instObj.HasTopConstraint(this.mx, this.my, Constraint.L_MOVE))
 				{
 					result = true;
 				}
@@ -200,16 +189,14 @@ public class Element:ElementBase
 	{
 		get
 		{
-			bool flag = this.mTripletRole.HasConstraint(Constraint.L_SWAP);
 			bool result;
-			if (flag)
+			if (this.mTripletRole.HasConstraint(Constraint.L_SWAP))
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag2 = GameController.instObj.HasTopConstraint(this.mx, this.my, Constraint.L_SWAP);
-				if (flag2)
+				if (GameController.instObj.HasTopConstraint(this.mx, this.my, Constraint.L_SWAP))
 				{
 					result = false;
 				}
@@ -226,23 +213,20 @@ public class Element:ElementBase
 	{
 		get
 		{
-			bool flag = this.mTripletRole.HasConstraint(Constraint.L_MOVE);
 			bool result;
-			if (flag)
+			if (this.mTripletRole.HasConstraint(Constraint.L_MOVE))
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag2 = GameController.instObj.HasTopConstraint(this.mx, this.my, Constraint.L_MOVE);
-				if (flag2)
+				if (GameController.instObj.HasTopConstraint(this.mx, this.my, Constraint.L_MOVE))
 				{
 					result = false;
 				}
 				else
 				{
-					bool mDead = this.mDead;
-					if (mDead)
+					if (this.mDead)
 					{
 						result = false;
 					}
@@ -268,23 +252,20 @@ public class Element:ElementBase
 	{
 		get
 		{
-			bool flag = GameController.instObj.HasTopConstraint(this.mx, this.my, Constraint.L_TRIPLET);
 			bool result;
-			if (flag)
+			if (GameController.instObj.HasTopConstraint(this.mx, this.my, Constraint.L_TRIPLET))
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag2 = this.mTripletRole.cascadetype == 0;
-				if (flag2)
+				if (this.mTripletRole.cascadetype == 0)
 				{
 					result = false;
 				}
 				else
 				{
-					bool mDead = this.mDead;
-					if (mDead)
+					if (this.mDead)
 					{
 						result = false;
 					}
@@ -292,8 +273,7 @@ public class Element:ElementBase
 					{
 						// A tile that is moving, or waiting for its move to settle, is kept out of
 						// matching.
-						bool flag3 = this.moving || this.mCheckMoveStop;
-						if (flag3)
+						if (this.moving || this.mCheckMoveStop)
 						{
 							result = false;
 						}
@@ -301,8 +281,7 @@ public class Element:ElementBase
 						{
 							// A tile swapped later than the controller's swap count is held out of
 							// matching.
-							bool flag4 = this.mSwapSN > GameController.instObj.mSwapSN;
-							if (flag4)
+							if (this.mSwapSN > GameController.instObj.mSwapSN)
 							{
 								result = false;
 							}
@@ -321,23 +300,20 @@ public class Element:ElementBase
 	public bool CanCascadeBy(int type)
 	{
 		// A top element that accepts this cascade type overrides the tile's own rules.
-		bool flag = GameController.instObj.CanTopCascadeBy(this.mx, this.my, type);
 		bool result;
-		if (flag)
+		if (GameController.instObj.CanTopCascadeBy(this.mx, this.my, type))
 		{
 			result = true;
 		}
 		else
 		{
-			bool flag2 = !this.mTripletRole.HasCascade(type);
-			if (flag2)
+			if (!this.mTripletRole.HasCascade(type))
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag3 = GameController.instObj.HasTopConstraint(this.mx, this.my, type);
-				if (flag3)
+				if (GameController.instObj.HasTopConstraint(this.mx, this.my, type))
 				{
 					result = false;
 				}
@@ -352,22 +328,18 @@ public class Element:ElementBase
 
 	public override void AddMove(CMoveInfo target)
 	{
-		bool mDead = this.mDead;
-		if (!mDead)
+		if (!this.mDead)
 		{
 			// Only the first target counts the tile in CurrentlyMovingElements. OnRemove
 			// decrements it if the tile is still moving.
-			bool flag = this.moveTargets.Count == 0;
-			if (flag)
+			if (this.moveTargets.Count == 0)
 			{
 				GameController.CurrentlyMovingElements++;
 				// Non-user moves lift the top element off the cell so it follows the tile.
-				bool flag2 = !target.usermove;
-				if (flag2)
+				if (!target.usermove)
 				{
 					ElementTop elementTop = GameController.instObj.GetElementTop(this.mx, this.my);
-					bool flag3 = elementTop != null;
-					if (flag3)
+					if (elementTop != null)
 					{
 						this.mTopFollowed = elementTop;
 						GameController.instObj.SetTopElement(this.mx, this.my, null);
@@ -379,8 +351,7 @@ public class Element:ElementBase
 			this.moveTargets.Add(target);
 			// Non-user moves take the destination cell at once. User moves keep the old
 			// coordinates.
-			bool flag4 = !target.usermove;
-			if (flag4)
+			if (!target.usermove)
 			{
 				this.mx = target.dx;
 				this.my = target.dy;
@@ -397,14 +368,12 @@ public class Element:ElementBase
 	{
 		// If the tile is removed before its delayed effect fires, the effect runs now so it is not
 		// lost.
-		bool mEffectInvoking = this.mEffectInvoking;
-		if (mEffectInvoking)
+		if (this.mEffectInvoking)
 		{
 			base.CancelInvoke();
 			this.EffectInvoke();
 		}
-		bool flag = this.moveTargets.Count > 0;
-		if (flag)
+		if (this.moveTargets.Count > 0)
 		{
 			GameController.CurrentlyMovingElements--;
 			this.moveTargets.Clear();
@@ -415,8 +384,7 @@ public class Element:ElementBase
 	public void EffectInvoke()
 	{
 		this.mEffectInvoking = false;
-		bool flag = this.mEffect != -1;
-		if (flag)
+		if (this.mEffect != -1)
 		{
 			// The origin is set before the Lua call so the handler can read it.
 			GameController.instObj.mCurEffectX = this.mx;
@@ -445,13 +413,11 @@ public class Element:ElementBase
 		});
 		// Only layer-0 tiles hide and start deleting. The effect fires at effectTime of the delay.
 		// Example: deleteTime 0.4, mDelay 0.1 and effectTime 0.5 fire it after 0.25 s.
-		bool flag = this.mLayer == 0;
-		if (flag)
+		if (this.mLayer == 0)
 		{
 			this.mTimeToDelete = this.mTripletRole.deleteTime + this.mDelay;
 			this.root.gameObject.SetActive(false);
-			bool flag2 = this.mEffect != -1;
-			if (flag2)
+			if (this.mEffect != -1)
 			{
 				this.mEffectInvoking = true;
 				base.Invoke("EffectInvoke", this.mTimeToDelete * this.mTripletRole.effectTime);
@@ -463,8 +429,7 @@ public class Element:ElementBase
 	{
 		GameController.instObj.GoalAnimation(this.mx, this.my, this.mTripletRole);
 		// Effect-triplet cascades with a param of 3 or less push the neighbouring tiles.
-		bool flag = this.mCascadeType == CascadeBy.E_EFFECTTRIPLET && this.mCascadeParam <= 3;
-		if (flag)
+		if (this.mCascadeType == CascadeBy.E_EFFECTTRIPLET && this.mCascadeParam <= 3)
 		{
 			GameController.instObj.AddForce(this.mx, this.my);
 		}
@@ -488,13 +453,11 @@ public class Element:ElementBase
 		{
 			this.mCounter = value;
 			// Negative values clamp to 0, and 0 hides the counter label.
-			bool flag = this.mCounter < 0;
-			if (flag)
+			if (this.mCounter < 0)
 			{
 				this.mCounter = 0;
 			}
-			bool flag2 = this.mCounter == 0;
-			if (flag2)
+			if (this.mCounter == 0)
 			{
 				GameObject gameObject = this.ForceRoot.GetChild(3).gameObject;
 				gameObject.SetActive(false);
@@ -502,8 +465,7 @@ public class Element:ElementBase
 			else
 			{
 				GameObject gameObject2 = this.ForceRoot.GetChild(3).gameObject;
-				bool activeSelf = gameObject2.activeSelf;
-				if (!activeSelf)
+				if (!gameObject2.activeSelf)
 				{
 					gameObject2.SetActive(true);
 				}
