@@ -54,12 +54,9 @@ public class Element:ElementBase
 			// and stops the animation.
 			if (this.mEffect == -1)
 			{
-				Transform child = this.ForceRoot.GetChild(0);
-				child.gameObject.SetActive(false);
-				Transform child2 = this.ForceRoot.GetChild(2);
-				child2.gameObject.SetActive(false);
-				Transform child3 = this.ForceRoot.GetChild(3);
-				child3.gameObject.SetActive(false);
+				this.ForceRoot.GetChild(0).gameObject.SetActive(false);
+				this.ForceRoot.GetChild(2).gameObject.SetActive(false);
+				this.ForceRoot.GetChild(3).gameObject.SetActive(false);
 				this.StopAnimation(true);
 			}
 		}
@@ -459,18 +456,16 @@ public class Element:ElementBase
 			}
 			if (this.mCounter == 0)
 			{
-				GameObject gameObject = this.ForceRoot.GetChild(3).gameObject;
-				gameObject.SetActive(false);
+				this.ForceRoot.GetChild(3).gameObject.SetActive(false);
 			}
 			else
 			{
-				GameObject gameObject2 = this.ForceRoot.GetChild(3).gameObject;
-				if (!gameObject2.activeSelf)
+				GameObject counterLabel = this.ForceRoot.GetChild(3).gameObject;
+				if (!counterLabel.activeSelf)
 				{
-					gameObject2.SetActive(true);
+					counterLabel.SetActive(true);
 				}
-				UILabel component = gameObject2.GetComponent<UILabel>();
-				component.text = this.mCounter.ToString();
+				counterLabel.GetComponent<UILabel>().text = this.mCounter.ToString();
 			}
 		}
 	}
