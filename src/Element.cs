@@ -480,7 +480,7 @@ public class Element:ElementBase
 		bool blocked = this.mDead || this.moving;
 		if (!blocked)
 		{
-			Element.PushForce pushForce = new Element.PushForce();
+			PushForce pushForce = new PushForce();
 			pushForce.force = force;
 			pushForce.duration = InitForceDuration;
 			this.mForces.Add(pushForce);
@@ -488,7 +488,7 @@ public class Element:ElementBase
 			float maxDuration = 0f;
 			for (int i = 0; i < this.mForces.Count; i++)
 			{
-				Element.PushForce item = this.mForces[i];
+				PushForce item = this.mForces[i];
 				bool active = item.duration > 0f;
 				if (active)
 				{
@@ -510,7 +510,7 @@ public class Element:ElementBase
 			bool anyActive = false;
 			for (int i = 0; i < this.mForces.Count; i++)
 			{
-				Element.PushForce item = this.mForces[i];
+				PushForce item = this.mForces[i];
 				bool active = item.duration > 0f;
 				if (active)
 				{
@@ -603,7 +603,7 @@ public class Element:ElementBase
 	[HideInInspector]
 	public List<CMoveInfo> moveTargets = new List<CMoveInfo>();
 
-	private List<Element.PushForce> mForces = new List<Element.PushForce>();
+	private List<PushForce> mForces = new List<PushForce>();
 
 	private struct PushForce
 	{
