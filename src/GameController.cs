@@ -328,7 +328,7 @@ public partial class GameController : MonoBehaviour
 			return;
 		}
 		
-		if (Cascade(sx, sy, (int)CascadeBy.E_EFFECTTRIPLET, effectid) && elem.mTripletRole.type <= (int)TRIPLETTYPE.T_SPECIAL)
+		if (Cascade(sx, sy, CascadeBy.E_EFFECTTRIPLET, effectid) && elem.mTripletRole.type <= (int)TRIPLETTYPE.T_SPECIAL)
 		{
 			for (int i = 0; i < 4; i++)
 			{
@@ -340,12 +340,12 @@ public partial class GameController : MonoBehaviour
 				}
 				
 				Element nearelem = mElements[nearelem_x, nearelem_y];
-				if (nearelem == null || nearelem.mDead || nearelem.moving || !nearelem.CanCascadeBy((int)CascadeBy.E_NEARBYEFFECTTRIPLET))
+				if (nearelem == null || nearelem.mDead || nearelem.moving || !nearelem.CanCascadeBy(CascadeBy.E_NEARBYEFFECTTRIPLET))
 				{
 					continue;
 				}
 				
-				Cascade(nearelem_x, nearelem_y, (int)CascadeBy.E_NEARBYEFFECTTRIPLET, 1);
+				Cascade(nearelem_x, nearelem_y, CascadeBy.E_NEARBYEFFECTTRIPLET, 1);
 			}
 		}
 		
@@ -363,7 +363,7 @@ public partial class GameController : MonoBehaviour
 		ElementBottom eb = mElementsBottom[x, y];
 		if (eb != null && !eb.mDead)
 		{
-			eb.Cascade((int)CascadeBy.E_EFFECTTRIPLET, effectid);
+			eb.Cascade(CascadeBy.E_EFFECTTRIPLET, effectid);
 		}
 
 		PushState(BState.PLAYING);
@@ -415,7 +415,7 @@ public partial class GameController : MonoBehaviour
 		}
 		if (moving != elem.canmove)
 		{
-			elem.mTripletRole.OnEvent(x, y, (int)UserEvent.E_MOVE, elem.canmove ? 1 : 0);
+			elem.mTripletRole.OnEvent(x, y, UserEvent.E_MOVE, elem.canmove ? 1 : 0);
 		}
 
 		return true;
@@ -948,7 +948,7 @@ public partial class GameController : MonoBehaviour
 		
 		Element elem = mElements[x, y];
 		
-		if (!elem.CanCascadeBy((int)CascadeBy.E_EFFECTTRIPLET))
+		if (!elem.CanCascadeBy(CascadeBy.E_EFFECTTRIPLET))
 		{
 			markedForEffectRemoval[x, y] = -1;
 			return;
@@ -997,7 +997,7 @@ public partial class GameController : MonoBehaviour
 					{
 						// A marked piece that refused the hit loses its effect and its animation
 						// stops, so it does not look triggered.
-						if (!Cascade(x, y, (int)CascadeBy.E_EFFECTTRIPLET, effectid))
+						if (!Cascade(x, y, CascadeBy.E_EFFECTTRIPLET, effectid))
 						{
 							elem.effect = -1;
 							elem.StopAnimation(true);
@@ -1017,7 +1017,7 @@ public partial class GameController : MonoBehaviour
 				}
 				
 				Element elem = mElements[x, y];
-				if (elem == null || elem.mDead || !elem.CanCascadeBy((int)CascadeBy.E_NEARBYEFFECTTRIPLET))
+				if (elem == null || elem.mDead || !elem.CanCascadeBy(CascadeBy.E_NEARBYEFFECTTRIPLET))
 				{
 					continue;
 				}
@@ -1047,7 +1047,7 @@ public partial class GameController : MonoBehaviour
 					continue;
 				}
 				
-				Cascade(x, y, (int)CascadeBy.E_NEARBYEFFECTTRIPLET, effectid);
+				Cascade(x, y, CascadeBy.E_NEARBYEFFECTTRIPLET, effectid);
 			}
 		}
 		
@@ -1339,7 +1339,7 @@ public partial class GameController : MonoBehaviour
 			return false;
 		}
 		
-		if (instObj.HasTopConstraint(col, row, (int)Constraint.L_SWAP))
+		if (instObj.HasTopConstraint(col, row, Constraint.L_SWAP))
 		{
 			return false;
 		}
@@ -1368,7 +1368,7 @@ public partial class GameController : MonoBehaviour
 		{
 			return false;
 		}
-		Element elem = mElements[x, y] as Element;
+		Element elem = mElements[x, y];
 		if (elem == null)
 		{
 			return false;
@@ -1397,7 +1397,7 @@ public partial class GameController : MonoBehaviour
 		{
 			return false;
 		}
-		ElementTop et = mElementsTop[x, y] as ElementTop;
+		ElementTop et = mElementsTop[x, y];
 		if (et == null)
 		{
 			return false;
@@ -1407,7 +1407,7 @@ public partial class GameController : MonoBehaviour
 	
 	public bool HasBottomConstraint(int x, int y, int con)
 	{
-		ElementBottom eb = mElementsBottom[x, y] as ElementBottom;
+		ElementBottom eb = mElementsBottom[x, y];
 		if (eb == null)
 		{
 			return false;
@@ -1886,7 +1886,7 @@ public partial class GameController : MonoBehaviour
 
 		go = go.transform.GetChild(0).gameObject;
 
-		ElementTop elem = go.GetComponent<ElementTop>() as ElementTop;
+		ElementTop elem = go.GetComponent<ElementTop>();
 		elem.mTripletRole = def;
 		elem.mLayer = layer;
 		elem.mGuid = mGuidSeed++;
@@ -1944,7 +1944,7 @@ public partial class GameController : MonoBehaviour
 		
 		go = go.transform.GetChild(0).gameObject;
 
-		ElementBottom elem = go.GetComponent<ElementBottom>() as ElementBottom;
+		ElementBottom elem = go.GetComponent<ElementBottom>();
 		elem.mx = x;
 		elem.my = y;
 		elem.mTripletRole = def;
@@ -2698,8 +2698,8 @@ public partial class GameController : MonoBehaviour
 				}
 				else
 				{
-					elemA.mTripletRole.OnEvent((int)mSwapping.elementBx, (int)mSwapping.elementBy, (int)UserEvent.E_POS, 0);
-					elemB.mTripletRole.OnEvent((int)mSwapping.elementAx, (int)mSwapping.elementAy, (int)UserEvent.E_POS, 0);
+					elemA.mTripletRole.OnEvent(mSwapping.elementBx, mSwapping.elementBy, UserEvent.E_POS, 0);
+					elemB.mTripletRole.OnEvent(mSwapping.elementAx, mSwapping.elementAy, UserEvent.E_POS, 0);
 					RemoveTriplets();
 					PushState(BState.PLAYING);
 					BattleStep++;
@@ -2742,8 +2742,8 @@ public partial class GameController : MonoBehaviour
 					}
 				}
 				
-				elemA.mTripletRole.OnEvent((int)mSwapping.elementBx, (int)mSwapping.elementBy, (int)UserEvent.E_POS, 0);
-				elemB.mTripletRole.OnEvent((int)mSwapping.elementAx, (int)mSwapping.elementAy, (int)UserEvent.E_POS, 0);
+				elemA.mTripletRole.OnEvent(mSwapping.elementBx, mSwapping.elementBy, UserEvent.E_POS, 0);
+				elemB.mTripletRole.OnEvent(mSwapping.elementAx, mSwapping.elementAy, UserEvent.E_POS, 0);
 				
 				PushState(BState.PLAYING);
 			}
@@ -3280,7 +3280,7 @@ public partial class GameController : MonoBehaviour
 					continue;
 				}
 				
-				Element elem = mElements[x, y] as Element;
+				Element elem = mElements[x, y];
 				if(elem == null)
 				{
 					if (!IsFromPortal(x, y))
@@ -3516,7 +3516,7 @@ public partial class GameController : MonoBehaviour
 			return -1;
 		}
 		
-		Element obj = mElements[x, y] as Element;
+		Element obj = mElements[x, y];
 		if (obj == null || obj.mTripletRole.cascadetype != cascadeType)
 		{
 			return -1;
@@ -3537,7 +3537,7 @@ public partial class GameController : MonoBehaviour
 			return false;
 		}
 		
-		Element obj = mElements[x, y] as Element;
+		Element obj = mElements[x, y];
 		if (obj == null)
 		{
 			return false;
@@ -3963,7 +3963,7 @@ public partial class GameController : MonoBehaviour
 					}
 					// A cell whose cascade was stopped (for example by a live top piece) loses its
 					// mark, so its neighbours are not hit through it.
-					if (!Cascade(col, row, (int)CascadeBy.E_TRIPLET, markedForTriplet[col, row]))
+					if (!Cascade(col, row, CascadeBy.E_TRIPLET, markedForTriplet[col, row]))
 					{
 						markedForTriplet[col, row] = 0;
 					}
@@ -3980,7 +3980,7 @@ public partial class GameController : MonoBehaviour
 					}
 						
 					Element elem = mElements[col, row];
-					if (elem == null || elem.mDead || !elem.CanCascadeBy((int)CascadeBy.E_NEARBYTRIPLET))
+					if (elem == null || elem.mDead || !elem.CanCascadeBy(CascadeBy.E_NEARBYTRIPLET))
 					{
 						continue;
 					}
@@ -4013,7 +4013,7 @@ public partial class GameController : MonoBehaviour
 					
 					// A neighbour that reacts to nearby matches cascades once, using the longest
 					// adjoining run length.
-					Cascade(col, row, (int)CascadeBy.E_NEARBYTRIPLET, maxValue);
+					Cascade(col, row, CascadeBy.E_NEARBYTRIPLET, maxValue);
 				}
 			}
 
@@ -4119,7 +4119,7 @@ public partial class GameController : MonoBehaviour
 				//check bottom
 				if(row + 1 < boardSize)
 				{
-					Element elemUp = mElements[col, row + 1] as Element;
+					Element elemUp = mElements[col, row + 1];
 					if(elemUp != null && elemUp.canswap && !HasCurtain(col, row, col, row + 1))
 					{
 						if (elemUp.effect != -1 && elemDown.effect != -1)
@@ -4181,7 +4181,7 @@ public partial class GameController : MonoBehaviour
 		{
 			for (int col = 0; col < boardSize; ++col)
 			{
-				Element elemDown = mElements[col, row] as Element;
+				Element elemDown = mElements[col, row];
 				
 				if(null == elemDown || !elemDown.canswap)
 				{
@@ -4193,7 +4193,7 @@ public partial class GameController : MonoBehaviour
 				//check right
 				if(col + 1 < boardSize)
 				{
-					Element elemRight = mElements[col + 1, row] as Element;
+					Element elemRight = mElements[col + 1, row];
 					if(elemRight != null && elemRight.canswap && !HasCurtain(col, row, col + 1, row))
 					{
 						if (canDownTriplet || elemRight.canTriplet)
@@ -4220,7 +4220,7 @@ public partial class GameController : MonoBehaviour
 				//check bottom
 				if(row + 1 < boardSize)
 				{
-					Element elemUp = mElements[col, row + 1] as Element;
+					Element elemUp = mElements[col, row + 1];
 					if(elemUp != null && elemUp.canswap && !HasCurtain(col, row, col, row + 1))
 					{
 						if (canDownTriplet || elemUp.canTriplet)
@@ -4671,7 +4671,7 @@ public partial class GameController : MonoBehaviour
 				continue;
 			}
 			
-			Element elem = mElements[newx, newy] as Element;
+			Element elem = mElements[newx, newy];
 			if (elem != null)
 			{
 				if (elem.canmove)
@@ -4695,7 +4695,7 @@ public partial class GameController : MonoBehaviour
 		{
 			for(int col = 0; col < boardSize; col++)
 			{
-				Element elemDown = mElements[col, row] as Element;
+				Element elemDown = mElements[col, row];
 				
 				if(null == elemDown || !elemDown.canswap)
 				{
@@ -4707,7 +4707,7 @@ public partial class GameController : MonoBehaviour
 				//check right
 				if(col + 1 < boardSize)
 				{
-					Element elemRight = mElements[col + 1, row] as Element;
+					Element elemRight = mElements[col + 1, row];
 					if(elemRight != null && elemRight.canswap && !HasCurtain(col, row, col + 1, row))
 					{
 						if (elemRight.effect != -1 && elemDown.effect != -1)
@@ -4740,7 +4740,7 @@ public partial class GameController : MonoBehaviour
 				//check bottom
 				if(row + 1 < boardSize)
 				{
-					Element elemUp = mElements[col, row + 1] as Element;
+					Element elemUp = mElements[col, row + 1];
 					if(elemUp != null && elemUp.canswap && !HasCurtain(col, row, col, row + 1))
 					{
 						if (elemUp.effect != -1 && elemDown.effect != -1)
@@ -4913,7 +4913,7 @@ public partial class GameController : MonoBehaviour
 				}
 				
 				temp = mElements[col, row];
-				if (temp == null || temp.mDead || !temp.CanCascadeBy((int)CascadeBy.E_NEARBYTRIPLET))
+				if (temp == null || temp.mDead || !temp.CanCascadeBy(CascadeBy.E_NEARBYTRIPLET))
 				{
 					continue;
 				}
@@ -5223,7 +5223,7 @@ public partial class GameController : MonoBehaviour
 		Vector2 pos = GetPos(x, y);
 		pos.x += gridSize * 0.5f;
 		pos.y -= gridSize * 0.5f;
-		Transform t = mGuiEffectPool.Spawn("score", (Vector2)pos, elemEuler, TheScoreBorad);
+		Transform t = mGuiEffectPool.Spawn("score", pos, elemEuler, TheScoreBorad);
 		if (t == null)
 		{
 			return;
@@ -6736,7 +6736,7 @@ public partial class GameController : MonoBehaviour
 			// The heading is the angle from the target to the source plus 90 degrees, so the piece
 			// faces its path, wrapped into -180 to 180. For example, moving straight right gives
 			// -90. Moving straight down divides by zero, which Atan turns into 90 degrees.
-			float begin = (float)Mathf.Atan((float)(fy - ty) / (float)(fx - tx)) / Mathf.PI * 180.0f;
+			float begin = Mathf.Atan((float)(fy - ty) / (float)(fx - tx)) / Mathf.PI * 180.0f;
 			if (fx >= tx)
 			{
 				begin += 180.0f;
@@ -7006,7 +7006,7 @@ public partial class GameController : MonoBehaviour
 							{
 								elem.PlayU3DAnimation("down");
 							}
-							elem.mTripletRole.OnEvent(x, y, (int)UserEvent.E_POS, 0);
+							elem.mTripletRole.OnEvent(x, y, UserEvent.E_POS, 0);
 						}
 					}
 				}
@@ -7277,7 +7277,7 @@ public partial class GameController : MonoBehaviour
 								}
 							}
 							
-							elem.mTripletRole.OnEvent(x, y, (int)UserEvent.E_POS, 0);
+							elem.mTripletRole.OnEvent(x, y, UserEvent.E_POS, 0);
 						}
 					}
 				}
