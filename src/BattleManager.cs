@@ -21,7 +21,7 @@ public class BattleManager {
     private static void initGameLevel(Battle battle) {
         // Only raises gameLevel, never lowers it; 9999 is excluded from progression. A starred
         // stage unlocks the next one: gameID 4 with 2 stars gives 5, with 0 stars gives 4.
-        if (battle.gameID >= gameLevel && battle.gameID != 9999) {
+        if (battle.gameID >= gameLevel && battle.gameID != GameController.bossChallengeID) {
             gameLevel = battle.star > 0 ? battle.gameID + 1 : battle.gameID;
             // Clamp so progression never passes the last stage.
             if (gameLevel > UserModel.MAX_STAGE_NUM) {

@@ -179,7 +179,7 @@ public class TripletRole
 	public bool boss {
 		get {
 			// Types 41 to 50 inclusive count as boss roles.
-			if(type>40 && type <=50)
+			if(type>(int)TRIPLETTYPE.T_HEATER && type <=(int)TRIPLETTYPE.T_HEATER_MAX)
 			{
 				return true;
 			}

@@ -30,7 +30,7 @@ public class ElementBottom : ElementBase
 			Element item = GameController.instObj.GetElement(mx,my);
 			bool isHeater = false;
 			if(item != null){
-				if(item.mTripletRole.type <= 10 && !item.moving && !item.mCheckMoveStop){
+				if(item.mTripletRole.type <= (int)TRIPLETTYPE.T_SPECIAL && !item.moving && !item.mCheckMoveStop){
 					isHeater = true;
 				}
 			}
