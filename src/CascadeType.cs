@@ -217,29 +217,29 @@ public class TripletType
 	/// </summary>
 	public int RandRole(int x)
 	{
-		int num = 0;
-		foreach(var obj in roles)
+		int total = 0;
+		foreach(var role in roles)
 		{
-			if(obj.randIgnore)	// 该角色被忽略
+			if(role.randIgnore)	// 该角色被忽略
 			{
-				obj.randnum[x] = 0;
+				role.randnum[x] = 0;
 				continue;
 			}
 
-			int rate = (int)(obj.droprate[x] * 1000);
-			num += rate;
-			obj.randnum[x] = num;
+			int rate = (int)(role.droprate[x] * 1000);
+			total += rate;
+			role.randnum[x] = total;
 		}
 
-		// The integer Random.Range excludes its upper bound, so draws run from 0 to num-1.
-		int rd = Random.Range(0, num);
+		// The integer Random.Range excludes its upper bound, so draws run from 0 to total-1.
+		int rd = Random.Range(0, total);
 		for(int i=0; i<roles.Count; ++i)
 		{
-			var obj = roles[i];
-			if(obj.randIgnore)
+			var role = roles[i];
+			if(role.randIgnore)
 				continue;
 
-			if(rd < obj.randnum[x])
+			if(rd < role.randnum[x])
 			{
 				return i;
 			}
