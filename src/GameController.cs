@@ -255,7 +255,7 @@ public partial class GameController : MonoBehaviour
 	public bool mMoveEnabled = true;
 	
 	static int mTripletTypeSeed = 0;
-	static List<TripletType>[] mTripletTypeRandList = new List<TripletType>[9];
+	static List<TripletType>[] mTripletTypeRandList = new List<TripletType>[boardSize];
 	
 	public UseItemInfo m_useItem = null;
 
@@ -2591,7 +2591,7 @@ public partial class GameController : MonoBehaviour
 							// with gridSize 78 gives cell (2, 1).
 							int x = (int)tpos.x / GameController.gridSize;
 							int y = (int)tpos.y / GameController.gridSize;
-							if (x < 9 && y < 9)
+							if (x < boardSize && y < boardSize)
 							{
 								Element elem = GetElement(x, y);
 								if (elem != null)
