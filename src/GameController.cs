@@ -2689,9 +2689,7 @@ public partial class GameController : MonoBehaviour
 			bool needReset = false;
 			if (!cancel)
 			{
-				bool m3 = CountMatch3();
-				
-				if (!m3)
+				if (!CountMatch3())
 				{
 					SwapElements(mSwapping);
 					needReset = true;
