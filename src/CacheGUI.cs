@@ -27,21 +27,19 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 	public void Recycle(UnityEngine.GameObject obj)
 	{
 		obj.transform.parent = base.transform;
-		bool flag = obj == this.mGuidView;
-		if (flag)
+		if (obj == this.mGuidView)
 		{
-			UnityEngine.Transform transform = CacheGUI.inst.guidView.transform.Find("StagePanel");
-			UnityEngine.Transform transform2 = this.mGuidView.transform.Find("BackPanel");
-			int childCount = transform.childCount;
+			UnityEngine.Transform stagePanel = CacheGUI.inst.guidView.transform.Find("StagePanel");
+			UnityEngine.Transform backPanel = this.mGuidView.transform.Find("BackPanel");
+			int childCount = stagePanel.childCount;
 			// Empties the tutorial stage panel so a reused view starts without the previous
 			// stage's content. Destroy is deferred, so each child is taken by its own index.
 			for (int i = 0; i < childCount; i++)
 			{
-				UnityEngine.Object.Destroy(transform.GetChild(i).gameObject);
+				UnityEngine.Object.Destroy(stagePanel.GetChild(i).gameObject);
 			}
-			UIPanel component = transform2.GetComponent<UIPanel>();
 			// Drops the back panel's clipping so the next tutorial opens unclipped.
-			component.clipping = UIDrawCall.Clipping.None;
+			backPanel.GetComponent<UIPanel>().clipping = UIDrawCall.Clipping.None;
 		}
 		obj.SetActive(false);
 	}
@@ -54,11 +52,9 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 	public void OpenLevel(object param = null)
 	{
 		// With no UIRoot there is no parent to attach to, so nothing opens.
-		bool flag = UIRoot.list.Count == 0;
-		if (!flag)
+		if (UIRoot.list.Count != 0)
 		{
-			bool flag2 = this.mEnterLevel == null;
-			if (flag2)
+			if (this.mEnterLevel == null)
 			{
 				this.mEnterLevel = ResourceManager.inst.InstantiatePrefab("gui/main_begin", UIRoot.list[0].transform, null);
 				UnityEngine.Object.DontDestroyOnLoad(this.mEnterLevel);
@@ -68,12 +64,10 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 				this.mEnterLevel.transform.parent = UIRoot.list[0].transform;
 			}
 			// A null param clears any value left on AppParams by an earlier open.
-			bool flag3 = param != null;
-			if (flag3)
+			if (param != null)
 			{
 				AppParams appParams = this.mEnterLevel.GetComponent<AppParams>();
-				bool flag4 = appParams == null;
-				if (flag4)
+				if (appParams == null)
 				{
 					appParams = this.mEnterLevel.AddComponent<AppParams>();
 				}
@@ -81,11 +75,10 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 			}
 			else
 			{
-				AppParams appParams2 = this.mEnterLevel.GetComponent<AppParams>();
-				bool flag5 = appParams2 != null;
-				if (flag5)
+				AppParams appParams = this.mEnterLevel.GetComponent<AppParams>();
+				if (appParams != null)
 				{
-					appParams2.param = null;
+					appParams.param = null;
 				}
 			}
 			this.mEnterLevel.SetActive(true);
@@ -97,8 +90,7 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 		// Reading this opens and activates the tutorial view when none exists yet.
 		get
 		{
-			bool flag = this.mGuidView == null;
-			if (flag)
+			if (this.mGuidView == null)
 			{
 				this.OpenGuid();
 			}
@@ -117,11 +109,9 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 
 	public void OpenGuid()
 	{
-		bool flag = UIRoot.list.Count == 0;
-		if (!flag)
+		if (UIRoot.list.Count != 0)
 		{
-			bool flag2 = this.mGuidView == null;
-			if (flag2)
+			if (this.mGuidView == null)
 			{
 				this.mGuidView = ResourceManager.inst.InstantiatePrefab("gui/Newguide", UIRoot.list[0].transform, null);
 				UnityEngine.Object.DontDestroyOnLoad(this.mGuidView);
@@ -136,8 +126,7 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 
 	public void CloseGuid()
 	{
-		bool flag = this.mGuidView == null;
-		if (!flag)
+		if (this.mGuidView != null)
 		{
 			this.Recycle(this.mGuidView);
 		}
