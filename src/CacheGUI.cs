@@ -1,10 +1,10 @@
-using System;
+using UnityEngine;
 
 /// <summary>
 /// Keeps the level-entry and tutorial views alive across scene loads. Each open re-parents the view
 /// under the first UIRoot.
 /// </summary>
-public class CacheGUI:UnityEngine.MonoBehaviour
+public class CacheGUI:MonoBehaviour
 {
 	private void Awake()
 	{
@@ -13,7 +13,7 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 
 	private void Start()
 	{
-		UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+		Object.DontDestroyOnLoad(base.gameObject);
 	}
 
 	private void Update()
@@ -24,19 +24,19 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 	/// Hides a view by parking it under this object rather than destroying it, so the next open
 	/// reuses the same instance.
 	/// </summary>
-	public void Recycle(UnityEngine.GameObject obj)
+	public void Recycle(GameObject obj)
 	{
 		obj.transform.parent = base.transform;
 		if (obj == this.mGuidView)
 		{
-			UnityEngine.Transform stagePanel = CacheGUI.inst.guidView.transform.Find("StagePanel");
-			UnityEngine.Transform backPanel = this.mGuidView.transform.Find("BackPanel");
+			Transform stagePanel = CacheGUI.inst.guidView.transform.Find("StagePanel");
+			Transform backPanel = this.mGuidView.transform.Find("BackPanel");
 			int childCount = stagePanel.childCount;
 			// Empties the tutorial stage panel so a reused view starts without the previous
 			// stage's content. Destroy is deferred, so each child is taken by its own index.
 			for (int i = 0; i < childCount; i++)
 			{
-				UnityEngine.Object.Destroy(stagePanel.GetChild(i).gameObject);
+				Object.Destroy(stagePanel.GetChild(i).gameObject);
 			}
 			// Drops the back panel's clipping so the next tutorial opens unclipped.
 			backPanel.GetComponent<UIPanel>().clipping = UIDrawCall.Clipping.None;
@@ -44,7 +44,7 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 		obj.SetActive(false);
 	}
 
-	public void CloseLevel(UnityEngine.Transform obj)
+	public void CloseLevel(Transform obj)
 	{
 		this.Recycle(obj.gameObject);
 	}
@@ -57,7 +57,7 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 			if (this.mEnterLevel == null)
 			{
 				this.mEnterLevel = ResourceManager.inst.InstantiatePrefab("gui/main_begin", UIRoot.list[0].transform, null);
-				UnityEngine.Object.DontDestroyOnLoad(this.mEnterLevel);
+				Object.DontDestroyOnLoad(this.mEnterLevel);
 			}
 			else
 			{
@@ -85,7 +85,7 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 		}
 	}
 
-	public UnityEngine.GameObject guidView
+	public GameObject guidView
 	{
 		// Reading this opens and activates the tutorial view when none exists yet.
 		get
@@ -102,7 +102,7 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 	/// The tutorial view while it is shown, else null. GameObject.Find("gui/Newguide") cannot stand for this: Find reads
 	/// the '/' of the view's name as a path.
 	/// </summary>
-	public UnityEngine.GameObject shownGuid
+	public GameObject shownGuid
 	{
 		get { return this.mGuidView != null && this.mGuidView.activeInHierarchy ? this.mGuidView : null; }
 	}
@@ -114,7 +114,7 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 			if (this.mGuidView == null)
 			{
 				this.mGuidView = ResourceManager.inst.InstantiatePrefab("gui/Newguide", UIRoot.list[0].transform, null);
-				UnityEngine.Object.DontDestroyOnLoad(this.mGuidView);
+				Object.DontDestroyOnLoad(this.mGuidView);
 			}
 			else
 			{
@@ -134,7 +134,7 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 
 	public static CacheGUI inst;
 
-	private UnityEngine.GameObject mEnterLevel;
+	private GameObject mEnterLevel;
 
-	private UnityEngine.GameObject mGuidView;
+	private GameObject mGuidView;
 }
