@@ -173,7 +173,7 @@ public class BattleContinue : MonoBehaviour
             // DestroyObject is deferred to the end of the frame, so this logging still runs.
             UserInfoLog userInfoLog = new UserInfoLog();
             userInfoLog.type = (int)UserInfoLog.UserInfoLogType.CURRENCY;
-            userInfoLog.useType = 2;
+            userInfoLog.useType = (int)UserInfoLog.UserInfoType.RMB_USETYPE_ADD;
             // The logged amount is the price looked up from the payment id, not the displayed
             // label.
             userInfoLog.count = PayTable.inst.lookupPrice(payResult.id);

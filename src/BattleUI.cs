@@ -607,11 +607,11 @@ public class BattleUI : MonoBehaviour {
 			// Grants one of the bought item, with the payment id kept on the item record.
 			ItemManager.addItem(type, 1, 7, int.Parse(r.id));
             UserInfoLog userInfoLog = new UserInfoLog();
-            userInfoLog.type = 4;
-            userInfoLog.useType = 2;
+            userInfoLog.type = (int)UserInfoLog.UserInfoLogType.CURRENCY;
+            userInfoLog.useType = (int)UserInfoLog.UserInfoType.RMB_USETYPE_ADD;
             userInfoLog.count = PayTable.inst.lookupPrice(r.id);
             userInfoLog.time = System.Convert.ToInt32(DateTimeUtil.GetUnixTime(System.DateTime.Now));
-            userInfoLog.source = 24;
+            userInfoLog.source = (int)UserModel.MONEY_SOURCE_TYPE.ITEM;
             userInfoLog.sourceID = r.id;
             SqliteManager.Instance.InsertUserInfoLogData(userInfoLog);
 		}

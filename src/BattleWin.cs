@@ -76,9 +76,9 @@ public class BattleWin : MonoBehaviour {
 
 				// Type 21 is added to money and type 23 to energy. Every other type is passed to
 				// ItemManager as an item id.
-				if(rewardsType == 21){
+				if(rewardsType == (int)ItemType.UserMoney){
 					SqliteManager.Instance.UpdateUserMoney((int)UserModel.money + int.Parse(rewardsBarList[2]), 17);
-				} else if (rewardsType == 23){
+				} else if (rewardsType == (int)ItemType.UserEnergy){
 
 					// Energy is only raised when below the maximum and is capped there. For
 					// example, 28 energy, a max of 30 and a reward of 5 gives 30.

@@ -234,16 +234,16 @@ public  class TipsbigController: MonoBehaviour
 			}
 			
 			UserInfoLog userInfoLog = new UserInfoLog();
-			userInfoLog.type = 4;
-			userInfoLog.useType = 2;
+			userInfoLog.type = (int)PropData.TYPE.RMB;
+			userInfoLog.useType = (int)UserInfoLog.UserInfoType.RMB_USETYPE_ADD;
 			userInfoLog.count = PayTable.inst.lookupPrice(result.id); 
 			userInfoLog.time = Convert.ToInt32(DateTimeUtil.GetUnixTime(DateTime.Now));
-			userInfoLog.source = 23;
+			userInfoLog.source = (int)UserInfoLog.SourceType.SHOPPAY;
 			userInfoLog.sourceID = result.id;
 			SqliteManager.Instance.InsertUserInfoLogData(userInfoLog);
 	
 			// The new balance is the current rmb plus num.
-			SqliteManager.Instance.UpdateUserRmb((int)UserModel.rmb + num, 10, result.id);
+			SqliteManager.Instance.UpdateUserRmb((int)UserModel.rmb + num, (int)PropData.TYPE.DIAMOND, result.id);
 		}
 	}
 	
