@@ -41,7 +41,7 @@ public class BattleGoalController : MonoBehaviour
     {
         // The child count is captured once. DestroyObject is deferred, so the indices stay valid
         // during the loop.
-        for (int i = objectGoal.transform.childCount, max = i, index = 0; index < max; index++)
+        for (int max = objectGoal.transform.childCount, index = 0; index < max; index++)
         {
             DestroyObject(objectGoal.transform.GetChild(index).gameObject);
         }

@@ -512,8 +512,7 @@ public class BattleUI : MonoBehaviour {
 		_UseItemID[idx] = itemid;
 		GameObject useItem = ResourceManager.inst.InstantiatePrefab (prefab, itemPanel, null);
 		_UseItems [idx] = useItem;
-		Transform t = useItem.transform.FindChild ("onhove");
-		_ItemHovers[idx] = t;
+		_ItemHovers[idx] = useItem.transform.FindChild ("onhove");
 		updateUseItem (itemid);
 
 		// Handler is added with +=, so calling SetItem twice on one slot adds a second handler.
@@ -551,21 +550,21 @@ public class BattleUI : MonoBehaviour {
 						GameController.instObj.ClearUseItem();
 					}
 					GameController.onUseItem.Call(itemid);
-				    if ((newGuide != null))
+				    if (newGuide != null)
 				    {
 				        // Moves the tutorial forward on stages 5, 7 and 18 when their guide is
 				        // showing.
-				        if ((MainController.SceneID == 5) && (newGuide.activeSelf))
+				        if (MainController.SceneID == 5 && newGuide.activeSelf)
 				        {
 				            GuideController.ShowMapGuideStep(5, 2);
 				        }
 
-				        if ((MainController.SceneID == 7) && (newGuide.activeSelf))
+				        if (MainController.SceneID == 7 && newGuide.activeSelf)
 				        {
 				            GuideController.ShowMapGuideStep(7, 6);
 				        }
 
-				        if ((MainController.SceneID == 18) && (newGuide.activeSelf))
+				        if (MainController.SceneID == 18 && newGuide.activeSelf)
 				        {
 				            GuideController.ShowMapGuideStep(18, 3);
 				        }

@@ -84,7 +84,6 @@ public class StartBattleController : MonoBehaviour {
             this.selectIndex = index;
             this.enableAnimation(index, true);
             Transform panel = this.itemExplains[index].transform.FindChild("Panel");
-            bool isShowInfo = panel.GetComponent<Animator>().enabled;
             if (panel.GetComponent<Animator>().enabled) {
                 this.addItemExplain(index);
             } else {
@@ -173,7 +172,7 @@ public class StartBattleController : MonoBehaviour {
 		// 请求好友排名
         FriendRankManager.requestFriendRankList(mapID);
 
-        UILabel lb = labelLevel.GetComponent<UILabel>() as UILabel;
+        UILabel lb = labelLevel.GetComponent<UILabel>();
         lb.text = mapID.ToString();
         objectGoal.SetActive(true);
         labelTime.SetActive(false);
@@ -187,7 +186,7 @@ public class StartBattleController : MonoBehaviour {
         UISprite icon;
         string roleName = string.Empty;
 
-        lb = labelTitle.GetComponent<UILabel>() as UILabel;
+        lb = labelTitle.GetComponent<UILabel>();
         lb.transform.localPosition = new Vector3(50, 258);
         GOALTYPE type = MainController.goalType;
         if ( type == GOALTYPE.G_TYPE_TIME ) {
