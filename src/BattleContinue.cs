@@ -23,7 +23,7 @@ public class BattleContinue : MonoBehaviour
     /// refusal.
     /// </summary>
     int countdown;
-    float time1;
+    float startTime;
     bool isPaying = false;
     /// <summary>
     /// Start resets the count to 0, and OnAddClick then raises it to 1 and fills in the quantity
@@ -32,7 +32,7 @@ public class BattleContinue : MonoBehaviour
     void Start() {
         buyItemCount = 0;
         OnAddClick();
-        time1 = Time.time;
+        startTime = Time.time;
         buySale.SetActive(!UserModel.isEverydaySale(UserModel.BUY_STEP));
         if (UserModel.isEverydaySale(UserModel.BUY_STEP)){
             buySale.SetActive(false);
@@ -107,14 +107,14 @@ public class BattleContinue : MonoBehaviour
     }
 
     /// <summary>
-    /// While a payment is pending the countdown stands still: time1 is kept as many whole seconds
+    /// While a payment is pending the countdown stands still: startTime is kept as many whole seconds
     /// back as have been counted.
     /// </summary>
     void Update() {
-        if (isPaying) { time1 = Time.time - (10 - countdown); return; }
-        // Both times are truncated before subtracting. With time1=3.7 and Time.time=8.2 this gives
+        if (isPaying) { startTime = Time.time - (10 - countdown); return; }
+        // Both times are truncated before subtracting. With startTime=3.7 and Time.time=8.2 this gives
         // 10-(8-3)=5, so the first second can be shorter.
-        countdown = 10 - ((int)Time.time - (int)time1);
+        countdown = 10 - ((int)Time.time - (int)startTime);
         time.GetComponent<UILabel>().text = countdown.ToString();
         if (countdown <= 0) {
             close();

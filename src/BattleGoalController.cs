@@ -50,7 +50,7 @@ public class BattleGoalController : MonoBehaviour
         labelTime.SetActive(false);
 
         UISprite sprite;
-        string animationString = string.Empty;
+        string roleSpriteName = string.Empty;
 
         UILabel labeltxt = labelTitle.GetComponent<UILabel>();
         // Reset every time because the boss branch moves the title lower.
@@ -121,40 +121,40 @@ public class BattleGoalController : MonoBehaviour
         {
             if (MainController.goalList[i].type == 61)
             {
-                animationString = "role09";
+                roleSpriteName = "role09";
             }
             else if (MainController.goalList[i].type == 13)
             {
-                animationString = "role07";
+                roleSpriteName = "role07";
             }
             else if (MainController.goalList[i].type == 11)
             {
-                animationString = "role08";
+                roleSpriteName = "role08";
             }
             else if (MainController.goalList[i].type == 16)
             {
-                animationString = "role40";
+                roleSpriteName = "role40";
             }
             else if (MainController.goalList[i].type == 52)
             {
-                animationString = "role30";
+                roleSpriteName = "role30";
             }
             else if (MainController.goalList[i].type == 1)
             {
                 // Sprite name is role+1 padded to two digits. For example, role 2 gives "role03"
                 // and role 9 gives "role10".
-                animationString = "role" + (MainController.goalList[i].role < 9 ? "0" : string.Empty) + (MainController.goalList[i].role + 1);
+                roleSpriteName = "role" + (MainController.goalList[i].role < 9 ? "0" : string.Empty) + (MainController.goalList[i].role + 1);
             }
             else if (MainController.goalList[i].type == 14)
             {
-                animationString = "role37";
+                roleSpriteName = "role37";
             }
             else if (MainController.goalList[i].type == 62)
             {
-                animationString = "role42";
+                roleSpriteName = "role42";
             }
 
-            sprite = NGUITools.AddSprite(objectGoal, atlas, animationString);
+            sprite = NGUITools.AddSprite(objectGoal, atlas, roleSpriteName);
             sprite.depth = 10;
             sprite.transform.localScale = Vector3.one;
             sprite.transform.localPosition = new Vector3(i * 100, 185, 0);
@@ -206,10 +206,10 @@ public class BattleGoalController : MonoBehaviour
         int star = battle == null ? 0 : (int)battle.star;
 
         //检查有无开启过
-        MapGuideData tmp = Assets.Scripts.com.tortaren.app.guide.MapGuideConfig.getData(GameController.SceneID);
+        MapGuideData mapGuideData = Assets.Scripts.com.tortaren.app.guide.MapGuideConfig.getData(GameController.SceneID);
         // With no star on this level yet and a guide configured, the game starts at once and the
         // help-prop offer is skipped. Scene 9999 takes this path only on its first battle.
-        if (tmp != null && star == 0)
+        if (mapGuideData != null && star == 0)
         {
             if (GameController.SceneID != 9999 || GameController.isFirstBattle)
             {

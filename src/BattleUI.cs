@@ -402,27 +402,27 @@ public class BattleUI : MonoBehaviour {
             }
 
             _SceneGoal[j].SetActive(true);
-            var role = goalList[j];
+            var goal = goalList[j];
             // Goal types without a case keep whatever sprite the balloon already had.
-            if (role.type == 1) {
-                _SceneGoal[j].transform.Find("ballooonbg/goal").GetComponent<UISprite>().spriteName = "role0" + (role.role + 1);
-            } else if (role.type == 11) {
+            if (goal.type == 1) {
+                _SceneGoal[j].transform.Find("ballooonbg/goal").GetComponent<UISprite>().spriteName = "role0" + (goal.role + 1);
+            } else if (goal.type == 11) {
                 _SceneGoal[j].transform.Find("ballooonbg/goal").GetComponent<UISprite>().spriteName = "role08";
-            } else if (role.type == 61) {
+            } else if (goal.type == 61) {
                 _SceneGoal[j].transform.Find("ballooonbg/goal").GetComponent<UISprite>().spriteName = "role09";
-            } else if (role.type == 13) {
+            } else if (goal.type == 13) {
                 _SceneGoal[j].transform.Find("ballooonbg/goal").GetComponent<UISprite>().spriteName = "role07";
-            } else if (role.type == 16) {
+            } else if (goal.type == 16) {
                 _SceneGoal[j].transform.Find("ballooonbg/goal").GetComponent<UISprite>().spriteName = "role40";
-            } else if (role.type == 52) {
+            } else if (goal.type == 52) {
                 _SceneGoal[j].transform.Find("ballooonbg/goal").GetComponent<UISprite>().spriteName = "role30";
-            } else if (role.type == 14) {
+            } else if (goal.type == 14) {
                 _SceneGoal[j].transform.Find("ballooonbg/goal").GetComponent<UISprite>().spriteName = "role37";
-            } else if (role.type == 62) {
+            } else if (goal.type == 62) {
                 _SceneGoal[j].transform.Find("ballooonbg/goal").GetComponent<UISprite>().spriteName = "role42";
             }
-            goalNum[j] = role.count;
-            _SceneGoal[j].transform.Find("ballooonbg/num").GetComponent<UILabel>().text = role.count.ToString();
+            goalNum[j] = goal.count;
+            _SceneGoal[j].transform.Find("ballooonbg/num").GetComponent<UILabel>().text = goal.count.ToString();
             var name = string.Format("balloon{0}", (i + 1) % 4);
             _GoalAnimator[j].Play(name);
             // i runs 0,1,2, so the idle clip cycles balloon1, balloon2, balloon3.

@@ -196,12 +196,12 @@ public class BossItemExplain : MonoBehaviour {
 					// For example, page 2 slot 0 plays "itemtip05".
 					figure.GetComponent<Animator>().Play("itemtip0" + ((currentPage - 1)*itemCount + index + 1));
 				}else if(selectType == 1){
-					int tmpInt = (currentPage-1)*itemCount + index + 1;
+					int clipNumber = (currentPage-1)*itemCount + index + 1;
 					
 					// Pads to two digits: 9 gives "playtip09", 12 gives "playtip12".
-					string updateClipName = tmpInt < 10?"playtip0":"playtip";
+					string updateClipName = clipNumber < 10?"playtip0":"playtip";
 					
-					figure.GetComponent<Animator>().Play(updateClipName + tmpInt);	
+					figure.GetComponent<Animator>().Play(updateClipName + clipNumber);	
 				}else if(selectType == 2){
 					figure.GetComponent<Animator>().Play("bosstip" + ((currentPage - 1)* itemCount + index + 1));	
 				}

@@ -259,9 +259,9 @@ public class BossTalkController : MonoBehaviour {
 
 		string bossImgName = bossText[WorldMapDataManager.GetData((int)UserModel.currentWorldMap).bossIndex - 1];//通过worldmap获得boss的名字 然后找到对应的boss
 
-		GameObject ib1 = ResourceManager.inst.InstantiatePrefab("gui/" + bossImgName, bossUI.transform);
+		GameObject bossImg = ResourceManager.inst.InstantiatePrefab("gui/" + bossImgName, bossUI.transform);
 
-		ib1.transform.localPosition = new Vector3(10, -18, 0);
+		bossImg.transform.localPosition = new Vector3(10, -18, 0);
 
 		UIEventListener.Get(closeBtn).onClick = OnClose;
 	}

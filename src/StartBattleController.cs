@@ -257,7 +257,7 @@ public class StartBattleController : MonoBehaviour {
         //-创建道具
         for ( int i = 0 ; i < 3 ; i ++ ) {
              int idx = i;
-             GameObject gameObj;
+             GameObject itemButton;
              Transform usePanel;
              ItemData itemData = ItemDataManager.getData(MainController.mUsedItem[i]);
              string iconName = itemData.icon;
@@ -274,11 +274,11 @@ public class StartBattleController : MonoBehaviour {
              for( int j = 0 ; j < destroys.Count; j ++ ) {
                  DestroyObject(destroys[j]);
              }
-             gameObj = ResourceManager.inst.InstantiatePrefab(iconName, usePanel);
-             UIPlayAnimation useAnimation = gameObj.GetComponent<UIPlayAnimation>();
+             itemButton = ResourceManager.inst.InstantiatePrefab(iconName, usePanel);
+             UIPlayAnimation useAnimation = itemButton.GetComponent<UIPlayAnimation>();
              useAnimations[i] = useAnimation;
              if (UserModel.level < MainController.mUsedUnlock[i]) {
-                 gameObj.GetComponent<BoxCollider>().enabled = false;
+                 itemButton.GetComponent<BoxCollider>().enabled = false;
                  itemLocks[i].SetActive(true);
                  UIEventListener.Get(itemLocks[i]).onClick = delegate(GameObject o)
                  {
@@ -299,7 +299,7 @@ public class StartBattleController : MonoBehaviour {
              {
                  useAnimation.enabled = false;
              }
-             UIEventListener.Get(gameObj.gameObject).onClick += delegate(GameObject o) {
+             UIEventListener.Get(itemButton.gameObject).onClick += delegate(GameObject o) {
                  MusicManager.instObj.PlaySound("sound/bubble");
                 isSelectItem = true;
                 int price = ItemDataManager.getData(MainController.mUsedItem[idx]).price;

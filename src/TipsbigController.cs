@@ -209,7 +209,7 @@ public  class TipsbigController: MonoBehaviour
 		PayResult result = (PayResult)e.eventValue;
 		if (result.type == PayResult.PAY_SUCCESS)
 		{	
-			int num = PayTable.inst.lookupCount(result.id);
+			int rmbCount = PayTable.inst.lookupCount(result.id);
 			// A first purchase of this id is recorded in the stored rmbPay JSON. Later purchases
 			// of the same id then skip this block.
 			if (!UserModel.isForeverRmbPay(result.id))
@@ -229,7 +229,7 @@ public  class TipsbigController: MonoBehaviour
 				{
 					// Outside EGAME and WO, a first purchase grants num * 2 + extra from the
 					// selected item. For example, num 60 and extra 6 give 126.
-					num = selectBuyItem.num * 2 + selectBuyItem.extra;
+					rmbCount = selectBuyItem.num * 2 + selectBuyItem.extra;
 				}
 			}
 			
@@ -242,8 +242,8 @@ public  class TipsbigController: MonoBehaviour
 			userInfoLog.sourceID = result.id;
 			SqliteManager.Instance.InsertUserInfoLogData(userInfoLog);
 	
-			// The new balance is the current rmb plus num.
-			SqliteManager.Instance.UpdateUserRmb((int)UserModel.rmb + num, (int)PropData.TYPE.DIAMOND, result.id);
+			// The new balance is the current rmb plus rmbCount.
+			SqliteManager.Instance.UpdateUserRmb((int)UserModel.rmb + rmbCount, (int)PropData.TYPE.DIAMOND, result.id);
 		}
 	}
 	

@@ -108,10 +108,10 @@ namespace Assets.Scripts.com.tortaren.app.guide
                 }
 
                 asset.SetActive(true);
-                int tPGP_width_temp = backPanel.transform.Find("bg").GetComponent<UISprite>().width;
+                int bgWidth = backPanel.transform.Find("bg").GetComponent<UISprite>().width;
                 // The prefab background takes the back panel's width so it fills the same area on
                 // every screen size.
-                asset.transform.Find("bg").GetComponent<UISprite>().width = tPGP_width_temp;
+                asset.transform.Find("bg").GetComponent<UISprite>().width = bgWidth;
                 
                 UIEventListener.Get(panelTemp.gameObject).onClick = delegate(GameObject button) { GameController.instObj._holeGrids = null;
                                                                                  CacheGUI.inst.CloseGuid();
