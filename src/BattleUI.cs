@@ -402,27 +402,27 @@ public class BattleUI : MonoBehaviour {
             }
 
             _SceneGoal[j].SetActive(true);
-            var role = goalList[j];
+            var goal = goalList[j];
             // Goal types without a case keep whatever sprite the balloon already had.
-            if (role.type == 1) {
-                _SceneGoal[j].transform.Find("ballooonbg/goal").GetComponent<UISprite>().spriteName = "role0" + (role.role + 1);
-            } else if (role.type == 11) {
+            if (goal.type == 1) {
+                _SceneGoal[j].transform.Find("ballooonbg/goal").GetComponent<UISprite>().spriteName = "role0" + (goal.role + 1);
+            } else if (goal.type == 11) {
                 _SceneGoal[j].transform.Find("ballooonbg/goal").GetComponent<UISprite>().spriteName = "role08";
-            } else if (role.type == 61) {
+            } else if (goal.type == 61) {
                 _SceneGoal[j].transform.Find("ballooonbg/goal").GetComponent<UISprite>().spriteName = "role09";
-            } else if (role.type == 13) {
+            } else if (goal.type == 13) {
                 _SceneGoal[j].transform.Find("ballooonbg/goal").GetComponent<UISprite>().spriteName = "role07";
-            } else if (role.type == 16) {
+            } else if (goal.type == 16) {
                 _SceneGoal[j].transform.Find("ballooonbg/goal").GetComponent<UISprite>().spriteName = "role40";
-            } else if (role.type == 52) {
+            } else if (goal.type == 52) {
                 _SceneGoal[j].transform.Find("ballooonbg/goal").GetComponent<UISprite>().spriteName = "role30";
-            } else if (role.type == 14) {
+            } else if (goal.type == 14) {
                 _SceneGoal[j].transform.Find("ballooonbg/goal").GetComponent<UISprite>().spriteName = "role37";
-            } else if (role.type == 62) {
+            } else if (goal.type == 62) {
                 _SceneGoal[j].transform.Find("ballooonbg/goal").GetComponent<UISprite>().spriteName = "role42";
             }
-            goalNum[j] = role.count;
-            _SceneGoal[j].transform.Find("ballooonbg/num").GetComponent<UILabel>().text = role.count.ToString();
+            goalNum[j] = goal.count;
+            _SceneGoal[j].transform.Find("ballooonbg/num").GetComponent<UILabel>().text = goal.count.ToString();
             var name = string.Format("balloon{0}", (i + 1) % 4);
             _GoalAnimator[j].Play(name);
             // i runs 0,1,2, so the idle clip cycles balloon1, balloon2, balloon3.
@@ -512,8 +512,7 @@ public class BattleUI : MonoBehaviour {
 		_UseItemID[idx] = itemid;
 		GameObject useItem = ResourceManager.inst.InstantiatePrefab (prefab, itemPanel, null);
 		_UseItems [idx] = useItem;
-		Transform t = useItem.transform.FindChild ("onhove");
-		_ItemHovers[idx] = t;
+		_ItemHovers[idx] = useItem.transform.FindChild ("onhove");
 		updateUseItem (itemid);
 
 		// Handler is added with +=, so calling SetItem twice on one slot adds a second handler.
@@ -551,21 +550,21 @@ public class BattleUI : MonoBehaviour {
 						GameController.instObj.ClearUseItem();
 					}
 					GameController.onUseItem.Call(itemid);
-				    if ((newGuide != null))
+				    if (newGuide != null)
 				    {
 				        // Moves the tutorial forward on stages 5, 7 and 18 when their guide is
 				        // showing.
-				        if ((MainController.SceneID == 5) && (newGuide.activeSelf))
+				        if (MainController.SceneID == 5 && newGuide.activeSelf)
 				        {
 				            GuideController.ShowMapGuideStep(5, 2);
 				        }
 
-				        if ((MainController.SceneID == 7) && (newGuide.activeSelf))
+				        if (MainController.SceneID == 7 && newGuide.activeSelf)
 				        {
 				            GuideController.ShowMapGuideStep(7, 6);
 				        }
 
-				        if ((MainController.SceneID == 18) && (newGuide.activeSelf))
+				        if (MainController.SceneID == 18 && newGuide.activeSelf)
 				        {
 				            GuideController.ShowMapGuideStep(18, 3);
 				        }
@@ -607,11 +606,11 @@ public class BattleUI : MonoBehaviour {
 			// Grants one of the bought item, with the payment id kept on the item record.
 			ItemManager.addItem(type, 1, 7, int.Parse(r.id));
             UserInfoLog userInfoLog = new UserInfoLog();
-            userInfoLog.type = 4;
-            userInfoLog.useType = 2;
+            userInfoLog.type = (int)UserInfoLog.UserInfoLogType.CURRENCY;
+            userInfoLog.useType = (int)UserInfoLog.UserInfoType.RMB_USETYPE_ADD;
             userInfoLog.count = PayTable.inst.lookupPrice(r.id);
             userInfoLog.time = System.Convert.ToInt32(DateTimeUtil.GetUnixTime(System.DateTime.Now));
-            userInfoLog.source = 24;
+            userInfoLog.source = (int)UserModel.MONEY_SOURCE_TYPE.ITEM;
             userInfoLog.sourceID = r.id;
             SqliteManager.Instance.InsertUserInfoLogData(userInfoLog);
 		}

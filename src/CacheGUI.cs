@@ -1,10 +1,10 @@
-using System;
+using UnityEngine;
 
 /// <summary>
 /// Keeps the level-entry and tutorial views alive across scene loads. Each open re-parents the view
 /// under the first UIRoot.
 /// </summary>
-public class CacheGUI:UnityEngine.MonoBehaviour
+public class CacheGUI:MonoBehaviour
 {
 	private void Awake()
 	{
@@ -13,7 +13,7 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 
 	private void Start()
 	{
-		UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+		Object.DontDestroyOnLoad(base.gameObject);
 	}
 
 	private void Update()
@@ -24,29 +24,27 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 	/// Hides a view by parking it under this object rather than destroying it, so the next open
 	/// reuses the same instance.
 	/// </summary>
-	public void Recycle(UnityEngine.GameObject obj)
+	public void Recycle(GameObject obj)
 	{
 		obj.transform.parent = base.transform;
-		bool flag = obj == this.mGuidView;
-		if (flag)
+		if (obj == this.mGuidView)
 		{
-			UnityEngine.Transform transform = CacheGUI.inst.guidView.transform.Find("StagePanel");
-			UnityEngine.Transform transform2 = this.mGuidView.transform.Find("BackPanel");
-			int childCount = transform.childCount;
+			Transform stagePanel = CacheGUI.inst.guidView.transform.Find("StagePanel");
+			Transform backPanel = this.mGuidView.transform.Find("BackPanel");
+			int childCount = stagePanel.childCount;
 			// Empties the tutorial stage panel so a reused view starts without the previous
 			// stage's content. Destroy is deferred, so each child is taken by its own index.
 			for (int i = 0; i < childCount; i++)
 			{
-				UnityEngine.Object.Destroy(transform.GetChild(i).gameObject);
+				Object.Destroy(stagePanel.GetChild(i).gameObject);
 			}
-			UIPanel component = transform2.GetComponent<UIPanel>();
 			// Drops the back panel's clipping so the next tutorial opens unclipped.
-			component.clipping = UIDrawCall.Clipping.None;
+			backPanel.GetComponent<UIPanel>().clipping = UIDrawCall.Clipping.None;
 		}
 		obj.SetActive(false);
 	}
 
-	public void CloseLevel(UnityEngine.Transform obj)
+	public void CloseLevel(Transform obj)
 	{
 		this.Recycle(obj.gameObject);
 	}
@@ -54,26 +52,22 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 	public void OpenLevel(object param = null)
 	{
 		// With no UIRoot there is no parent to attach to, so nothing opens.
-		bool flag = UIRoot.list.Count == 0;
-		if (!flag)
+		if (UIRoot.list.Count != 0)
 		{
-			bool flag2 = this.mEnterLevel == null;
-			if (flag2)
+			if (this.mEnterLevel == null)
 			{
 				this.mEnterLevel = ResourceManager.inst.InstantiatePrefab("gui/main_begin", UIRoot.list[0].transform, null);
-				UnityEngine.Object.DontDestroyOnLoad(this.mEnterLevel);
+				Object.DontDestroyOnLoad(this.mEnterLevel);
 			}
 			else
 			{
 				this.mEnterLevel.transform.parent = UIRoot.list[0].transform;
 			}
 			// A null param clears any value left on AppParams by an earlier open.
-			bool flag3 = param != null;
-			if (flag3)
+			if (param != null)
 			{
 				AppParams appParams = this.mEnterLevel.GetComponent<AppParams>();
-				bool flag4 = appParams == null;
-				if (flag4)
+				if (appParams == null)
 				{
 					appParams = this.mEnterLevel.AddComponent<AppParams>();
 				}
@@ -81,24 +75,22 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 			}
 			else
 			{
-				AppParams appParams2 = this.mEnterLevel.GetComponent<AppParams>();
-				bool flag5 = appParams2 != null;
-				if (flag5)
+				AppParams appParams = this.mEnterLevel.GetComponent<AppParams>();
+				if (appParams != null)
 				{
-					appParams2.param = null;
+					appParams.param = null;
 				}
 			}
 			this.mEnterLevel.SetActive(true);
 		}
 	}
 
-	public UnityEngine.GameObject guidView
+	public GameObject guidView
 	{
 		// Reading this opens and activates the tutorial view when none exists yet.
 		get
 		{
-			bool flag = this.mGuidView == null;
-			if (flag)
+			if (this.mGuidView == null)
 			{
 				this.OpenGuid();
 			}
@@ -110,21 +102,19 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 	/// The tutorial view while it is shown, else null. GameObject.Find("gui/Newguide") cannot stand for this: Find reads
 	/// the '/' of the view's name as a path.
 	/// </summary>
-	public UnityEngine.GameObject shownGuid
+	public GameObject shownGuid
 	{
 		get { return this.mGuidView != null && this.mGuidView.activeInHierarchy ? this.mGuidView : null; }
 	}
 
 	public void OpenGuid()
 	{
-		bool flag = UIRoot.list.Count == 0;
-		if (!flag)
+		if (UIRoot.list.Count != 0)
 		{
-			bool flag2 = this.mGuidView == null;
-			if (flag2)
+			if (this.mGuidView == null)
 			{
 				this.mGuidView = ResourceManager.inst.InstantiatePrefab("gui/Newguide", UIRoot.list[0].transform, null);
-				UnityEngine.Object.DontDestroyOnLoad(this.mGuidView);
+				Object.DontDestroyOnLoad(this.mGuidView);
 			}
 			else
 			{
@@ -136,8 +126,7 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 
 	public void CloseGuid()
 	{
-		bool flag = this.mGuidView == null;
-		if (!flag)
+		if (this.mGuidView != null)
 		{
 			this.Recycle(this.mGuidView);
 		}
@@ -145,7 +134,7 @@ public class CacheGUI:UnityEngine.MonoBehaviour
 
 	public static CacheGUI inst;
 
-	private UnityEngine.GameObject mEnterLevel;
+	private GameObject mEnterLevel;
 
-	private UnityEngine.GameObject mGuidView;
+	private GameObject mGuidView;
 }

@@ -84,7 +84,6 @@ public class StartBattleController : MonoBehaviour {
             this.selectIndex = index;
             this.enableAnimation(index, true);
             Transform panel = this.itemExplains[index].transform.FindChild("Panel");
-            bool isShowInfo = panel.GetComponent<Animator>().enabled;
             if (panel.GetComponent<Animator>().enabled) {
                 this.addItemExplain(index);
             } else {
@@ -173,7 +172,7 @@ public class StartBattleController : MonoBehaviour {
 		// 请求好友排名
         FriendRankManager.requestFriendRankList(mapID);
 
-        UILabel lb = labelLevel.GetComponent<UILabel>() as UILabel;
+        UILabel lb = labelLevel.GetComponent<UILabel>();
         lb.text = mapID.ToString();
         objectGoal.SetActive(true);
         labelTime.SetActive(false);
@@ -187,7 +186,7 @@ public class StartBattleController : MonoBehaviour {
         UISprite icon;
         string roleName = string.Empty;
 
-        lb = labelTitle.GetComponent<UILabel>() as UILabel;
+        lb = labelTitle.GetComponent<UILabel>();
         lb.transform.localPosition = new Vector3(50, 258);
         GOALTYPE type = MainController.goalType;
         if ( type == GOALTYPE.G_TYPE_TIME ) {
@@ -258,7 +257,7 @@ public class StartBattleController : MonoBehaviour {
         //-创建道具
         for ( int i = 0 ; i < 3 ; i ++ ) {
              int idx = i;
-             GameObject gameObj;
+             GameObject itemButton;
              Transform usePanel;
              ItemData itemData = ItemDataManager.getData(MainController.mUsedItem[i]);
              string iconName = itemData.icon;
@@ -275,11 +274,11 @@ public class StartBattleController : MonoBehaviour {
              for( int j = 0 ; j < destroys.Count; j ++ ) {
                  DestroyObject(destroys[j]);
              }
-             gameObj = ResourceManager.inst.InstantiatePrefab(iconName, usePanel);
-             UIPlayAnimation useAnimation = gameObj.GetComponent<UIPlayAnimation>();
+             itemButton = ResourceManager.inst.InstantiatePrefab(iconName, usePanel);
+             UIPlayAnimation useAnimation = itemButton.GetComponent<UIPlayAnimation>();
              useAnimations[i] = useAnimation;
              if (UserModel.level < MainController.mUsedUnlock[i]) {
-                 gameObj.GetComponent<BoxCollider>().enabled = false;
+                 itemButton.GetComponent<BoxCollider>().enabled = false;
                  itemLocks[i].SetActive(true);
                  UIEventListener.Get(itemLocks[i]).onClick = delegate(GameObject o)
                  {
@@ -300,7 +299,7 @@ public class StartBattleController : MonoBehaviour {
              {
                  useAnimation.enabled = false;
              }
-             UIEventListener.Get(gameObj.gameObject).onClick += delegate(GameObject o) {
+             UIEventListener.Get(itemButton.gameObject).onClick += delegate(GameObject o) {
                  MusicManager.instObj.PlaySound("sound/bubble");
                 isSelectItem = true;
                 int price = ItemDataManager.getData(MainController.mUsedItem[idx]).price;

@@ -209,7 +209,7 @@ public  class TipsbigController: MonoBehaviour
 		PayResult result = (PayResult)e.eventValue;
 		if (result.type == PayResult.PAY_SUCCESS)
 		{	
-			int num = PayTable.inst.lookupCount(result.id);
+			int rmbCount = PayTable.inst.lookupCount(result.id);
 			// A first purchase of this id is recorded in the stored rmbPay JSON. Later purchases
 			// of the same id then skip this block.
 			if (!UserModel.isForeverRmbPay(result.id))
@@ -229,21 +229,21 @@ public  class TipsbigController: MonoBehaviour
 				{
 					// Outside EGAME and WO, a first purchase grants num * 2 + extra from the
 					// selected item. For example, num 60 and extra 6 give 126.
-					num = selectBuyItem.num * 2 + selectBuyItem.extra;
+					rmbCount = selectBuyItem.num * 2 + selectBuyItem.extra;
 				}
 			}
 			
 			UserInfoLog userInfoLog = new UserInfoLog();
-			userInfoLog.type = 4;
-			userInfoLog.useType = 2;
+			userInfoLog.type = (int)PropData.TYPE.RMB;
+			userInfoLog.useType = (int)UserInfoLog.UserInfoType.RMB_USETYPE_ADD;
 			userInfoLog.count = PayTable.inst.lookupPrice(result.id); 
 			userInfoLog.time = Convert.ToInt32(DateTimeUtil.GetUnixTime(DateTime.Now));
-			userInfoLog.source = 23;
+			userInfoLog.source = (int)UserInfoLog.SourceType.SHOPPAY;
 			userInfoLog.sourceID = result.id;
 			SqliteManager.Instance.InsertUserInfoLogData(userInfoLog);
 	
-			// The new balance is the current rmb plus num.
-			SqliteManager.Instance.UpdateUserRmb((int)UserModel.rmb + num, 10, result.id);
+			// The new balance is the current rmb plus rmbCount.
+			SqliteManager.Instance.UpdateUserRmb((int)UserModel.rmb + rmbCount, (int)PropData.TYPE.DIAMOND, result.id);
 		}
 	}
 	
