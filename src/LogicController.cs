@@ -181,7 +181,7 @@ public class LogicController : MonoBehaviour {
 		superButton.SetActive (!UserModel.isForeverRmbPay("supergift") && UserModel.level>7 ? true : false);
 		fightButton.SetActive ( UserModel.level>=26);
 
-		Battle battle = BattleManager.GetBattleByLevel((int)GameController.SceneID);
+		Battle battle = BattleManager.GetBattleByLevel(GameController.SceneID);
 		// At exactly level 26, with no battle recorded for the current scene, the challenge
 		// highlight and the boss guide are shown.
 		if ((int)UserModel.level == 26 && battle == null) {
@@ -374,7 +374,7 @@ public class LogicController : MonoBehaviour {
 		for (int i = 0; i < spotNodes.Length; i++) {
 			if(i<points.Count){
 				if(spotNodes [i] == null){
-					GameObject btn = ResourceManager.inst.InstantiatePrefab("gui/main_mapnode", nodeMap.transform) as GameObject;
+					GameObject btn = ResourceManager.inst.InstantiatePrefab("gui/main_mapnode", nodeMap.transform);
 					btn.transform.Find ("btn_start").GetComponent<UIDragScrollView>().scrollView = mapPanel.GetComponent<UIScrollView>();
 					spotNodes[i] = btn;
 				}
@@ -411,7 +411,7 @@ public class LogicController : MonoBehaviour {
 		WorldMapData worldmap = WorldMapDataManager.GetData ((int)UserModel.currentWorldMap);
 		// Maximum stars for a world is three per level, counted inclusively from frist to last.
 		// For example, levels 21..40 give 20*3 = 60.
-		double result = Convert.ToDouble (Convert.ToDouble (WorldMapDataManager.GetStarByWorldMap ((int)UserModel.currentWorldMap)) /Convert.ToDouble ((worldmap.last - worldmap.frist + 1) * 3));
+		double result = Convert.ToDouble (WorldMapDataManager.GetStarByWorldMap ((int)UserModel.currentWorldMap)) /Convert.ToDouble ((worldmap.last - worldmap.frist + 1) * 3);
 
 		// Maps the world's star ratio onto the bar's x offset: 0 stars gives -97 (empty), all
 		// stars gives 0 (full). For example, 30 of 60 stars gives (0.5-1)*97 = -48.5, truncated to
@@ -444,7 +444,7 @@ public class LogicController : MonoBehaviour {
 			}
 		} else {
 			if (_head == null) {
-				_head = ResourceManager.inst.InstantiatePrefab ("gui/MyHead", transform) as GameObject;
+				_head = ResourceManager.inst.InstantiatePrefab ("gui/MyHead", transform);
 			} else {
 				_head.SetActive (true);
 			}

@@ -27,7 +27,7 @@ public class MainButtomController : MonoBehaviour {
 
     private void updateUserInfo() {
         // Fraction of energy filled, e.g. 30 of 120 gives 0.25.
-        double energyVal = Convert.ToDouble(Convert.ToDouble((int)UserModel.energy) / Convert.ToDouble((int)UserModel.getMaxEnergy()));
+        double energyVal = Convert.ToDouble((int)UserModel.energy) / Convert.ToDouble((int)UserModel.getMaxEnergy());
         // Maps the fraction to an offset from -112 (empty) to 0 (full); 0.25 gives (0.25 - 1) *
         // 112 = -84.
         int barPos = (int)((energyVal - 1) * 112);

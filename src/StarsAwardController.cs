@@ -161,7 +161,7 @@ public class StarsAwardController : MonoBehaviour {
 		awardPrefabs.Clear();
 		for (int i = 0; i < nowAwards.Count; i++)
 		{
-			GameObject go = (GameObject)ResourceManager.inst.InstantiatePrefab("gui/Award", pageGrid.transform);
+			GameObject go = ResourceManager.inst.InstantiatePrefab("gui/Award", pageGrid.transform);
 			go.transform.Find("item").GetComponent<UISprite>().spriteName = ItemDataManager.getData(nowAwards[i].itemID).png;
 			go.transform.Find("Label").GetComponent<UILabel>().text = "需要获得" + nowAwards[i].stars + "颗星可以领取:";
 			go.transform.Find("itemnum").GetComponent<UILabel>().text = "x" + nowAwards[i].num.ToString();
