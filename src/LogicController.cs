@@ -139,7 +139,6 @@ public class LogicController : MonoBehaviour {
 		// Waits a frame so the UITexture has its final width. The map is then scaled relative to a
 		// 720-unit design width, for example a width of 1080 gives a scale of 1.5.
 		yield return new WaitForEndOfFrame ();
-		float width = Texture.GetComponent<UITexture> ().width;
 		float scale = Texture.GetComponent<UITexture> ().width / 720f;
 		scrollView.transform.Find("map").transform.localScale = new Vector3 (scale, scale, 1);
 	}
@@ -471,8 +470,7 @@ public class LogicController : MonoBehaviour {
 	}
 
 	public void ShowHand(int level){
-		int temp = (level - 1) % 20; 
-		spotNodes[temp].transform.Find ("btn_start").GetComponent<SelectMap>().ShowGuideHand(Vector3.zero,2);
+		spotNodes[(level - 1) % 20].transform.Find ("btn_start").GetComponent<SelectMap>().ShowGuideHand(Vector3.zero,2);
 	}
 
 	private void PlayHeadMove(){

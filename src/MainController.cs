@@ -223,10 +223,9 @@ public class MainController : MonoBehaviour {
 		if (mapIDs.ContainsKey(num)) {
             goalList.Clear();
             mapIDs.TryGetValue(num, out SceneID);
-            int temp = SceneID;
 			// The Lua getMapGoal call refills goalList through SetMapGoal, which is why the list
 			// is cleared first.
-			GameStart.lual.GetFunction("getMapGoal").Call(temp);
+			GameStart.lual.GetFunction("getMapGoal").Call(SceneID);
 			CacheGUI.inst.OpenLevel(null); 
         } else {
             SceneID = -1;

@@ -148,7 +148,7 @@ public class MainWorldController : MonoBehaviour {
         if (UserModel.OpenWorldID<UserModel.currentWorldMap) {
             if (WorldMapDataManager.CanUnlock(UserModel.currentWorldMap)) {
                 UIRoot root=GameObject.FindObjectOfType<UIRoot>();
-                GameObject go=ResourceManager.inst.InstantiatePrefab("gui/mapunlock", root.transform);                
+                ResourceManager.inst.InstantiatePrefab("gui/mapunlock", root.transform);                
                 mapItems[UserModel.currentWorldMap-1].transform.Find("hand").gameObject.SetActive(false);
             } else {
                 PopManager.showNotice(15);

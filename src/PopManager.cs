@@ -34,8 +34,7 @@ public class PopManager : MonoBehaviour
 		if (!ParserMsg (id, out msg))
 			return;
 		// The table text is a string.Format pattern, so args must match its placeholders.
-		string log = string.Format (msg, args);
-		showNotice (log);
+		showNotice (string.Format (msg, args));
 	}
 	
 	
@@ -62,9 +61,7 @@ public class PopManager : MonoBehaviour
 		string msg;
 		if (!ParserMsg (id, out msg))
 			return;
-		string log = string.Format (msg, args);
-		
-		showtips (log,type);
+		showtips (string.Format (msg, args),type);
 	}
 	
 	
@@ -106,8 +103,7 @@ public class PopManager : MonoBehaviour
 		string msg;
 		if (!ParserMsg (id, out msg))
 			return;
-		string log = string.Format (msg, args);
-		showPopNotice (_parent, log);
+		showPopNotice (_parent, string.Format (msg, args));
 	}
 	
 	//个人信息弹框弹出
@@ -134,8 +130,7 @@ public class PopManager : MonoBehaviour
 		if (!ParserMsg (id, out msg)) {
 			return;
 		}
-		string log = string.Format (msg, args);
-		showtipsbig(_parent, log,type);
+		showtipsbig(_parent, string.Format (msg, args),type);
 		
 	}
 	

@@ -34,8 +34,7 @@ using UnityEngine;
 			if (CanUnlock(UserModel.OpenWorldID + 1)) {
 				level--;
 			}
-			int worldid=GetWorldMapByLevel(level);
-			return worldid;
+			return GetWorldMapByLevel(level);
 		}
 		
 		public static int GetWorldMapByLevel(int level)

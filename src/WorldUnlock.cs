@@ -56,8 +56,7 @@ public class WorldUnlock : MonoBehaviour
         if (starNow >= lv_)
         {
             btn_getMoreStar.transform.Find("b2").GetComponent<UISprite>().spriteName = "button_big5";
-            BoxCollider c = btn_getMoreStar.GetComponent<BoxCollider>();
-            UnityEngine.Object.Destroy(c);
+            UnityEngine.Object.Destroy(btn_getMoreStar.GetComponent<BoxCollider>());
         }
 
         Init();
