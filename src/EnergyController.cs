@@ -232,7 +232,7 @@ public class EnergyController : MonoBehaviour {
 
 
 		// 想好友要精力
-		freeButton.SetActive (FriendManager.GetFriendGetEnergyCount () < 10);
+		freeButton.SetActive (FriendManager.GetFriendGetEnergyCount () < FriendManager.MAX_FRIEND_GET_ENERGY);
 
 
 		// 继续游戏或者增加精力

@@ -183,7 +183,7 @@ public class EnergyManager : MonoBehaviour
 			SqliteManager.Instance.UpdateUserMedalAward(0);
 			// The last-medal snapshot is skipped only when SceneID is 9999 and the loaded level is
 			// "battle".
-			if(GameController.SceneID!=9999||Application.loadedLevelName!="battle")
+			if(GameController.SceneID!=GameController.bossChallengeID||Application.loadedLevelName!="battle")
 			{
 				UserModel.lastMedal = UserModel.medal;
 				UserModel.lastMedalCount = UserModel.medalCount;

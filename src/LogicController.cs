@@ -222,7 +222,7 @@ public class LogicController : MonoBehaviour {
 	void getResourceEffect(){
 		// Scene ids 0 and 9999 are treated as not coming from a level, so no reward effect is
 		// played for them.
-		if (GameController.SceneID == 0 || GameController.SceneID == 9999) {
+		if (GameController.SceneID == 0 || GameController.SceneID == GameController.bossChallengeID) {
 			return;
 		}
 		//观察下 如果是下一关卡不执行奖励动画

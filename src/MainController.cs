@@ -118,7 +118,7 @@ public class MainController : MonoBehaviour {
 		SignModel.Operate(0);
 
         /* 战神之路进入 */
-        if (GameController.SceneID == 9999 && UserModel.lastMedal > 0)
+        if (GameController.SceneID == GameController.bossChallengeID && UserModel.lastMedal > 0)
         {
             OpenPanelEvent eb = new OpenPanelEvent();
             eb.eventName = ModuleEvent.OPEN_PANEL;

@@ -184,13 +184,13 @@ public class StarsAwardController : MonoBehaviour {
 				int itemID = nowAwards[temp].itemID;
 				switch(itemID)
 				{
-				case 21:
+				case (int)ItemType.UserMoney:
 					SqliteManager.Instance.UpdateUserMoney((int)UserModel.money + nowAwards[temp].num, 16);
 					break;
-				case 23:
+				case (int)ItemType.UserEnergy:
 					SqliteManager.Instance.UpdateUserEnergy((int)UserModel.energy + nowAwards[temp].num, 5);
 					break;
-				case 22:
+				case (int)ItemType.UserRmb:
 					SqliteManager.Instance.UpdateUserRmb((int)UserModel.rmb + nowAwards[temp].num, 9);
 					break;
 				default:
