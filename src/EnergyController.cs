@@ -129,7 +129,7 @@ public class EnergyController : MonoBehaviour {
 			// Full energy refuses the item before it is spent.
 			if((int)UserModel.energy >= (int)UserModel.getMaxEnergy()){
 
-				PopManager.showNotice(IS_TYPE_PBS);
+				PopManager.showNotice(31);
 
 				return;
 			}
