@@ -148,8 +148,8 @@ public class EnergyManager : MonoBehaviour
 		if(UserModel.energy<UserModel.getMaxEnergy())
 		{
 			int newTime = Convert.ToInt32(DateTimeUtil.GetUnixTime(DateTime.Now));
-			int newEnergy = UserModel.replayEnergyTime - newTime;
-			return newEnergy<0?0:newEnergy;
+			int secondsLeft = UserModel.replayEnergyTime - newTime;
+			return secondsLeft<0?0:secondsLeft;
 		}else
 			return 0;
 	}
@@ -160,9 +160,9 @@ public class EnergyManager : MonoBehaviour
 	/// </summary>
 	private void initData()
 	{
-		DateTime data = DateTime.Now;
-		DateTime timeMin = DateTimeUtil.ConvertTimeByUnix(UserModel.lastClearTime);
-		int days=DateTimeUtil.DaysBetweenTwoDate (DateTimeUtil.IntToDate (DateTimeUtil.DateToInt (timeMin)), DateTimeUtil.IntToDate (DateTimeUtil.DateToInt (data)));
+		DateTime now = DateTime.Now;
+		DateTime lastClear = DateTimeUtil.ConvertTimeByUnix(UserModel.lastClearTime);
+		int days=DateTimeUtil.DaysBetweenTwoDate (DateTimeUtil.IntToDate (DateTimeUtil.DateToInt (lastClear)), DateTimeUtil.IntToDate (DateTimeUtil.DateToInt (now)));
 		//重置时间
 		if(days>0)
 		{
@@ -172,7 +172,7 @@ public class EnergyManager : MonoBehaviour
 			FriendManager.ResetFriendRequestEnergy ();
 			FriendManager.ResetRequestHelp ();
 
-			SqliteManager.Instance.UpdateUserLastClearTime(Convert.ToInt32(DateTimeUtil.GetUnixTime(data)));
+			SqliteManager.Instance.UpdateUserLastClearTime(Convert.ToInt32(DateTimeUtil.GetUnixTime(now)));
 			SqliteManager.Instance.DeleteShopLogs ();
 
 

@@ -302,10 +302,10 @@ public class LogicController : MonoBehaviour {
 	public void initStarAward(){
 		nowAwards = StarsawardManager.getawarddata ((int)UserModel.currentWorldMap);
 
-		List<int> temp = new List<int>();
+		List<int> claimedLevels = new List<int>();
 		JSONNode jnode = JSONNode.Parse (UserModel.starAward);
 		if (jnode != null) {
-			temp=jsonToList(jnode[UserModel.currentWorldMap.ToString()].ToString());
+			claimedLevels=jsonToList(jnode[UserModel.currentWorldMap.ToString()].ToString());
 		}
 		bool ifStarAward = false;
 
@@ -316,8 +316,8 @@ public class LogicController : MonoBehaviour {
 			// loop stops at the first claimable chest, so isGet entries after it are left false.
 			if(nowAwards[i].stars<=WorldMapDataManager.GetStarByWorldMap((int)UserModel.currentWorldMap)){
 				isGet[i]=true;
-				for (int k = 0; k < temp.Count; k++) {
-					if (nowAwards[i].level==temp[k]) {
+				for (int k = 0; k < claimedLevels.Count; k++) {
+					if (nowAwards[i].level==claimedLevels[k]) {
 						isGet[i]=false;
 						break;
 					}
@@ -410,19 +410,19 @@ public class LogicController : MonoBehaviour {
 		WorldMapData worldmap = WorldMapDataManager.GetData ((int)UserModel.currentWorldMap);
 		// Maximum stars for a world is three per level, counted inclusively from frist to last.
 		// For example, levels 21..40 give 20*3 = 60.
-		double result = Convert.ToDouble (WorldMapDataManager.GetStarByWorldMap ((int)UserModel.currentWorldMap)) /Convert.ToDouble ((worldmap.last - worldmap.frist + 1) * 3);
+		double starRatio = Convert.ToDouble (WorldMapDataManager.GetStarByWorldMap ((int)UserModel.currentWorldMap)) /Convert.ToDouble ((worldmap.last - worldmap.frist + 1) * 3);
 
 		// Maps the world's star ratio onto the bar's x offset: 0 stars gives -97 (empty), all
 		// stars gives 0 (full). For example, 30 of 60 stars gives (0.5-1)*97 = -48.5, truncated to
 		// -48. The clamp keeps the bar inside its track if the star count ever exceeds the
 		// maximum.
-		int result1 = (int)((result-1)*97);
-		if (result1 < -97) {
-			result1 = -97;
-		}else if (result1 > 0) {
-			result1 = 0;
+		int barX = (int)((starRatio-1)*97);
+		if (barX < -97) {
+			barX = -97;
+		}else if (barX > 0) {
+			barX = 0;
 		}
-		numBar.transform.localPosition = new Vector3 (result1,0,0);
+		numBar.transform.localPosition = new Vector3 (barX,0,0);
 		starsCount.GetComponent<UILabel> ().text = WorldMapDataManager.GetStarByWorldMap ((int)UserModel.currentWorldMap) + "/" + (worldmap.last - worldmap.frist + 1) * 3;
 	}
 

@@ -217,12 +217,12 @@ public class MainController : MonoBehaviour {
             ResourceManager.inst.InstantiatePrefab("gui/Sign", transform.parent, _signParam);
         }
     }
-    public void StartClick(int num) {
+    public void StartClick(int level) {
         isPosChanged = true;
 		// Unknown level numbers set SceneID to -1 and open nothing.
-		if (mapIDs.ContainsKey(num)) {
+		if (mapIDs.ContainsKey(level)) {
             goalList.Clear();
-            mapIDs.TryGetValue(num, out SceneID);
+            mapIDs.TryGetValue(level, out SceneID);
 			// The Lua getMapGoal call refills goalList through SetMapGoal, which is why the list
 			// is cleared first.
 			GameStart.lual.GetFunction("getMapGoal").Call(SceneID);
@@ -265,11 +265,11 @@ public class MainController : MonoBehaviour {
         loadingObject = null;        
     }
 
-    public static void SetMapID(int num, int mapID) {
+    public static void SetMapID(int level, int mapID) {
         // Both lookups are kept in step; a duplicate key in either throws and the first Add may
         // already have succeeded.
-        mapIDs.Add(num, mapID);
-        mapLevels.Add(mapID, num);
+        mapIDs.Add(level, mapID);
+        mapLevels.Add(mapID, level);
     }
 
     public static int getMapIDByLevel(int level){

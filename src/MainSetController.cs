@@ -116,21 +116,21 @@ public class MainSetController : MonoBehaviour {
         // hides the mask.
         if (UserModel.nickName != roleName.GetComponent<UIInput>().value)
         {
-            int index = 0;
+            int noticeId = 0;
             string nickname = roleName.GetComponent<UIInput>().value;
             // Checks run in order and the first failure picks the notice: empty 14, space 16,
             // blocked word 18, bad character 17.
             if (nickname == System.String.Empty)
             {
-                index = 14;
+                noticeId = 14;
             }
             else if (nickname.IndexOf(" ") != -1)
             {
-                index = 16;
+                noticeId = 16;
             }
             else if(XmlManager.GetDirtyWord(nickname))
             {
-                index = 18;
+                noticeId = 18;
             }
             else
             {
@@ -142,15 +142,15 @@ public class MainSetController : MonoBehaviour {
                     {
                         if (!char.IsLetter(nickname[i]) && !char.IsNumber(nickname[i]))
                         {
-                            index = 17;
+                            noticeId = 17;
                             break;
                         }
                     }
                 }
             }
-            if (index > 0)
+            if (noticeId > 0)
             {
-                PopManager.showNotice(index);
+                PopManager.showNotice(noticeId);
                 // On failure the input keeps focus and the name mask stays open.
                 roleName.GetComponent<UIInput>().isSelected = true;
                 return;

@@ -128,13 +128,13 @@ public class StarsAwardController : MonoBehaviour {
 	{
 		if (currPage > pageGrid.transform.childCount)
 						currPage = pageGrid.transform.childCount;
-				UISprite sITem = pageGrid.transform.GetChild (currPage - 1).Find ("b2").GetComponent<UISprite> ();
+				UISprite button = pageGrid.transform.GetChild (currPage - 1).Find ("b2").GetComponent<UISprite> ();
 
 		
-				if (!(pagePanel.GetComponent<UIPanel> ().IsVisible (sITem))) {
+				if (!(pagePanel.GetComponent<UIPanel> ().IsVisible (button))) {
 						for (int i = 0; i < pageGrid.transform.childCount; i++) {
-								sITem = pageGrid.transform.GetChild (i).Find ("b2").GetComponent<UISprite> ();
-								if (pagePanel.GetComponent<UIPanel> ().IsVisible (sITem)) {
+								button = pageGrid.transform.GetChild (i).Find ("b2").GetComponent<UISprite> ();
+								if (pagePanel.GetComponent<UIPanel> ().IsVisible (button)) {
 										currPage = i + 1;
 										break;
 								}
@@ -252,7 +252,7 @@ public class StarsAwardController : MonoBehaviour {
 		}
 		pageGrid.GetComponent<UIGrid>().Reposition();
 
-		int poch = nowAwards.Count;
+		int awardCount = nowAwards.Count;
 		pageIcons.Clear (); 
 
 		
@@ -260,7 +260,7 @@ public class StarsAwardController : MonoBehaviour {
 		count = pagepoint.transform.childCount;
 		int offsetchang = 0;
 		UIAtlas CommonAtlas = ResourceManager.inst.LoadAtlas ("atlas/gui");
-		for (int i = 0; i < poch; i++) {
+		for (int i = 0; i < awardCount; i++) {
 			// Dots sit 30 apart; offsetchang ends at the last dot's x, so the row is shifted left
 			// by half of it to centre it.
 			offsetchang = i * 30;

@@ -109,16 +109,16 @@ using UnityEngine;
 		}
 		public static bool CanUnlock(int worldID)
 		{
-			bool aaa = false;
+			bool canUnlock = false;
 			// Relies on world ids running 1..Count without gaps.
 			if (worldID <= maps.Count) {
 				WorldMapData unlockdata = GetData (worldID);
 				// A world can unlock once the player has reached its first level and it is beyond
 				// the highest opened world.
 				if (UserModel.level >= unlockdata.frist && worldID >UserModel.OpenWorldID ) {
-					aaa = true;
+					canUnlock = true;
 				}
 			}
-			return aaa;
+			return canUnlock;
 		}
 }

@@ -28,17 +28,17 @@ public class WorldUnlock : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-        WorldMapData dt = WorldMapDataManager.GetData(UserModel.OpenWorldID);
+        WorldMapData openWorld = WorldMapDataManager.GetData(UserModel.OpenWorldID);
 
         int starNow = WorldMapDataManager.GetAllGetStar();
-        int starAll = dt.unlockstar;
-        int lv_ = (UserModel.level - 1) * 3;
+        int starAll = openWorld.unlockstar;
+        int maxStars = (UserModel.level - 1) * 3;
 
         txt_needStar.GetComponent<UILabel>().text = "获得" + starAll + "颗星星";
 
         txt_star.GetComponent<UILabel>().text = starNow + "/" + starAll;
 
-        float farw = star_bar.GetComponent<UISprite>().width;
+        float barWidth = star_bar.GetComponent<UISprite>().width;
 
         // Fraction of the required stars already earned, capped at 1. For example, 12 of 30 stars
         // gives 0.4.
@@ -47,13 +47,13 @@ public class WorldUnlock : MonoBehaviour
 
         // Slides the bar left by its unfilled share. With a width of 200 and 0.4, x becomes 80 -
         // 200 = -120, and a full bar sits at 0.
-        Vector3 v = new Vector3(farw * _starPer - farw, star_bar.transform.localPosition.y, 0);
+        Vector3 v = new Vector3(barWidth * _starPer - barWidth, star_bar.transform.localPosition.y, 0);
 
         star_bar.transform.localPosition = v;
 
         // The threshold is (level - 1) * 3, so level 5 gives 12. Removing the collider stops NGUI
         // from delivering clicks to the greyed button.
-        if (starNow >= lv_)
+        if (starNow >= maxStars)
         {
             btn_getMoreStar.transform.Find("b2").GetComponent<UISprite>().spriteName = "button_big5";
             UnityEngine.Object.Destroy(btn_getMoreStar.GetComponent<BoxCollider>());
