@@ -22,7 +22,7 @@ public class Starsaward
 public class StarsawardManager
 {
 		private static Dictionary<int, List<Starsaward>> awards = new Dictionary<int, List<Starsaward>> ();
-		public static void Init (int id, int level,int name, int num,int stars)
+		public static void Init (int id, int level,int itemID, int num,int stars)
 		{
 		// Awards are grouped by id; the first Init for an id creates its list, later calls append
 		// in call order.
@@ -32,7 +32,7 @@ public class StarsawardManager
 			awardlist=new List<Starsaward>();
 			awards.Add (id, awardlist);
 		}
-		Starsaward award = new Starsaward (id, level, name, num, stars);
+		Starsaward award = new Starsaward (id, level, itemID, num, stars);
 		awardlist.Add (award);
 		}
 		public static List<Starsaward> getawarddata (int id)
