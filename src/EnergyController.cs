@@ -129,7 +129,7 @@ public class EnergyController : MonoBehaviour {
 			// Full energy refuses the item before it is spent.
 			if((int)UserModel.energy >= (int)UserModel.getMaxEnergy()){
 
-				PopManager.showNotice(IS_TYPE_PBS);
+				PopManager.showNotice(31);
 
 				return;
 			}
@@ -232,7 +232,7 @@ public class EnergyController : MonoBehaviour {
 
 
 		// 想好友要精力
-		freeButton.SetActive (FriendManager.GetFriendGetEnergyCount () < 10);
+		freeButton.SetActive (FriendManager.GetFriendGetEnergyCount () < FriendManager.MAX_FRIEND_GET_ENERGY);
 
 
 		// 继续游戏或者增加精力

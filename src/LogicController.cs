@@ -139,7 +139,6 @@ public class LogicController : MonoBehaviour {
 		// Waits a frame so the UITexture has its final width. The map is then scaled relative to a
 		// 720-unit design width, for example a width of 1080 gives a scale of 1.5.
 		yield return new WaitForEndOfFrame ();
-		float width = Texture.GetComponent<UITexture> ().width;
 		float scale = Texture.GetComponent<UITexture> ().width / 720f;
 		scrollView.transform.Find("map").transform.localScale = new Vector3 (scale, scale, 1);
 	}
@@ -181,7 +180,7 @@ public class LogicController : MonoBehaviour {
 		superButton.SetActive (!UserModel.isForeverRmbPay("supergift") && UserModel.level>7 ? true : false);
 		fightButton.SetActive ( UserModel.level>=26);
 
-		Battle battle = BattleManager.GetBattleByLevel((int)GameController.SceneID);
+		Battle battle = BattleManager.GetBattleByLevel(GameController.SceneID);
 		// At exactly level 26, with no battle recorded for the current scene, the challenge
 		// highlight and the boss guide are shown.
 		if ((int)UserModel.level == 26 && battle == null) {
@@ -223,7 +222,7 @@ public class LogicController : MonoBehaviour {
 	void getResourceEffect(){
 		// Scene ids 0 and 9999 are treated as not coming from a level, so no reward effect is
 		// played for them.
-		if (GameController.SceneID == 0 || GameController.SceneID == 9999) {
+		if (GameController.SceneID == 0 || GameController.SceneID == GameController.bossChallengeID) {
 			return;
 		}
 		//观察下 如果是下一关卡不执行奖励动画
@@ -303,10 +302,10 @@ public class LogicController : MonoBehaviour {
 	public void initStarAward(){
 		nowAwards = StarsawardManager.getawarddata ((int)UserModel.currentWorldMap);
 
-		List<int> temp = new List<int>();
+		List<int> claimedLevels = new List<int>();
 		JSONNode jnode = JSONNode.Parse (UserModel.starAward);
 		if (jnode != null) {
-			temp=jsonToList(jnode[UserModel.currentWorldMap.ToString()].ToString());
+			claimedLevels=jsonToList(jnode[UserModel.currentWorldMap.ToString()].ToString());
 		}
 		bool ifStarAward = false;
 
@@ -317,8 +316,8 @@ public class LogicController : MonoBehaviour {
 			// loop stops at the first claimable chest, so isGet entries after it are left false.
 			if(nowAwards[i].stars<=WorldMapDataManager.GetStarByWorldMap((int)UserModel.currentWorldMap)){
 				isGet[i]=true;
-				for (int k = 0; k < temp.Count; k++) {
-					if (nowAwards[i].level==temp[k]) {
+				for (int k = 0; k < claimedLevels.Count; k++) {
+					if (nowAwards[i].level==claimedLevels[k]) {
 						isGet[i]=false;
 						break;
 					}
@@ -374,7 +373,7 @@ public class LogicController : MonoBehaviour {
 		for (int i = 0; i < spotNodes.Length; i++) {
 			if(i<points.Count){
 				if(spotNodes [i] == null){
-					GameObject btn = ResourceManager.inst.InstantiatePrefab("gui/main_mapnode", nodeMap.transform) as GameObject;
+					GameObject btn = ResourceManager.inst.InstantiatePrefab("gui/main_mapnode", nodeMap.transform);
 					btn.transform.Find ("btn_start").GetComponent<UIDragScrollView>().scrollView = mapPanel.GetComponent<UIScrollView>();
 					spotNodes[i] = btn;
 				}
@@ -411,19 +410,19 @@ public class LogicController : MonoBehaviour {
 		WorldMapData worldmap = WorldMapDataManager.GetData ((int)UserModel.currentWorldMap);
 		// Maximum stars for a world is three per level, counted inclusively from frist to last.
 		// For example, levels 21..40 give 20*3 = 60.
-		double result = Convert.ToDouble (Convert.ToDouble (WorldMapDataManager.GetStarByWorldMap ((int)UserModel.currentWorldMap)) /Convert.ToDouble ((worldmap.last - worldmap.frist + 1) * 3));
+		double starRatio = Convert.ToDouble (WorldMapDataManager.GetStarByWorldMap ((int)UserModel.currentWorldMap)) /Convert.ToDouble ((worldmap.last - worldmap.frist + 1) * 3);
 
 		// Maps the world's star ratio onto the bar's x offset: 0 stars gives -97 (empty), all
 		// stars gives 0 (full). For example, 30 of 60 stars gives (0.5-1)*97 = -48.5, truncated to
 		// -48. The clamp keeps the bar inside its track if the star count ever exceeds the
 		// maximum.
-		int result1 = (int)((result-1)*97);
-		if (result1 < -97) {
-			result1 = -97;
-		}else if (result1 > 0) {
-			result1 = 0;
+		int barX = (int)((starRatio-1)*97);
+		if (barX < -97) {
+			barX = -97;
+		}else if (barX > 0) {
+			barX = 0;
 		}
-		numBar.transform.localPosition = new Vector3 (result1,0,0);
+		numBar.transform.localPosition = new Vector3 (barX,0,0);
 		starsCount.GetComponent<UILabel> ().text = WorldMapDataManager.GetStarByWorldMap ((int)UserModel.currentWorldMap) + "/" + (worldmap.last - worldmap.frist + 1) * 3;
 	}
 
@@ -444,7 +443,7 @@ public class LogicController : MonoBehaviour {
 			}
 		} else {
 			if (_head == null) {
-				_head = ResourceManager.inst.InstantiatePrefab ("gui/MyHead", transform) as GameObject;
+				_head = ResourceManager.inst.InstantiatePrefab ("gui/MyHead", transform);
 			} else {
 				_head.SetActive (true);
 			}
@@ -471,8 +470,7 @@ public class LogicController : MonoBehaviour {
 	}
 
 	public void ShowHand(int level){
-		int temp = (level - 1) % 20; 
-		spotNodes[temp].transform.Find ("btn_start").GetComponent<SelectMap>().ShowGuideHand(Vector3.zero,2);
+		spotNodes[(level - 1) % 20].transform.Find ("btn_start").GetComponent<SelectMap>().ShowGuideHand(Vector3.zero,2);
 	}
 
 	private void PlayHeadMove(){

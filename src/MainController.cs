@@ -118,7 +118,7 @@ public class MainController : MonoBehaviour {
 		SignModel.Operate(0);
 
         /* 战神之路进入 */
-        if (GameController.SceneID == 9999 && UserModel.lastMedal > 0)
+        if (GameController.SceneID == GameController.bossChallengeID && UserModel.lastMedal > 0)
         {
             OpenPanelEvent eb = new OpenPanelEvent();
             eb.eventName = ModuleEvent.OPEN_PANEL;
@@ -217,16 +217,15 @@ public class MainController : MonoBehaviour {
             ResourceManager.inst.InstantiatePrefab("gui/Sign", transform.parent, _signParam);
         }
     }
-    public void StartClick(int num) {
+    public void StartClick(int level) {
         isPosChanged = true;
 		// Unknown level numbers set SceneID to -1 and open nothing.
-		if (mapIDs.ContainsKey(num)) {
+		if (mapIDs.ContainsKey(level)) {
             goalList.Clear();
-            mapIDs.TryGetValue(num, out SceneID);
-            int temp = SceneID;
+            mapIDs.TryGetValue(level, out SceneID);
 			// The Lua getMapGoal call refills goalList through SetMapGoal, which is why the list
 			// is cleared first.
-			GameStart.lual.GetFunction("getMapGoal").Call(temp);
+			GameStart.lual.GetFunction("getMapGoal").Call(SceneID);
 			CacheGUI.inst.OpenLevel(null); 
         } else {
             SceneID = -1;
@@ -266,11 +265,11 @@ public class MainController : MonoBehaviour {
         loadingObject = null;        
     }
 
-    public static void SetMapID(int num, int mapID) {
+    public static void SetMapID(int level, int mapID) {
         // Both lookups are kept in step; a duplicate key in either throws and the first Add may
         // already have succeeded.
-        mapIDs.Add(num, mapID);
-        mapLevels.Add(mapID, num);
+        mapIDs.Add(level, mapID);
+        mapLevels.Add(mapID, level);
     }
 
     public static int getMapIDByLevel(int level){

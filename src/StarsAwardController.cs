@@ -128,13 +128,13 @@ public class StarsAwardController : MonoBehaviour {
 	{
 		if (currPage > pageGrid.transform.childCount)
 						currPage = pageGrid.transform.childCount;
-				UISprite sITem = pageGrid.transform.GetChild (currPage - 1).Find ("b2").GetComponent<UISprite> ();
+				UISprite button = pageGrid.transform.GetChild (currPage - 1).Find ("b2").GetComponent<UISprite> ();
 
 		
-				if (!(pagePanel.GetComponent<UIPanel> ().IsVisible (sITem))) {
+				if (!(pagePanel.GetComponent<UIPanel> ().IsVisible (button))) {
 						for (int i = 0; i < pageGrid.transform.childCount; i++) {
-								sITem = pageGrid.transform.GetChild (i).Find ("b2").GetComponent<UISprite> ();
-								if (pagePanel.GetComponent<UIPanel> ().IsVisible (sITem)) {
+								button = pageGrid.transform.GetChild (i).Find ("b2").GetComponent<UISprite> ();
+								if (pagePanel.GetComponent<UIPanel> ().IsVisible (button)) {
 										currPage = i + 1;
 										break;
 								}
@@ -161,7 +161,7 @@ public class StarsAwardController : MonoBehaviour {
 		awardPrefabs.Clear();
 		for (int i = 0; i < nowAwards.Count; i++)
 		{
-			GameObject go = (GameObject)ResourceManager.inst.InstantiatePrefab("gui/Award", pageGrid.transform);
+			GameObject go = ResourceManager.inst.InstantiatePrefab("gui/Award", pageGrid.transform);
 			go.transform.Find("item").GetComponent<UISprite>().spriteName = ItemDataManager.getData(nowAwards[i].itemID).png;
 			go.transform.Find("Label").GetComponent<UILabel>().text = "需要获得" + nowAwards[i].stars + "颗星可以领取:";
 			go.transform.Find("itemnum").GetComponent<UILabel>().text = "x" + nowAwards[i].num.ToString();
@@ -184,13 +184,13 @@ public class StarsAwardController : MonoBehaviour {
 				int itemID = nowAwards[temp].itemID;
 				switch(itemID)
 				{
-				case 21:
+				case (int)ItemType.UserMoney:
 					SqliteManager.Instance.UpdateUserMoney((int)UserModel.money + nowAwards[temp].num, 16);
 					break;
-				case 23:
+				case (int)ItemType.UserEnergy:
 					SqliteManager.Instance.UpdateUserEnergy((int)UserModel.energy + nowAwards[temp].num, 5);
 					break;
-				case 22:
+				case (int)ItemType.UserRmb:
 					SqliteManager.Instance.UpdateUserRmb((int)UserModel.rmb + nowAwards[temp].num, 9);
 					break;
 				default:
@@ -252,7 +252,7 @@ public class StarsAwardController : MonoBehaviour {
 		}
 		pageGrid.GetComponent<UIGrid>().Reposition();
 
-		int poch = nowAwards.Count;
+		int awardCount = nowAwards.Count;
 		pageIcons.Clear (); 
 
 		
@@ -260,7 +260,7 @@ public class StarsAwardController : MonoBehaviour {
 		count = pagepoint.transform.childCount;
 		int offsetchang = 0;
 		UIAtlas CommonAtlas = ResourceManager.inst.LoadAtlas ("atlas/gui");
-		for (int i = 0; i < poch; i++) {
+		for (int i = 0; i < awardCount; i++) {
 			// Dots sit 30 apart; offsetchang ends at the last dot's x, so the row is shifted left
 			// by half of it to centre it.
 			offsetchang = i * 30;
