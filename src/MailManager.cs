@@ -15,9 +15,9 @@ public class MailManager
 	public static void Init(List<RoleMailInfo> list)
 	{
 		MailManager.roleMailInfos.Clear();
-		foreach (RoleMailInfo current in list)
+		foreach (RoleMailInfo mail in list)
 		{
-			MailManager.roleMailInfos.Add(current.id, current);
+			MailManager.roleMailInfos.Add(mail.id, mail);
 		}
 	}
 
@@ -50,9 +50,9 @@ public class MailManager
 	public static void GetMailList()
 	{
 		List<RoleMailInfo> list = new List<RoleMailInfo>();
-		foreach (KeyValuePair<long, RoleMailInfo> current in MailManager.roleMailInfos)
+		foreach (KeyValuePair<long, RoleMailInfo> entry in MailManager.roleMailInfos)
 		{
-			list.Add(current.Value);
+			list.Add(entry.Value);
 		}
 		// Sends a copy of the cache, so changes to the dispatched list do not change the
 		// dictionary.

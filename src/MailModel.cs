@@ -31,16 +31,16 @@ public class MailModel
 		// With nothing loaded yet, always asks the server, even when fromServer is false.
 		if (MailModel.list == null)
 		{
-			CMD_REQ_104.CMD_REQ_104 cMD_REQ_ = new CMD_REQ_104.CMD_REQ_104();
-			cMD_REQ_.type = 0;
-			ClientSocket.inst.Send(CommandID.MAIL_GET, cMD_REQ_);
+			CMD_REQ_104.CMD_REQ_104 req = new CMD_REQ_104.CMD_REQ_104();
+			req.type = 0;
+			ClientSocket.inst.Send(CommandID.MAIL_GET, req);
 			return;
 		}
 		if (fromServer)
 		{
-			CMD_REQ_104.CMD_REQ_104 cMD_REQ_2 = new CMD_REQ_104.CMD_REQ_104();
-			cMD_REQ_2.type = 0;
-			ClientSocket.inst.Send(CommandID.MAIL_GET, cMD_REQ_2);
+			CMD_REQ_104.CMD_REQ_104 req = new CMD_REQ_104.CMD_REQ_104();
+			req.type = 0;
+			ClientSocket.inst.Send(CommandID.MAIL_GET, req);
 		}
 		else
 		{
@@ -53,8 +53,8 @@ public class MailModel
 	{
 		// The disconnect event carries the id of the failed command; only a failed mail fetch
 		// falls back to the local cache.
-		int num = (int)e.eventValue;
-		if (num == CommandID.MAIL_GET)
+		int commandID = (int)e.eventValue;
+		if (commandID == CommandID.MAIL_GET)
 		{
 			MailManager.GetMailList();
 		}
@@ -73,8 +73,8 @@ public class MailModel
 		Console.print("mail data back!");
 		using (MemoryStream data = e.data)
 		{
-			CMD_RES_104.CMD_RES_104 cMD_RES_ = Serializer.Deserialize<CMD_RES_104.CMD_RES_104>(data);
-			MailModel.list = cMD_RES_.mailList;
+			CMD_RES_104.CMD_RES_104 res = Serializer.Deserialize<CMD_RES_104.CMD_RES_104>(data);
+			MailModel.list = res.mailList;
 			Console.print("mail cnt:" + MailModel.list.Count);
 			// Stores each received mail locally so the cache can be used after a disconnect.
 			for (int i = 0; i < MailModel.list.Count; i++)
@@ -88,22 +88,22 @@ public class MailModel
 
 	public static void OperateMail(int _operate, RoleMailInfo info)
 	{
-		CMD_REQ_106.CMD_REQ_106 cMD_REQ_ = new CMD_REQ_106.CMD_REQ_106();
-		cMD_REQ_.isAll = false;
-		cMD_REQ_.mailId = info.id;
-		cMD_REQ_.operate = _operate;
+		CMD_REQ_106.CMD_REQ_106 req = new CMD_REQ_106.CMD_REQ_106();
+		req.isAll = false;
+		req.mailId = info.id;
+		req.operate = _operate;
 		// The request type is the tens part of the mail type, e.g. a mail type of 23 sends 2.
-		cMD_REQ_.type = info.type / 10;
-		ClientSocket.inst.Send(CommandID.MAIL_OPERATE, cMD_REQ_);
+		req.type = info.type / 10;
+		ClientSocket.inst.Send(CommandID.MAIL_OPERATE, req);
 	}
 
 	public static void OperateAllMail(int _operate, int type)
 	{
-		CMD_REQ_106.CMD_REQ_106 cMD_REQ_ = new CMD_REQ_106.CMD_REQ_106();
-		cMD_REQ_.isAll = true;
-		cMD_REQ_.operate = _operate;
-		cMD_REQ_.type = type;
-		ClientSocket.inst.Send(CommandID.MAIL_OPERATE, cMD_REQ_);
+		CMD_REQ_106.CMD_REQ_106 req = new CMD_REQ_106.CMD_REQ_106();
+		req.isAll = true;
+		req.operate = _operate;
+		req.type = type;
+		ClientSocket.inst.Send(CommandID.MAIL_OPERATE, req);
 	}
 
 	private static void OperateReciever(object sender, MessageEventArgs e)
@@ -111,17 +111,17 @@ public class MailModel
 		Console.print("operate mail back!");
 		using (MemoryStream data = e.data)
 		{
-			CMD_RES_106.CMD_RES_106 cMD_RES_ = Serializer.Deserialize<CMD_RES_106.CMD_RES_106>(data);
-			if (cMD_RES_.type == 1)
+			CMD_RES_106.CMD_RES_106 res = Serializer.Deserialize<CMD_RES_106.CMD_RES_106>(data);
+			if (res.type == 1)
 			{
 				FriendManager.requestFriendList();
 			}
 			// Mails named in the result are dropped both locally and from the database.
-			for (int i = 0; i < cMD_RES_.mailReulst.Count; i++)
+			for (int i = 0; i < res.mailReulst.Count; i++)
 			{
-				MailModel.RemoveMailByID(cMD_RES_.mailReulst[i].id);
+				MailModel.RemoveMailByID(res.mailReulst[i].id);
 			}
-			EventDispatcher.Instance().DispatchEvent(ModuleEvent.MAIL_OPERATE, cMD_RES_);
+			EventDispatcher.Instance().DispatchEvent(ModuleEvent.MAIL_OPERATE, res);
 			// Uses list, which is null if no mail list has arrived from the server or the cache
 			// yet.
 			EventDispatcher.Instance().DispatchEvent(ModuleEvent.MAIL_COUNT_CHANGED, MailModel.list.Count);
