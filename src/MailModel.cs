@@ -19,10 +19,10 @@ public class MailModel
 		if (!MailModel.isInit)
 		{
 			MailModel.isInit = true;
-			EventDispatcher.Instance().addEventListener(ModuleEvent.NETDISCONNECTED, new EventDispatcher.EventCallback(MailModel.OnConnectError));
-			EventDispatcher.Instance().addEventListener(ModuleEvent.MAIL_LIST_DB, new EventDispatcher.EventCallback(MailModel.OnDBMailListReciever));
-			ClientSocket.inst.AddCallback(CommandID.MAIL_GET, new ClientSocket.MessageEventHander(MailModel.MailReciever));
-			ClientSocket.inst.AddCallback(CommandID.MAIL_OPERATE, new ClientSocket.MessageEventHander(MailModel.OperateReciever));
+			EventDispatcher.Instance().addEventListener(ModuleEvent.NETDISCONNECTED, MailModel.OnConnectError);
+			EventDispatcher.Instance().addEventListener(ModuleEvent.MAIL_LIST_DB, MailModel.OnDBMailListReciever);
+			ClientSocket.inst.AddCallback(CommandID.MAIL_GET, MailModel.MailReciever);
+			ClientSocket.inst.AddCallback(CommandID.MAIL_OPERATE, MailModel.OperateReciever);
 		}
 	}
 
