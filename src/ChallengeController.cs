@@ -385,12 +385,12 @@ public class ChallengeController : MonoBehaviour
             // Rows are 55 units apart. Example with 3 rewards: background 3*55+60 = 225, arrow at
             // y = -122, and the tooltip raised 125 above the chest.
             reward.transform.localPosition = new Vector3(0, -i * 55);
-            RewardData planeType = rewards[i];
+            RewardData rewardData = rewards[i];
 
             GameObject icon = reward.transform.Find("icon").gameObject;
-            icon.GetComponent<UISprite>().spriteName = ItemDataManager.getData(planeType.type).png;
+            icon.GetComponent<UISprite>().spriteName = ItemDataManager.getData(rewardData.type).png;
             GameObject num = reward.transform.Find("txt_num").gameObject;
-            num.GetComponent<UILabel>().text = "x" + planeType.num;
+            num.GetComponent<UILabel>().text = "x" + rewardData.num;
         }
 
         toolTip.transform.Find("bg").GetComponent<UISprite>().height = (rewards.Count) * 55 + 60;
@@ -440,22 +440,22 @@ public class ChallengeController : MonoBehaviour
                 List<RewardData> rewards = ChallengeDataManager.GetChallengeDataByIndex(res.index - 1);
                 for (int i = 0; i < rewards.Count; i++)
                 {
-                    RewardData planeType = rewards[i];
-                    if (planeType.type == 21)
+                    RewardData rewardData = rewards[i];
+                    if (rewardData.type == 21)
                     {
-                        SqliteManager.Instance.UpdateUserMoney(UserModel.money + planeType.num, 28);
+                        SqliteManager.Instance.UpdateUserMoney(UserModel.money + rewardData.num, 28);
                     }
-                    else if (planeType.type == 23)
+                    else if (rewardData.type == 23)
                     {
-                        SqliteManager.Instance.UpdateUserEnergy(UserModel.energy + planeType.num, 26);
+                        SqliteManager.Instance.UpdateUserEnergy(UserModel.energy + rewardData.num, 26);
                     }
-                    else if (planeType.type == 22)
+                    else if (rewardData.type == 22)
                     {
-                        SqliteManager.Instance.UpdateUserRmb(UserModel.rmb + planeType.num, 27, string.Empty);
+                        SqliteManager.Instance.UpdateUserRmb(UserModel.rmb + rewardData.num, 27, string.Empty);
                     }
                     else
                     {
-                        ItemManager.addItem(planeType.type, planeType.num, 11, res.index - 1);
+                        ItemManager.addItem(rewardData.type, rewardData.num, 11, res.index - 1);
                     }
                 }
 
@@ -505,22 +505,22 @@ public class ChallengeController : MonoBehaviour
                 // ratio. Results other than 1 change nothing.
                 for (int i = 0; i < rewards.Count; i++)
                 {
-                    RewardData planeType = rewards[i];
-                    if (planeType.type == 21)
+                    RewardData rewardData = rewards[i];
+                    if (rewardData.type == 21)
                     {
-                        SqliteManager.Instance.UpdateUserMoney(UserModel.money + weekRatio * planeType.num, 28);
+                        SqliteManager.Instance.UpdateUserMoney(UserModel.money + weekRatio * rewardData.num, 28);
                     }
-                    else if (planeType.type == 23)
+                    else if (rewardData.type == 23)
                     {
-                        SqliteManager.Instance.UpdateUserEnergy(UserModel.energy + weekRatio * planeType.num, 26);
+                        SqliteManager.Instance.UpdateUserEnergy(UserModel.energy + weekRatio * rewardData.num, 26);
                     }
-                    else if (planeType.type == 22)
+                    else if (rewardData.type == 22)
                     {
-                        SqliteManager.Instance.UpdateUserRmb(UserModel.rmb + weekRatio * planeType.num, 27, string.Empty);
+                        SqliteManager.Instance.UpdateUserRmb(UserModel.rmb + weekRatio * rewardData.num, 27, string.Empty);
                     }
                     else
                     {
-                        ItemManager.addItem(planeType.type, weekRatio * planeType.num, 11, 0);
+                        ItemManager.addItem(rewardData.type, weekRatio * rewardData.num, 11, 0);
                     }
                 }
             }
