@@ -102,7 +102,7 @@ public class ChallengeController : MonoBehaviour
 
     void OnConnectError(EventBase evt)
     {
-        PopManager.showNotice(9);
+        PopManager.showNotice((int)NoticeType.NOT_WORK);
     }
 
     void onExplain(GameObject obj)
@@ -441,15 +441,15 @@ public class ChallengeController : MonoBehaviour
                 for (int i = 0; i < rewards.Count; i++)
                 {
                     RewardData rewardData = rewards[i];
-                    if (rewardData.type == 21)
+                    if (rewardData.type == (int)ItemType.UserMoney)
                     {
                         SqliteManager.Instance.UpdateUserMoney(UserModel.money + rewardData.num, 28);
                     }
-                    else if (rewardData.type == 23)
+                    else if (rewardData.type == (int)ItemType.UserEnergy)
                     {
                         SqliteManager.Instance.UpdateUserEnergy(UserModel.energy + rewardData.num, 26);
                     }
-                    else if (rewardData.type == 22)
+                    else if (rewardData.type == (int)ItemType.UserRmb)
                     {
                         SqliteManager.Instance.UpdateUserRmb(UserModel.rmb + rewardData.num, 27, string.Empty);
                     }
@@ -506,15 +506,15 @@ public class ChallengeController : MonoBehaviour
                 for (int i = 0; i < rewards.Count; i++)
                 {
                     RewardData rewardData = rewards[i];
-                    if (rewardData.type == 21)
+                    if (rewardData.type == (int)ItemType.UserMoney)
                     {
                         SqliteManager.Instance.UpdateUserMoney(UserModel.money + weekRatio * rewardData.num, 28);
                     }
-                    else if (rewardData.type == 23)
+                    else if (rewardData.type == (int)ItemType.UserEnergy)
                     {
                         SqliteManager.Instance.UpdateUserEnergy(UserModel.energy + weekRatio * rewardData.num, 26);
                     }
-                    else if (rewardData.type == 22)
+                    else if (rewardData.type == (int)ItemType.UserRmb)
                     {
                         SqliteManager.Instance.UpdateUserRmb(UserModel.rmb + weekRatio * rewardData.num, 27, string.Empty);
                     }

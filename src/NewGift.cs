@@ -41,14 +41,14 @@ public class NewGift : MonoBehaviour {
 		SqliteManager.Instance.UpdateIsGetNewgift(1);
 		for (int i=0; i<gifts.Count; ++i){
 			GiftData data = gifts[i];
-			if (data.type==21){
+			if (data.type==(int)ItemType.UserMoney){
 				// Credits are computed from the cached UserModel value plus the gift amount, so
 				// each claim writes an absolute total.
 				SqliteManager.Instance.UpdateUserMoney((int)UserModel.money+data.num, 16);
-			}else if(data.type == 23){//体力
+			}else if(data.type == (int)ItemType.UserEnergy){//体力
 				SqliteManager.Instance.UpdateUserEnergy((int)UserModel.energy+data.num, 5);
 			}
-			else if(data.type == 22){
+			else if(data.type == (int)ItemType.UserRmb){
 				SqliteManager.Instance.UpdateUserRmb((int)UserModel.rmb+data.num, 9,"");
 			}
 			else{

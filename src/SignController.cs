@@ -141,7 +141,7 @@ public class Sign : MonoBehaviour
     {
         // Sends the query (operate 0) and then draws straight away from the cached UserModel
         // values. The server's answer arrives later through SING_INFO_BACK.
-        SignModel.Operate(0);
+        SignModel.Operate((int)SignContant.QUERY);
         updateSignData();
         UpdateSignPanel();
         // The head sits 35 units above the current day's slot, and the grid's own offset is added
@@ -157,7 +157,7 @@ public class Sign : MonoBehaviour
         
         // Operate 0 is the query. Any other operate is a sign or make-up result that grants
         // rewards.
-        if (data.operate != 0)
+        if (data.operate != (int)SignContant.QUERY)
         {
             Console.print("签到操作返回成功！");
             GetRewardBackHandler(data);
@@ -187,7 +187,7 @@ public class Sign : MonoBehaviour
         sign_cnt = data.makeupCount;
 
         // Operate 2 is a make-up. The stone cost is deducted locally here.
-        if (data.operate == 2)
+        if (data.operate == (int)SignType.makeup)
         {
             SqliteManager.Instance.UpdateUserRmb((int)UserModel.rmb - buqianCost, (int)PointType.StudyStoneConsume, string.Empty);
         }
