@@ -104,7 +104,7 @@ public class ItemManager {
 			itemLog.id = item.id;
 			itemLog.itemID = (int)item.itemID;
 			itemLog.count = num;
-			itemLog.type = (int)ItemLog.type_use;
+			itemLog.type = ItemLog.type_use;
 			itemLog.time = Convert.ToInt32(DateTimeUtil.GetUnixTime (DateTime.Now));
 			itemLog.sourceID = SceneID;
 			SqliteManager.Instance.InsertItemLogData(itemLog);
@@ -219,7 +219,7 @@ public class ItemManager {
 		itemLog.id = itemList[itemList.Count - 1].id;
 		itemLog.itemID = itemID;
 		itemLog.count = num;
-		itemLog.type = (int)ItemLog.type_get;
+		itemLog.type = ItemLog.type_get;
 		itemLog.time = Convert.ToInt32(DateTimeUtil.GetUnixTime (DateTime.Now));
 		itemLog.source = source;
 		itemLog.sourceID = sourceID;

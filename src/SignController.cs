@@ -202,7 +202,7 @@ public class Sign : MonoBehaviour
 
         for (int i = 0; i < list.Count; i ++)
         {
-            RewardData rewardData = (RewardData)list[i];
+            RewardData rewardData = list[i];
             if (rewardData.type == (int)ItemType.UserMoney)
             {
                 isUserMoney = true;
@@ -522,7 +522,7 @@ public class Sign : MonoBehaviour
                 GameObject item = ResourceManager.inst.InstantiatePrefab("gui/RewardItem", tipsPanel.transform);
                 item.transform.localPosition = new Vector3(0, -j * 55, 0);
 
-                RewardData rewardData = (RewardData)list[j];
+                RewardData rewardData = list[j];
 
                 GameObject icon = item.transform.Find("icon").gameObject;
                 icon.GetComponent<UISprite>().spriteName = ItemDataManager.getData(rewardData.type).png;
