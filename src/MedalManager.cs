@@ -13,8 +13,8 @@ public class MedalManager
 		{
 				// The list fully replaces the cache. A duplicate index in the list throws.
 				medalVOs.Clear ();
-				foreach (MedalVO i in list) {
-						medalVOs.Add ((int)i.index, i);
+				foreach (MedalVO medalVO in list) {
+						medalVOs.Add ((int)medalVO.index, medalVO);
 				}
 		}
 
