@@ -34,9 +34,9 @@ public class NewGift : MonoBehaviour {
 	}
 	
 	void onGetClick(GameObject btn){
-		// Invoke schedules on this component, and line 53 deactivates its GameObject before the
-		// second passes; Unity still runs an Invoke on an inactive object, so the level still
-		// starts.
+		// Invoke schedules on this component, and the SetActive(false) below deactivates its
+		// GameObject before the second passes; Unity still runs an Invoke on an inactive object, so
+		// the level still starts.
 		Invoke("ShowNextStart",1f);
 		SqliteManager.Instance.UpdateIsGetNewgift(1);
 		for (int i=0; i<gifts.Count; ++i){
