@@ -34,21 +34,21 @@ public class NewGift : MonoBehaviour {
 	}
 	
 	void onGetClick(GameObject btn){
-		// Invoke schedules on this component, and line 53 deactivates its GameObject before the
-		// second passes; Unity still runs an Invoke on an inactive object, so the level still
-		// starts.
+		// Invoke schedules on this component, and the SetActive(false) below deactivates its
+		// GameObject before the second passes; Unity still runs an Invoke on an inactive object, so
+		// the level still starts.
 		Invoke("ShowNextStart",1f);
 		SqliteManager.Instance.UpdateIsGetNewgift(1);
 		for (int i=0; i<gifts.Count; ++i){
 			GiftData data = gifts[i];
-			if (data.type==21){
+			if (data.type==(int)ItemType.UserMoney){
 				// Credits are computed from the cached UserModel value plus the gift amount, so
 				// each claim writes an absolute total.
 				SqliteManager.Instance.UpdateUserMoney((int)UserModel.money+data.num, 16);
-			}else if(data.type == 23){//体力
+			}else if(data.type == (int)ItemType.UserEnergy){//体力
 				SqliteManager.Instance.UpdateUserEnergy((int)UserModel.energy+data.num, 5);
 			}
-			else if(data.type == 22){
+			else if(data.type == (int)ItemType.UserRmb){
 				SqliteManager.Instance.UpdateUserRmb((int)UserModel.rmb+data.num, 9,"");
 			}
 			else{
