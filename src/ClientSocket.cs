@@ -76,18 +76,15 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 	/// </summary>
 	private void OnVerify(object sender, MessageEventArgs e)
 	{
-		bool versionFail = ResourceManager.VERSION_FAIL;
-		if (!versionFail)
+		if (!ResourceManager.VERSION_FAIL)
 		{
 			// The using block disposes the message stream once it is deserialised.
 			using (MemoryStream data = e.data)
 			{
 				global::CMD_RES_100.CMD_RES_100 response = Serializer.Deserialize<global::CMD_RES_100.CMD_RES_100>(data);
-				bool flag = response.minVersion > 1;
-				if (flag)
+				if (response.minVersion > 1)
 				{
-					bool flag2 = UIRoot.list.Count != 0 && !ResourceManager.VERSION_FAIL;
-					if (flag2)
+					if (UIRoot.list.Count != 0 && !ResourceManager.VERSION_FAIL)
 					{
 						ResourceManager.inst.InstantiatePrefab("gui/versiontip", UIRoot.list[0].transform, null);
 						ResourceManager.VERSION_FAIL = true;
@@ -106,8 +103,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 	/// </summary>
 	public void AddCallback(int cmd, ClientSocket.MessageEventHander callback)
 	{
-		bool flag = !this.mCallbacks.ContainsKey(cmd);
-		if (flag)
+		if (!this.mCallbacks.ContainsKey(cmd))
 		{
 			this.mCallbacks.Add(cmd, callback);
 		}
@@ -122,8 +118,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 
 	public void DelCallback(int cmd, ClientSocket.MessageEventHander callback)
 	{
-		bool flag = this.mCallbacks.ContainsKey(cmd);
-		if (flag)
+		if (this.mCallbacks.ContainsKey(cmd))
 		{
 			ClientSocket.MessageEventHander messageEventHander = this.mCallbacks[cmd];
 			messageEventHander -= callback;
@@ -139,11 +134,9 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 	private MemoryStream BuildPacket(int cmd, object data)
 	{
 		MemoryStream memoryStream = new MemoryStream();
-		int i = PACKET_MASK;
-		int value = this.ReverseBytes(i);
 		// BitConverter writes in machine order. ReverseBytes swaps it so the header is big-endian
 		// on little-endian devices.
-		memoryStream.Write(BitConverter.GetBytes(value), 0, 4);
+		memoryStream.Write(BitConverter.GetBytes(this.ReverseBytes(PACKET_MASK)), 0, 4);
 		memoryStream.Write(BitConverter.GetBytes(0), 0, 4);
 		memoryStream.Write(BitConverter.GetBytes(this.ReverseBytes(cmd)), 0, 4);
 		Serializer.Serialize<object>(memoryStream, data);
@@ -162,8 +155,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 	public void Send(int cmd, object data)
 	{
 		MemoryStream memoryStream = this.BuildPacket(cmd, data);
-		List<ClientSocket.PacketData> list = this.mPackets;
-		lock (list)
+		lock (this.mPackets)
 		{
 			this.mPackets.Add(new ClientSocket.PacketData
 			{
@@ -186,19 +178,16 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 
 	private void Update()
 	{
-		bool flag = this.mConnectCooldown > 0f;
-		if (flag)
+		if (this.mConnectCooldown > 0f)
 		{
 			// RealTime is unscaled, so the reconnect cooldown still runs while the game is paused.
 			this.mConnectCooldown -= RealTime.deltaTime;
-			bool flag2 = this.mConnectCooldown < 0f;
-			if (flag2)
+			if (this.mConnectCooldown < 0f)
 			{
 				this.mConnectCooldown = 0f;
 			}
 		}
-		Queue<KeyValuePair<ClientSocket.Protocal, MemoryStream>> mEvents = this.mEvents;
-		lock (mEvents)
+		lock (this.mEvents)
 		{
 			while (this.mEvents.Count > 0)
 			{
@@ -209,8 +198,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 					this.mStatus = ClientSocket.Status.CONNECTED;
 					Console.print("Connected");
 					// Verification goes out directly because queued packets wait for mVerified.
-					bool flag3 = Login.logincmd != null;
-					if (flag3)
+					if (Login.logincmd != null)
 					{
 						MemoryStream memoryStream = this.BuildPacket(CommandID.VERIFICATION, Login.logincmd);
 						byte[] buffer = memoryStream.ToArray();
@@ -226,11 +214,9 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 					// Only a failed connect drops the queue, raising NETDISCONNECTED once per
 					// dropped command. After a plain disconnect the packets stay, so the next
 					// Update reconnects and sends them.
-					bool flag4 = keyValuePair.Key == ClientSocket.Protocal.CONNECTERROR;
-					if (flag4)
+					if (keyValuePair.Key == ClientSocket.Protocal.CONNECTERROR)
 					{
-						List<ClientSocket.PacketData> list = this.mPackets;
-						lock (list)
+						lock (this.mPackets)
 						{
 							foreach (ClientSocket.PacketData packetData in this.mPackets)
 							{
@@ -250,8 +236,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 					MessageEventArgs messageEventArgs = new MessageEventArgs();
 					messageEventArgs.cmd = BitConverter.ToInt32(array, 0);
 					messageEventArgs.data = keyValuePair.Value;
-					bool flag5 = this.mCallbacks.ContainsKey(messageEventArgs.cmd) && this.mCallbacks[messageEventArgs.cmd] != null;
-					if (flag5)
+					if (this.mCallbacks.ContainsKey(messageEventArgs.cmd) && this.mCallbacks[messageEventArgs.cmd] != null)
 					{
 						// Commands with no registered handler (or whose handlers were all removed) are dropped.
 						this.mCallbacks[messageEventArgs.cmd](this, messageEventArgs);
@@ -262,16 +247,13 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 			}
 		}
 		int num = 0;
-		List<ClientSocket.PacketData> list2 = this.mPackets;
-		lock (list2)
+		lock (this.mPackets)
 		{
 			num = this.mPackets.Count;
 		}
-		bool flag6 = num == 0;
-		if (!flag6)
+		if (num != 0)
 		{
-			bool flag7 = this.mStatus != ClientSocket.Status.CONNECTED;
-			if (flag7)
+			if (this.mStatus != ClientSocket.Status.CONNECTED)
 			{
 				// Connect enforces the 5 s cooldown and allows one attempt at a time, so calling
 				// it every frame is bounded.
@@ -280,14 +262,11 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 			else
 			{
 				ClientSocket.PacketData packetData2 = this.mPackets[0];
-				bool flag8 = this.mVerified;
-				if (flag8)
+				if (this.mVerified)
 				{
 					try
 					{
-						MemoryStream data = packetData2.data;
-						byte[] buffer2 = data.ToArray();
-						this.mClient.Send(buffer2);
+						this.mClient.Send(packetData2.data.ToArray());
 						// The packet leaves the queue only after a successful send, so a failure
 						// retries it after reconnecting.
 						this.mPackets.RemoveAt(0);
@@ -310,8 +289,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 
 	private void PostEvent(ClientSocket.Protocal type, MemoryStream data = null)
 	{
-		Queue<KeyValuePair<ClientSocket.Protocal, MemoryStream>> mEvents = this.mEvents;
-		lock (mEvents)
+		lock (this.mEvents)
 		{
 			this.mEvents.Enqueue(new KeyValuePair<ClientSocket.Protocal, MemoryStream>(type, data));
 		}
@@ -319,14 +297,11 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 
 	public void Connect()
 	{
-		bool flag = this.mStatus == ClientSocket.Status.CONNECTING;
-		if (!flag)
+		if (this.mStatus != ClientSocket.Status.CONNECTING)
 		{
-			bool flag2 = string.IsNullOrEmpty(this.mHost);
-			if (!flag2)
+			if (!string.IsNullOrEmpty(this.mHost))
 			{
-				bool flag3 = this.mConnectCooldown > 0f;
-				if (!flag3)
+				if (this.mConnectCooldown <= 0f)
 				{
 					this.mStatus = ClientSocket.Status.CONNECTING;
 					// Every new connection has to pass OnVerify again before queued packets flow.
@@ -361,8 +336,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 		catch (Exception)
 		{
 		}
-		bool flag = !this.mClient.Connected;
-		if (flag)
+		if (!this.mClient.Connected)
 		{
 			this.PostEvent(ClientSocket.Protocal.CONNECTERROR, null);
 		}
@@ -376,8 +350,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 				{
 					int num = this.mClient.Receive(this.mReadBuffer, this.mReadBuffer.Length, SocketFlags.None);
 					// A zero-byte read means the peer closed the connection.
-					bool flag2 = num <= 0;
-					if (flag2)
+					if (num <= 0)
 					{
 						if (this.mReceiveFlag)
 						{
@@ -416,8 +389,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 			uint num = (uint)Assets.Scripts.com.tortaren.utils.TypeConvert.getInt(this.markBytes, false);
 			// A wrong marker discards those 4 bytes and the scan moves on, so the stream
 			// resynchronises on a later marker.
-			bool flag3 = num != 796831028U;
-			if (flag3)
+			if (num != 796831028U)
 			{
 				flag = true;
 			}
@@ -435,8 +407,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 					this.mReadStream.SetLength(0L);
 					throw new IOException("Invalid packet length: " + packetLength);
 				}
-				bool flag4 = this.RemainingBytes() >= (long)packetLength;
-				if (!flag4)
+				if (this.RemainingBytes() < (long)packetLength)
 				{
 					// For a partial body, rewind to the header so it is parsed again when the rest
 					// arrives.
@@ -455,12 +426,10 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 		}
 		// Moves unread bytes to the front. Example: 40 bytes buffered, one 12+20 frame read, so 8
 		// bytes are copied to the start.
-		bool flag5 = flag;
-		if (flag5)
+		if (flag)
 		{
 			int num2 = (int)this.RemainingBytes();
-			bool flag6 = num2 > 0;
-			if (flag6)
+			if (num2 > 0)
 			{
 				byte[] array2 = new byte[num2];
 				this.mReadStream.Read(array2, 0, num2);
@@ -487,8 +456,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 	public void Close(bool connecterror = false)
 	{
 		this.mReceiveFlag = false;
-		bool flag = this.mClient != null;
-		if (flag)
+		if (this.mClient != null)
 		{
 			try
 			{
@@ -500,8 +468,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 			{
 			}
 		}
-		bool flag2 = this.thread != null;
-		if (flag2)
+		if (this.thread != null)
 		{
 			this.thread.Join(1000);
 			this.thread = null;
