@@ -109,10 +109,10 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			ClientSocket.MessageEventHander messageEventHander = this.mCallbacks[cmd];
-			messageEventHander -= callback;
-			messageEventHander += callback;
-			this.mCallbacks[cmd] = messageEventHander;
+			ClientSocket.MessageEventHander handler = this.mCallbacks[cmd];
+			handler -= callback;
+			handler += callback;
+			this.mCallbacks[cmd] = handler;
 		}
 	}
 
@@ -120,9 +120,9 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 	{
 		if (this.mCallbacks.ContainsKey(cmd))
 		{
-			ClientSocket.MessageEventHander messageEventHander = this.mCallbacks[cmd];
-			messageEventHander -= callback;
-			this.mCallbacks[cmd] = messageEventHander;
+			ClientSocket.MessageEventHander handler = this.mCallbacks[cmd];
+			handler -= callback;
+			this.mCallbacks[cmd] = handler;
 		}
 	}
 
@@ -140,10 +140,10 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 		memoryStream.Write(BitConverter.GetBytes(0), 0, 4);
 		memoryStream.Write(BitConverter.GetBytes(this.ReverseBytes(cmd)), 0, 4);
 		Serializer.Serialize<object>(memoryStream, data);
-		byte[] array = memoryStream.ToArray();
-		int value2 = this.ReverseBytes(array.Length - 12);
+		byte[] packet = memoryStream.ToArray();
+		int bodyLength = this.ReverseBytes(packet.Length - 12);
 		memoryStream.Seek(4L, SeekOrigin.Begin);
-		memoryStream.Write(BitConverter.GetBytes(value2), 0, 4);
+		memoryStream.Write(BitConverter.GetBytes(bodyLength), 0, 4);
 		memoryStream.Seek(0L, SeekOrigin.End);
 		return memoryStream;
 	}
@@ -191,8 +191,8 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 		{
 			while (this.mEvents.Count > 0)
 			{
-				KeyValuePair<ClientSocket.Protocal, MemoryStream> keyValuePair = this.mEvents.Dequeue();
-				switch (keyValuePair.Key)
+				KeyValuePair<ClientSocket.Protocal, MemoryStream> evt = this.mEvents.Dequeue();
+				switch (evt.Key)
 				{
 				case ClientSocket.Protocal.CONNECTED:
 					this.mStatus = ClientSocket.Status.CONNECTED;
@@ -214,7 +214,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 					// Only a failed connect drops the queue, raising NETDISCONNECTED once per
 					// dropped command. After a plain disconnect the packets stay, so the next
 					// Update reconnects and sends them.
-					if (keyValuePair.Key == ClientSocket.Protocal.CONNECTERROR)
+					if (evt.Key == ClientSocket.Protocal.CONNECTERROR)
 					{
 						lock (this.mPackets)
 						{
@@ -231,11 +231,11 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 				{
 					// OnReceive put the command in machine order, so it is read back without
 					// swapping. Handlers get the stream positioned at the body.
-					byte[] array = new byte[4];
-					keyValuePair.Value.Read(array, 0, 4);
+					byte[] cmdId = new byte[4];
+					evt.Value.Read(cmdId, 0, 4);
 					MessageEventArgs messageEventArgs = new MessageEventArgs();
-					messageEventArgs.cmd = BitConverter.ToInt32(array, 0);
-					messageEventArgs.data = keyValuePair.Value;
+					messageEventArgs.cmd = BitConverter.ToInt32(cmdId, 0);
+					messageEventArgs.data = evt.Value;
 					if (this.mCallbacks.ContainsKey(messageEventArgs.cmd) && this.mCallbacks[messageEventArgs.cmd] != null)
 					{
 						// Commands with no registered handler (or whose handlers were all removed) are dropped.
@@ -246,12 +246,12 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 				}
 			}
 		}
-		int num = 0;
+		int packetCount = 0;
 		lock (this.mPackets)
 		{
-			num = this.mPackets.Count;
+			packetCount = this.mPackets.Count;
 		}
-		if (num != 0)
+		if (packetCount != 0)
 		{
 			if (this.mStatus != ClientSocket.Status.CONNECTED)
 			{
@@ -261,12 +261,12 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 			}
 			else
 			{
-				ClientSocket.PacketData packetData2 = this.mPackets[0];
+				ClientSocket.PacketData packet = this.mPackets[0];
 				if (this.mVerified)
 				{
 					try
 					{
-						this.mClient.Send(packetData2.data.ToArray());
+						this.mClient.Send(packet.data.ToArray());
 						// The packet leaves the queue only after a successful send, so a failure
 						// retries it after reconnecting.
 						this.mPackets.RemoveAt(0);
@@ -348,9 +348,9 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 			{
 				try
 				{
-					int num = this.mClient.Receive(this.mReadBuffer, this.mReadBuffer.Length, SocketFlags.None);
+					int received = this.mClient.Receive(this.mReadBuffer, this.mReadBuffer.Length, SocketFlags.None);
 					// A zero-byte read means the peer closed the connection.
-					if (num <= 0)
+					if (received <= 0)
 					{
 						if (this.mReceiveFlag)
 						{
@@ -358,11 +358,11 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 						}
 						break;
 					}
-					this.OnReceive(num);
+					this.OnReceive(received);
 				}
-				catch (Exception ex2)
+				catch (Exception ex)
 				{
-					Console.print(ex2.Message);
+					Console.print(ex.Message);
 					if (this.mReceiveFlag)
 					{
 						this.PostEvent(ClientSocket.Protocal.DISCONNECTED, null);
@@ -382,16 +382,16 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 		this.mReadStream.Seek(0L, SeekOrigin.End);
 		this.mReadStream.Write(this.mReadBuffer, 0, length);
 		this.mReadStream.Seek(0L, SeekOrigin.Begin);
-		bool flag = false;
+		bool consumed = false;
 		while (this.RemainingBytes() >= 12L)
 		{
 			this.mReadStream.Read(this.markBytes, 0, 4);
-			uint num = (uint)Assets.Scripts.com.tortaren.utils.TypeConvert.getInt(this.markBytes, false);
+			uint marker = (uint)Assets.Scripts.com.tortaren.utils.TypeConvert.getInt(this.markBytes, false);
 			// A wrong marker discards those 4 bytes and the scan moves on, so the stream
 			// resynchronises on a later marker.
-			if (num != 796831028U)
+			if (marker != PACKET_MASK)
 			{
-				flag = true;
+				consumed = true;
 			}
 			else
 			{
@@ -416,25 +416,25 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 				}
 				MemoryStream memoryStream = new MemoryStream();
 				memoryStream.Write(BitConverter.GetBytes(packetCmd), 0, 4);
-				byte[] array = new byte[packetLength];
-				this.mReadStream.Read(array, 0, packetLength);
-				memoryStream.Write(array, 0, array.Length);
+				byte[] body = new byte[packetLength];
+				this.mReadStream.Read(body, 0, packetLength);
+				memoryStream.Write(body, 0, body.Length);
 				memoryStream.Seek(0L, SeekOrigin.Begin);
 				this.PostEvent(ClientSocket.Protocal.DATA, memoryStream);
-				flag = true;
+				consumed = true;
 			}
 		}
 		// Moves unread bytes to the front. Example: 40 bytes buffered, one 12+20 frame read, so 8
 		// bytes are copied to the start.
-		if (flag)
+		if (consumed)
 		{
-			int num2 = (int)this.RemainingBytes();
-			if (num2 > 0)
+			int remaining = (int)this.RemainingBytes();
+			if (remaining > 0)
 			{
-				byte[] array2 = new byte[num2];
-				this.mReadStream.Read(array2, 0, num2);
+				byte[] rest = new byte[remaining];
+				this.mReadStream.Read(rest, 0, remaining);
 				this.mReadStream.SetLength(0L);
-				this.mReadStream.Write(array2, 0, array2.Length);
+				this.mReadStream.Write(rest, 0, rest.Length);
 			}
 			else
 			{
@@ -535,7 +535,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 	/// <summary>
 	/// Each Receive reads at most MAX_READ bytes.
 	/// </summary>
-	private byte[] mReadBuffer = new byte[8192];
+	private byte[] mReadBuffer = new byte[MAX_READ];
 
 	private List<ClientSocket.PacketData> mPackets = new List<ClientSocket.PacketData>();
 
