@@ -372,7 +372,7 @@ public class SqliteManager : MonoBehaviour
             // Binding 0 loads only logs that were never sent. Sent ones (state 1) stay on disk but
             // are not loaded into memory.
             SQLiteQuery query = new SQLiteQuery(sqliteDB, "select * from star_award where state=?");
-            query.BindAt((int)0, 1);
+            query.BindAt(0, 1);
             bool find = query.Step();
             while (find)
             {
@@ -419,7 +419,7 @@ public class SqliteManager : MonoBehaviour
         {
             List<UnlockLog> unlockLogs = new List<UnlockLog>();
             SQLiteQuery query = new SQLiteQuery(sqliteDB, "select * from unlock_log where state=?");
-            query.BindAt((int)0, 1);
+            query.BindAt(0, 1);
             bool find = query.Step();
             while (find)
             {
@@ -525,7 +525,7 @@ public class SqliteManager : MonoBehaviour
         {
             List<ItemLog> itemLogs = new List<ItemLog>();
             SQLiteQuery query = new SQLiteQuery(sqliteDB, "select * from item_log where state=?");
-            query.BindAt((int)0, 1);
+            query.BindAt(0, 1);
             bool find = query.Step();
             while (find)
             {
@@ -556,7 +556,7 @@ public class SqliteManager : MonoBehaviour
         {
             List<BattleLog> battleLogs = new List<BattleLog>();
             SQLiteQuery query = new SQLiteQuery(sqliteDB, "select * from battle_log where state=?");
-            query.BindAt((int)0, 1);
+            query.BindAt(0, 1);
             bool find = query.Step();
             while (find)
             {
@@ -586,7 +586,7 @@ public class SqliteManager : MonoBehaviour
         {
             List<ChallengeLog> challengeLogs = new List<ChallengeLog>();
             SQLiteQuery query = new SQLiteQuery(sqliteDB, "select * from challenge_log where state=?");
-            query.BindAt((int)0, 1);
+            query.BindAt(0, 1);
             bool find = query.Step();
             while (find)
             {
@@ -612,7 +612,7 @@ public class SqliteManager : MonoBehaviour
         {
             List<UserInfoLog> userInfoLogs = new List<UserInfoLog>();
             SQLiteQuery query = new SQLiteQuery(sqliteDB, "select * from user_info_log where state=?");
-            query.BindAt((int)0, 1);
+            query.BindAt(0, 1);
             bool find = query.Step();
             while (find)
             {
@@ -762,7 +762,7 @@ public class SqliteManager : MonoBehaviour
         {
             List<PayLog> logs = new List<PayLog>();
             SQLiteQuery query = new SQLiteQuery(sqliteDB, "select * from pay_log where state=?");
-            query.BindAt((int)0, 1);
+            query.BindAt(0, 1);
             bool find = query.Step();
             while (find)
             {
@@ -1635,7 +1635,7 @@ public class SqliteManager : MonoBehaviour
         if (sqliteDB.HasConnection())
         {
             SQLiteQuery query = new SQLiteQuery(sqliteDB, "update user_info set music=?");
-            query.BindAt(music?(int)1:(int)0, 1);
+            query.BindAt(music?1:0, 1);
             QueueQuery(query);
         }
     }
@@ -1645,7 +1645,7 @@ public class SqliteManager : MonoBehaviour
         if (sqliteDB.HasConnection())
         {
             SQLiteQuery query = new SQLiteQuery(sqliteDB, "update user_info set sound=?");
-            query.BindAt(sound ? (int)1 : (int)0, 1);
+            query.BindAt(sound ? 1 : 0, 1);
             QueueQuery(query);
         }
     }
