@@ -1569,11 +1569,11 @@ public class SqliteManager : MonoBehaviour
                         GameObject shopObj = GameObject.Find("gui/Shop");
                         if (shopObj != null)
                         {
-                            GameObject obj = ResourceManager.inst.InstantiatePrefab("effect/getresource", shopObj.transform, null);
+                            ResourceManager.inst.InstantiatePrefab("effect/getresource", shopObj.transform, null);
                         }
                         else
                         {
-                            GameObject obj = ResourceManager.inst.InstantiatePrefab("effect/getresource", FindObjectOfType<UIRoot>().transform, null);
+                            ResourceManager.inst.InstantiatePrefab("effect/getresource", FindObjectOfType<UIRoot>().transform, null);
                         }
                         GetResourceEffect.instObj.getResource(2, frequency);
                         moneyCount = 0;
