@@ -1337,7 +1337,7 @@ public class SqliteManager : MonoBehaviour
             ItemLogManager.Init(itemLog);
             // Source 6 also adds shopCount to the per-shop purchase total. The shop row is created
             // on first use and increased after that.
-            if (itemLog.source == 6)
+            if (itemLog.source == (int)Item_Source.Item_Source_Shop)
             {
                 ShopLog shop = ShopLogManager.GetShopLogByID(itemLog.sourceID);
                 if (shop == null)
