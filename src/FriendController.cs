@@ -147,10 +147,10 @@ public class FriendController : MonoBehaviour {
         int type = (int)evt.eventValue;
         // Only failures of friend-related commands show the network notice; other disconnects are
         // left to other handlers.
-        if (type == (int)Assets.Scripts.cmd.CommandID.ADD_FRIEND ||
-            type == (int)Assets.Scripts.cmd.CommandID.DELETE_FRIEND ||
-            type == (int)Assets.Scripts.cmd.CommandID.REFRESH_ADD_FRIEND ||
-            type == (int)Assets.Scripts.cmd.CommandID.FIND_FRIEND)
+        if (type == Assets.Scripts.cmd.CommandID.ADD_FRIEND ||
+            type == Assets.Scripts.cmd.CommandID.DELETE_FRIEND ||
+            type == Assets.Scripts.cmd.CommandID.REFRESH_ADD_FRIEND ||
+            type == Assets.Scripts.cmd.CommandID.FIND_FRIEND)
         {
             PopManager.showNotice(9);
         }
