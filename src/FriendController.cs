@@ -152,7 +152,7 @@ public class FriendController : MonoBehaviour {
             type == Assets.Scripts.cmd.CommandID.REFRESH_ADD_FRIEND ||
             type == Assets.Scripts.cmd.CommandID.FIND_FRIEND)
         {
-            PopManager.showNotice(9);
+            PopManager.showNotice((int)NoticeType.NOT_WORK);
         }
     }
 
