@@ -192,9 +192,9 @@ public class FriendController : MonoBehaviour {
         // Convert.ToInt32 call when searching. Example: 999999999 still fits.
         if(str.Length < 9)
         {
-            int a = input.GetComponent<UIInput>().cursorPosition;
+            int cursor = input.GetComponent<UIInput>().cursorPosition;
             // The digit is the button's name, inserted at the caret rather than appended.
-            input.GetComponent<UIInput>().value = str.Insert(a, button.name);
+            input.GetComponent<UIInput>().value = str.Insert(cursor, button.name);
         }
     }
 
