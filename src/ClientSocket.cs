@@ -76,18 +76,15 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 	/// </summary>
 	private void OnVerify(object sender, MessageEventArgs e)
 	{
-		bool versionFail = ResourceManager.VERSION_FAIL;
-		if (!versionFail)
+		if (!ResourceManager.VERSION_FAIL)
 		{
 			// The using block disposes the message stream once it is deserialised.
 			using (MemoryStream data = e.data)
 			{
 				global::CMD_RES_100.CMD_RES_100 response = Serializer.Deserialize<global::CMD_RES_100.CMD_RES_100>(data);
-				bool flag = response.minVersion > 1;
-				if (flag)
+				if (response.minVersion > 1)
 				{
-					bool flag2 = UIRoot.list.Count != 0 && !ResourceManager.VERSION_FAIL;
-					if (flag2)
+					if (UIRoot.list.Count != 0 && !ResourceManager.VERSION_FAIL)
 					{
 						ResourceManager.inst.InstantiatePrefab("gui/versiontip", UIRoot.list[0].transform, null);
 						ResourceManager.VERSION_FAIL = true;
@@ -106,28 +103,26 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 	/// </summary>
 	public void AddCallback(int cmd, ClientSocket.MessageEventHander callback)
 	{
-		bool flag = !this.mCallbacks.ContainsKey(cmd);
-		if (flag)
+		if (!this.mCallbacks.ContainsKey(cmd))
 		{
 			this.mCallbacks.Add(cmd, callback);
 		}
 		else
 		{
-			ClientSocket.MessageEventHander messageEventHander = this.mCallbacks[cmd];
-			messageEventHander -= callback;
-			messageEventHander += callback;
-			this.mCallbacks[cmd] = messageEventHander;
+			ClientSocket.MessageEventHander handler = this.mCallbacks[cmd];
+			handler -= callback;
+			handler += callback;
+			this.mCallbacks[cmd] = handler;
 		}
 	}
 
 	public void DelCallback(int cmd, ClientSocket.MessageEventHander callback)
 	{
-		bool flag = this.mCallbacks.ContainsKey(cmd);
-		if (flag)
+		if (this.mCallbacks.ContainsKey(cmd))
 		{
-			ClientSocket.MessageEventHander messageEventHander = this.mCallbacks[cmd];
-			messageEventHander -= callback;
-			this.mCallbacks[cmd] = messageEventHander;
+			ClientSocket.MessageEventHander handler = this.mCallbacks[cmd];
+			handler -= callback;
+			this.mCallbacks[cmd] = handler;
 		}
 	}
 
@@ -139,18 +134,16 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 	private MemoryStream BuildPacket(int cmd, object data)
 	{
 		MemoryStream memoryStream = new MemoryStream();
-		int i = PACKET_MASK;
-		int value = this.ReverseBytes(i);
 		// BitConverter writes in machine order. ReverseBytes swaps it so the header is big-endian
 		// on little-endian devices.
-		memoryStream.Write(BitConverter.GetBytes(value), 0, 4);
+		memoryStream.Write(BitConverter.GetBytes(this.ReverseBytes(PACKET_MASK)), 0, 4);
 		memoryStream.Write(BitConverter.GetBytes(0), 0, 4);
 		memoryStream.Write(BitConverter.GetBytes(this.ReverseBytes(cmd)), 0, 4);
 		Serializer.Serialize<object>(memoryStream, data);
-		byte[] array = memoryStream.ToArray();
-		int value2 = this.ReverseBytes(array.Length - 12);
+		byte[] packet = memoryStream.ToArray();
+		int bodyLength = this.ReverseBytes(packet.Length - 12);
 		memoryStream.Seek(4L, SeekOrigin.Begin);
-		memoryStream.Write(BitConverter.GetBytes(value2), 0, 4);
+		memoryStream.Write(BitConverter.GetBytes(bodyLength), 0, 4);
 		memoryStream.Seek(0L, SeekOrigin.End);
 		return memoryStream;
 	}
@@ -162,8 +155,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 	public void Send(int cmd, object data)
 	{
 		MemoryStream memoryStream = this.BuildPacket(cmd, data);
-		List<ClientSocket.PacketData> list = this.mPackets;
-		lock (list)
+		lock (this.mPackets)
 		{
 			this.mPackets.Add(new ClientSocket.PacketData
 			{
@@ -186,31 +178,27 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 
 	private void Update()
 	{
-		bool flag = this.mConnectCooldown > 0f;
-		if (flag)
+		if (this.mConnectCooldown > 0f)
 		{
 			// RealTime is unscaled, so the reconnect cooldown still runs while the game is paused.
 			this.mConnectCooldown -= RealTime.deltaTime;
-			bool flag2 = this.mConnectCooldown < 0f;
-			if (flag2)
+			if (this.mConnectCooldown < 0f)
 			{
 				this.mConnectCooldown = 0f;
 			}
 		}
-		Queue<KeyValuePair<ClientSocket.Protocal, MemoryStream>> mEvents = this.mEvents;
-		lock (mEvents)
+		lock (this.mEvents)
 		{
 			while (this.mEvents.Count > 0)
 			{
-				KeyValuePair<ClientSocket.Protocal, MemoryStream> keyValuePair = this.mEvents.Dequeue();
-				switch (keyValuePair.Key)
+				KeyValuePair<ClientSocket.Protocal, MemoryStream> evt = this.mEvents.Dequeue();
+				switch (evt.Key)
 				{
 				case ClientSocket.Protocal.CONNECTED:
 					this.mStatus = ClientSocket.Status.CONNECTED;
 					Console.print("Connected");
 					// Verification goes out directly because queued packets wait for mVerified.
-					bool flag3 = Login.logincmd != null;
-					if (flag3)
+					if (Login.logincmd != null)
 					{
 						MemoryStream memoryStream = this.BuildPacket(CommandID.VERIFICATION, Login.logincmd);
 						byte[] buffer = memoryStream.ToArray();
@@ -226,11 +214,9 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 					// Only a failed connect drops the queue, raising NETDISCONNECTED once per
 					// dropped command. After a plain disconnect the packets stay, so the next
 					// Update reconnects and sends them.
-					bool flag4 = keyValuePair.Key == ClientSocket.Protocal.CONNECTERROR;
-					if (flag4)
+					if (evt.Key == ClientSocket.Protocal.CONNECTERROR)
 					{
-						List<ClientSocket.PacketData> list = this.mPackets;
-						lock (list)
+						lock (this.mPackets)
 						{
 							foreach (ClientSocket.PacketData packetData in this.mPackets)
 							{
@@ -245,13 +231,12 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 				{
 					// OnReceive put the command in machine order, so it is read back without
 					// swapping. Handlers get the stream positioned at the body.
-					byte[] array = new byte[4];
-					keyValuePair.Value.Read(array, 0, 4);
+					byte[] cmdId = new byte[4];
+					evt.Value.Read(cmdId, 0, 4);
 					MessageEventArgs messageEventArgs = new MessageEventArgs();
-					messageEventArgs.cmd = BitConverter.ToInt32(array, 0);
-					messageEventArgs.data = keyValuePair.Value;
-					bool flag5 = this.mCallbacks.ContainsKey(messageEventArgs.cmd) && this.mCallbacks[messageEventArgs.cmd] != null;
-					if (flag5)
+					messageEventArgs.cmd = BitConverter.ToInt32(cmdId, 0);
+					messageEventArgs.data = evt.Value;
+					if (this.mCallbacks.ContainsKey(messageEventArgs.cmd) && this.mCallbacks[messageEventArgs.cmd] != null)
 					{
 						// Commands with no registered handler (or whose handlers were all removed) are dropped.
 						this.mCallbacks[messageEventArgs.cmd](this, messageEventArgs);
@@ -261,17 +246,14 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 				}
 			}
 		}
-		int num = 0;
-		List<ClientSocket.PacketData> list2 = this.mPackets;
-		lock (list2)
+		int packetCount = 0;
+		lock (this.mPackets)
 		{
-			num = this.mPackets.Count;
+			packetCount = this.mPackets.Count;
 		}
-		bool flag6 = num == 0;
-		if (!flag6)
+		if (packetCount != 0)
 		{
-			bool flag7 = this.mStatus != ClientSocket.Status.CONNECTED;
-			if (flag7)
+			if (this.mStatus != ClientSocket.Status.CONNECTED)
 			{
 				// Connect enforces the 5 s cooldown and allows one attempt at a time, so calling
 				// it every frame is bounded.
@@ -279,15 +261,12 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 			}
 			else
 			{
-				ClientSocket.PacketData packetData2 = this.mPackets[0];
-				bool flag8 = this.mVerified;
-				if (flag8)
+				ClientSocket.PacketData packet = this.mPackets[0];
+				if (this.mVerified)
 				{
 					try
 					{
-						MemoryStream data = packetData2.data;
-						byte[] buffer2 = data.ToArray();
-						this.mClient.Send(buffer2);
+						this.mClient.Send(packet.data.ToArray());
 						// The packet leaves the queue only after a successful send, so a failure
 						// retries it after reconnecting.
 						this.mPackets.RemoveAt(0);
@@ -310,8 +289,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 
 	private void PostEvent(ClientSocket.Protocal type, MemoryStream data = null)
 	{
-		Queue<KeyValuePair<ClientSocket.Protocal, MemoryStream>> mEvents = this.mEvents;
-		lock (mEvents)
+		lock (this.mEvents)
 		{
 			this.mEvents.Enqueue(new KeyValuePair<ClientSocket.Protocal, MemoryStream>(type, data));
 		}
@@ -319,14 +297,11 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 
 	public void Connect()
 	{
-		bool flag = this.mStatus == ClientSocket.Status.CONNECTING;
-		if (!flag)
+		if (this.mStatus != ClientSocket.Status.CONNECTING)
 		{
-			bool flag2 = string.IsNullOrEmpty(this.mHost);
-			if (!flag2)
+			if (!string.IsNullOrEmpty(this.mHost))
 			{
-				bool flag3 = this.mConnectCooldown > 0f;
-				if (!flag3)
+				if (this.mConnectCooldown <= 0f)
 				{
 					this.mStatus = ClientSocket.Status.CONNECTING;
 					// Every new connection has to pass OnVerify again before queued packets flow.
@@ -361,8 +336,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 		catch (Exception)
 		{
 		}
-		bool flag = !this.mClient.Connected;
-		if (flag)
+		if (!this.mClient.Connected)
 		{
 			this.PostEvent(ClientSocket.Protocal.CONNECTERROR, null);
 		}
@@ -374,10 +348,9 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 			{
 				try
 				{
-					int num = this.mClient.Receive(this.mReadBuffer, this.mReadBuffer.Length, SocketFlags.None);
+					int received = this.mClient.Receive(this.mReadBuffer, this.mReadBuffer.Length, SocketFlags.None);
 					// A zero-byte read means the peer closed the connection.
-					bool flag2 = num <= 0;
-					if (flag2)
+					if (received <= 0)
 					{
 						if (this.mReceiveFlag)
 						{
@@ -385,11 +358,11 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 						}
 						break;
 					}
-					this.OnReceive(num);
+					this.OnReceive(received);
 				}
-				catch (Exception ex2)
+				catch (Exception ex)
 				{
-					Console.print(ex2.Message);
+					Console.print(ex.Message);
 					if (this.mReceiveFlag)
 					{
 						this.PostEvent(ClientSocket.Protocal.DISCONNECTED, null);
@@ -409,17 +382,16 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 		this.mReadStream.Seek(0L, SeekOrigin.End);
 		this.mReadStream.Write(this.mReadBuffer, 0, length);
 		this.mReadStream.Seek(0L, SeekOrigin.Begin);
-		bool flag = false;
+		bool consumed = false;
 		while (this.RemainingBytes() >= 12L)
 		{
 			this.mReadStream.Read(this.markBytes, 0, 4);
-			uint num = (uint)Assets.Scripts.com.tortaren.utils.TypeConvert.getInt(this.markBytes, false);
+			uint marker = (uint)Assets.Scripts.com.tortaren.utils.TypeConvert.getInt(this.markBytes, false);
 			// A wrong marker discards those 4 bytes and the scan moves on, so the stream
 			// resynchronises on a later marker.
-			bool flag3 = num != 796831028U;
-			if (flag3)
+			if (marker != PACKET_MASK)
 			{
-				flag = true;
+				consumed = true;
 			}
 			else
 			{
@@ -435,8 +407,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 					this.mReadStream.SetLength(0L);
 					throw new IOException("Invalid packet length: " + packetLength);
 				}
-				bool flag4 = this.RemainingBytes() >= (long)packetLength;
-				if (!flag4)
+				if (this.RemainingBytes() < (long)packetLength)
 				{
 					// For a partial body, rewind to the header so it is parsed again when the rest
 					// arrives.
@@ -445,27 +416,25 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 				}
 				MemoryStream memoryStream = new MemoryStream();
 				memoryStream.Write(BitConverter.GetBytes(packetCmd), 0, 4);
-				byte[] array = new byte[packetLength];
-				this.mReadStream.Read(array, 0, packetLength);
-				memoryStream.Write(array, 0, array.Length);
+				byte[] body = new byte[packetLength];
+				this.mReadStream.Read(body, 0, packetLength);
+				memoryStream.Write(body, 0, body.Length);
 				memoryStream.Seek(0L, SeekOrigin.Begin);
 				this.PostEvent(ClientSocket.Protocal.DATA, memoryStream);
-				flag = true;
+				consumed = true;
 			}
 		}
 		// Moves unread bytes to the front. Example: 40 bytes buffered, one 12+20 frame read, so 8
 		// bytes are copied to the start.
-		bool flag5 = flag;
-		if (flag5)
+		if (consumed)
 		{
-			int num2 = (int)this.RemainingBytes();
-			bool flag6 = num2 > 0;
-			if (flag6)
+			int remaining = (int)this.RemainingBytes();
+			if (remaining > 0)
 			{
-				byte[] array2 = new byte[num2];
-				this.mReadStream.Read(array2, 0, num2);
+				byte[] rest = new byte[remaining];
+				this.mReadStream.Read(rest, 0, remaining);
 				this.mReadStream.SetLength(0L);
-				this.mReadStream.Write(array2, 0, array2.Length);
+				this.mReadStream.Write(rest, 0, rest.Length);
 			}
 			else
 			{
@@ -487,8 +456,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 	public void Close(bool connecterror = false)
 	{
 		this.mReceiveFlag = false;
-		bool flag = this.mClient != null;
-		if (flag)
+		if (this.mClient != null)
 		{
 			try
 			{
@@ -500,8 +468,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 			{
 			}
 		}
-		bool flag2 = this.thread != null;
-		if (flag2)
+		if (this.thread != null)
 		{
 			this.thread.Join(1000);
 			this.thread = null;
@@ -568,7 +535,7 @@ public class ClientSocket:UnityEngine.MonoBehaviour
 	/// <summary>
 	/// Each Receive reads at most MAX_READ bytes.
 	/// </summary>
-	private byte[] mReadBuffer = new byte[8192];
+	private byte[] mReadBuffer = new byte[MAX_READ];
 
 	private List<ClientSocket.PacketData> mPackets = new List<ClientSocket.PacketData>();
 

@@ -147,12 +147,12 @@ public class FriendController : MonoBehaviour {
         int type = (int)evt.eventValue;
         // Only failures of friend-related commands show the network notice; other disconnects are
         // left to other handlers.
-        if (type == (int)Assets.Scripts.cmd.CommandID.ADD_FRIEND ||
-            type == (int)Assets.Scripts.cmd.CommandID.DELETE_FRIEND ||
-            type == (int)Assets.Scripts.cmd.CommandID.REFRESH_ADD_FRIEND ||
-            type == (int)Assets.Scripts.cmd.CommandID.FIND_FRIEND)
+        if (type == Assets.Scripts.cmd.CommandID.ADD_FRIEND ||
+            type == Assets.Scripts.cmd.CommandID.DELETE_FRIEND ||
+            type == Assets.Scripts.cmd.CommandID.REFRESH_ADD_FRIEND ||
+            type == Assets.Scripts.cmd.CommandID.FIND_FRIEND)
         {
-            PopManager.showNotice(9);
+            PopManager.showNotice((int)NoticeType.NOT_WORK);
         }
     }
 
@@ -192,9 +192,9 @@ public class FriendController : MonoBehaviour {
         // Convert.ToInt32 call when searching. Example: 999999999 still fits.
         if(str.Length < 9)
         {
-            int a = input.GetComponent<UIInput>().cursorPosition;
+            int cursor = input.GetComponent<UIInput>().cursorPosition;
             // The digit is the button's name, inserted at the caret rather than appended.
-            input.GetComponent<UIInput>().value = str.Insert(a, button.name);
+            input.GetComponent<UIInput>().value = str.Insert(cursor, button.name);
         }
     }
 
