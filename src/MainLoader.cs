@@ -7,11 +7,11 @@ public class MainLoader : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         /* 主世界地图 */
-        GameObject obj = ResourceManager.inst.InstantiatePrefab("gui/main_map", transform.parent, null);
+        GameObject mainMap = ResourceManager.inst.InstantiatePrefab("gui/main_map", transform.parent, null);
         // Uniform scale of 45/32 = 1.40625 on all axes.
-        obj.transform.localScale = new Vector3(45.0f / 32, 45.0f / 32, 45.0f / 32);
+        mainMap.transform.localScale = new Vector3(45.0f / 32, 45.0f / 32, 45.0f / 32);
         /* 关卡 */
-        GameObject obj2 = ResourceManager.inst.InstantiatePrefab("gui/main_logic", transform.parent, null);
+        ResourceManager.inst.InstantiatePrefab("gui/main_logic", transform.parent, null);
 	}
 
 	// Update is called once per frame
