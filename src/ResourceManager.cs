@@ -394,9 +394,9 @@ public class ResourceManager : MonoBehaviour {
 		go.transform.localScale = Vector3.one;
 		go.name = name;
 
-		AppParams param2 = go.GetComponent<AppParams>();
-		if (param2)
-			param2.param = param;
+		AppParams appParams = go.GetComponent<AppParams>();
+		if (appParams)
+			appParams.param = param;
 
 		if(_loadFromBundle)
 		{
@@ -966,11 +966,11 @@ public class ResourceManager : MonoBehaviour {
 
 	void DownloadVersion()
 	{
-		StartCoroutine(DownLoad(mVersionurl, (WWW w3)=>{
+		StartCoroutine(DownLoad(mVersionurl, (WWW w)=>{
 			bool success = false;
-			if(w3.isDone && w3.error == null)
+			if(w.isDone && w.error == null)
 			{
-				StringReader reader = new StringReader(w3.text);
+				StringReader reader = new StringReader(w.text);
 				try
 				{
 					string[] kvp = reader.ReadLine().Split('=');
@@ -1001,8 +1001,8 @@ public class ResourceManager : MonoBehaviour {
 	void DownloadFileList()
 	{		
 		string url = mPackageUrl + "filelist.txt";
-		StartCoroutine(DownLoad(url, (WWW w3)=>{
-			if(w3.isDone && w3.error == null)
+		StartCoroutine(DownLoad(url, (WWW w)=>{
+			if(w.isDone && w.error == null)
 			{
 				try
 				{
