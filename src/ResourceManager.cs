@@ -528,8 +528,7 @@ public class ResourceManager : MonoBehaviour {
 		{
 			return null;
 		}
-		byte[] temp = Encoding.UTF8.GetBytes(str);
-		return temp;
+		return Encoding.UTF8.GetBytes(str);
 	}
 
 	public T Load<T>(string name, AssetBundle loader = null) where T:UnityEngine.Object
