@@ -203,7 +203,7 @@ public class GameStart : MonoBehaviour
 			} else
 			{
 				CloseGame close = FindObjectOfType<CloseGame>();
-				GameObject obj = close != null ? close.gameObject : null;
+				GameObject closeDialog = close != null ? close.gameObject : null;
 				UIRoot uiroot=FindObjectOfType<UIRoot>();
 					// The back key toggles the close dialog: the first press opens it, the next
 					// destroys the instance found at the top of the handler.
@@ -211,7 +211,7 @@ public class GameStart : MonoBehaviour
 				ResourceManager.inst.InstantiatePrefab("gui/closegame",uiroot.transform);
 						isfirstquit=false;
 					}else{
-						Destroy(obj);
+						Destroy(closeDialog);
 						isfirstquit=true;
 					}
 				}

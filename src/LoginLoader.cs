@@ -24,11 +24,11 @@ public class LoginLoader : MonoBehaviour
         if (GameStart.gamestart)
         {
             inited = true;
-            GameObject obj = Instantiate(ResourceManager.inst.LoadLogin("login/login")) as GameObject;
+            GameObject loginScreen = Instantiate(ResourceManager.inst.LoadLogin("login/login")) as GameObject;
 
-            obj.transform.parent = transform.parent;
-            obj.transform.localPosition = Vector3.zero;
-            obj.transform.localScale = Vector3.one;
+            loginScreen.transform.parent = transform.parent;
+            loginScreen.transform.localPosition = Vector3.zero;
+            loginScreen.transform.localScale = Vector3.one;
 
             // The splash is hidden only once the login screen exists, so no frame is left empty.
             Splash.SetActive(false);
