@@ -1,5 +1,6 @@
 extern alias server;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -169,15 +170,20 @@ public class SignChallengeMedalTests
 			run.Player.Run("tap \"" + Challenge + "start\"");
 			Until(run, () => Application.loadedLevelName == "battle");
 			run.Player.Run("wait 5s");
-			// 30 swaps, each the one the board offers nearest the boss (4, 4), so lines hit it; then the result.
+			// 30 swaps, each the one the board offers nearest the boss (4, 4), so lines hit it; then the result. An offered
+			// swap that is undone (no step taken, e.g. two specials side by side) is not tried again on that board.
+			var undone = new HashSet<(int, int, int, int)>();
 			for (int i = 0; i < 60 && PlayerCore.Find("UI Root/Camera/gui/challengedone") == null; i++)
 			{
 				GameController g = GameController.instObj;
 				var swap = Enumerable.Range(0, g.GetSwapCount()).Select(s => { g.GetSwap(s, out int x1, out int y1, out int x2, out int y2); return (x1, y1, x2, y2); })
-					.OrderBy(s => Math.Abs(s.x1 + s.x2 - 8) + Math.Abs(s.y1 + s.y2 - 8)).ToList();
+					.Where(s => !undone.Contains(s)).OrderBy(s => Math.Abs(s.x1 + s.x2 - 8) + Math.Abs(s.y1 + s.y2 - 8)).ToList();
+				string steps = Text("UI Root/Camera/ui/counter");
 				if (swap.Count > 0)
 					run.Player.Run("drag " + Piece(swap[0].x1, swap[0].y1) + " " + Piece(swap[0].x2, swap[0].y2));
 				run.Player.Run("wait 1s");
+				if (swap.Count > 0 && Text("UI Root/Camera/ui/counter") == steps) undone.Add(swap[0]);
+				else undone.Clear();
 			}
 			string medals = Text("UI Root/Camera/gui/challengedone/medal/count");
 			Assert.NotEqual("0", medals);
