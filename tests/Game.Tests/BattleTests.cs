@@ -29,7 +29,8 @@ public class BattleTests
 			// (4,5) up to (4,4) makes a line of colour 1 on row 4, which goes; pieces fall and refill.
 			Assert.Equal("", run.Player.Run("drag " + Piece(4, 5) + " " + Piece(4, 4)));
 			Assert.Equal("19", Text("UI Root/Camera/ui/counter"));
-			Assert.True(int.Parse(Text("UI Root/Camera/ui/goals/1/ballooonbg/num")) <= 7);
+			// At least two plain pieces of colour 1 go (the start bomb may have taken one's place: a bomb is no plain piece).
+			Assert.True(int.Parse(Text("UI Root/Camera/ui/goals/1/ballooonbg/num")) <= 8);
 			Assert.True(int.Parse(Text("UI Root/Camera/ui/score/text")) >= 30);
 			for (int x = 1; x <= 7; x++)
 				for (int y = 1; y <= 7; y++)
